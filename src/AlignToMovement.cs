@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class AlignToMovement : MonoBehaviour {
+
+	void Start (){
+		if(rigidbody == null){
+			Debug.Log(name + " could not find an attached rigidbody and is now disabled.");
+			enabled = false;
+		}
+	}
+
+	void LateUpdate () {
+		// Disabled in Start when no rigidbody exists, so velocity is always readable here.
+		transform.rotation = Quaternion.LookRotation(rigidbody.velocity);
+	}
+}

@@ -1,0 +1,12 @@
+namespace AssemblyCSharp
+{
+	/// <summary>
+	/// Has no members; the minigames shown derive from BaseMiniGame instead.
+	/// </summary>
+	public class MiniGame
+	{
+		public MiniGame ()
+		{
+		}
+	}
+}

@@ -1,0 +1,35 @@
+/// <summary>
+/// Values are implicit from ADD = 0 up to AUTO_GENERATED_ACTOR_CLEAR = 27. Inserting or reordering
+/// renumbers later actions.
+/// </summary>
+public enum EServerAction
+{
+    ADD,
+    DELETE,
+    PURCHASE,
+    UPDATE,
+    SELL,
+    QUEST_TASK_UPDATE,
+    QUEST_TASK_SKIP,
+    QUEST_UPDATE,
+    QUEST_UPDATE_STATE,
+    QUEST_SKIP,
+    HELPER_PURCHASE,
+    HELPER_REMOVE,
+    HELPER_ADD,
+    HELPER_MOVE,
+    HELPER_ACT,
+    HELPER_FINISH_ACT,
+    HELPER_OUTFIT_PURCHASE_AND_UPDATE,
+    HELPER_OUTFIT_UPDATE,
+    ACTIVITY_UPDATE,
+    ACTIVITY_CANCEL,
+    EXPANSION,
+    COLLECTABLE_UPDATE,
+    LEVEL_UPDATE,
+    SPEED_UP,
+    DAILY_BONUS_UPDATE,
+    PURCHASE_PLAN,
+    PURCHASE_PLAN_FAILURE,
+    AUTO_GENERATED_ACTOR_CLEAR
+}

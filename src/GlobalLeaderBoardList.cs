@@ -1,0 +1,22 @@
+using System;
+
+public class GlobalLeaderBoardList
+{
+    public int userId { get; set; }
+    public string levels { get; set; }
+    public string name { get; set; }
+    public string shardId { get; set; }
+    public string portrait { get; set; }
+    public string score { get; set; }
+    public int rank { get; set; }
+
+    public string getUnmangledName
+    {
+        get
+        {
+            string[] deliminators = new string[]{"_____"};
+            string[] processed = name.Split(deliminators, StringSplitOptions.None);
+            return processed[0];
+        }
+    }
+}

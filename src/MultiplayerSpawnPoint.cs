@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MultiplayerSpawnPoint : MonoBehaviour 
+{
+	public int m_SpawnPointTeamID;
+	public int m_SpawnOrder;
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class NewUserResponse
+{
+    public string itemId;
+
+    public NewUserResponse() { }
+}
