@@ -62,7 +62,7 @@ public abstract class AIBase : MonoBehaviour
             return;
 
         // In horde mode, bots act on a cooldown
-        if (Tools.GetGameOptions().m_GameMode == MatchStatus.MatchType.HordeMode)
+        if (Tools.GetGameOptions().m_GameMode == GameOptions.GameMode.HordeMode)
         {
             // In horde mode the aim-then-fire wait below is never reached, so firing there depends
             // on other code.

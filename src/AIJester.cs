@@ -31,7 +31,7 @@ public class AIJester : AIBase
 
         // Later selections override earlier ones; the last successful SelectAbility call decides
         // the active ability.
-        if (m_TimeSinceMove > m_MinTimeSinceMove && Tools.GetGameOptions().m_GameMode == MatchStatus.MatchType.HordeMode)
+        if (m_TimeSinceMove > m_MinTimeSinceMove && Tools.GetGameOptions().m_GameMode == GameOptions.GameMode.HordeMode)
         {
             m_TimeSinceMove = 0.0f;
             this.SelectAbility(1);

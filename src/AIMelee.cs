@@ -31,7 +31,7 @@ public class AIMelee : AIBase
         }
 
         // Provoke fights if they are way too lazy
-        if (m_TimeSinceMove > m_MinTimeSinceMove && Tools.GetGameOptions().m_GameMode == MatchStatus.MatchType.HordeMode)
+        if (m_TimeSinceMove > m_MinTimeSinceMove && Tools.GetGameOptions().m_GameMode == GameOptions.GameMode.HordeMode)
         {
             m_TimeSinceMove = 0.0f;
             if (!SelectAbility(1))

@@ -12,7 +12,7 @@ public class AIRanged : AIBase
             SelectAbility(0);
         }
 
-        if (m_TimeSinceMove > m_MinTimeSinceMove && Tools.GetGameOptions().m_GameMode == MatchStatus.MatchType.HordeMode)
+        if (m_TimeSinceMove > m_MinTimeSinceMove && Tools.GetGameOptions().m_GameMode == GameOptions.GameMode.HordeMode)
         {
             m_TimeSinceMove = 0.0f;
             this.SelectAbility(1);

@@ -9,6 +9,7 @@ using UnityEngine;
 /// </summary>
 public class EscapePopup : Popup
 {
+    PopupManager m_PopupManager;
     /// <summary>
     /// The manager is fetched lazily from the parent, and only while it is still unset.
     /// </summary>

@@ -256,7 +256,7 @@ public class GameManager : MonoBehaviour, IEventObserver
 		if (Tools.IsMultiplayerEnabled ()) {
 			// Network errors are checked every frame; ShowNetworkError also drops the state back
 			// to Waiting, which stops in-game updates while the error shows.
-			StatusMessageOverlayAnimator animator = GUIManager.GetInstance.GetStatusMessageAnimator ();
+			Animator animator = GUIManager.GetInstance.GetStatusMessageAnimator ();
 			animator.SetBool ("showMessage", ShowNetworkError ());
 			
 			// Once the countdown starts the state is no longer Waiting, so this branch and the
@@ -329,7 +329,7 @@ public class GameManager : MonoBehaviour, IEventObserver
 						Tools.GetGameOptions().m_NewHighScore = true;
 
 						// First win popup stuff
-						if (Tools.GetGameOptions().m_FirstWinState == GameOptions.FirstWinState.NoWins &&
+						if (Tools.GetGameOptions().m_FirstWinState == GameOptions.FirstWinState.NotPlayed &&
 							!Tools.GetGameOptions().m_DisableFirstWinPopup) {
 							// Tag flag to show popup next main menu load
 							Tools.GetGameOptions().m_FirstWinState = GameOptions.FirstWinState.Won;

@@ -170,7 +170,8 @@ public class GameOptions : MonoBehaviour
 		ModeAction,
 		ModeTurnBased,
 		ModeSquadBased,
-		ModeSelectableSquad
+		ModeSelectableSquad,
+		HordeMode
 	}
 
 	public string GetBuildNumber()

@@ -30,7 +30,7 @@ public class MiniGameManager
 
 		BaseMiniGame miniGame = null;
 		switch (_eMGame) {
-		case EMiniGame.EMiniGame_Ballistics:
+		case EMiniGame.BALLISTICS_MINIGAME:
 			miniGame = new BallisticsMiniGame (new MiniGameHandler ());			
 			break;
 		}

@@ -434,7 +434,7 @@ public class NetworkCharacterView : NetworkCharacter {
 
 	public override void ResetAbility() {
 		if(gameObject == Tools.GetPlayer()) {
-			m_PlayerUI.SelectButton(IndicatorType.eNone);
+			m_PlayerUI.SelectButton(-1);
 		}
 	}
 

@@ -245,7 +245,7 @@ public class PlayerUI : MonoBehaviour, IEventObserver
 		}
 		
 		// Hide the ability display for the Enemy Team
-		if(Tools.GetGameOptions().m_SinglePlayerMode && Tools.GetPlayer().GetComponent<NetworkCharacter>().GetPlayerTeam() != NetworkCharacter.PlayerTeam.eGood)
+		if(Tools.GetGameOptions().m_SinglePlayerMode && Tools.GetPlayer().GetComponent<NetworkCharacter>().GetPlayerTeam() != 0)
 		{
 			m_ContainerAnimator.SetBool("isVisible", false);
 		}

@@ -66,7 +66,7 @@ public class Stun : MonoBehaviour {
             if (entityHit == null || bIsHit)
             {
                 // Dealing damage to a character, so m_FriendlyFire
-                col.SendMessage("TakeStunDamage", m_StunDuration, SendMessageOptions.DontRequireReceiver);
+                col.SendMessage("TakeStunDamage", (int)m_StunDuration, SendMessageOptions.DontRequireReceiver);
             }
             
         }

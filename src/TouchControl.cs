@@ -136,7 +136,7 @@ public class TouchControl : MonoBehaviour
 		GUIManager.TurnState currentTurnState = GUIManager.GetInstance.GetTurnState();
 		// Input is handled only when no local turn is running or the remote turn has ended;
 		// otherwise the aim circle is cleared.
-		if(currentTurnState == GUIManager.TurnState.NoTurn || currentTurnState == GUIManager.TurnState.RemoteTurnEnds)
+		if(currentTurnState == GUIManager.TurnState.None || currentTurnState == GUIManager.TurnState.RemoteTurnEnds)
 		{
 			// check for mouse down
 	        if(Input.GetMouseButtonDown(0))

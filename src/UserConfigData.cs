@@ -61,7 +61,7 @@ public class UserConfigData : IAnalyticsData
         // player name.
         switch (eventID)
         {
-            case AnalyticsID.DeviceRegistration:
+            case AnalyticsID.CreateUser:
             {
                 retVal.Add("email_id", this.emailId);
                 retVal.Add("device_id", this.deviceId);

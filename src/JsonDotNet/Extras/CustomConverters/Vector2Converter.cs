@@ -14,7 +14,7 @@ namespace JsonDotNet.Extras.CustomConverters
     {
         public override void WriteJson( JsonWriter writer, object value, JsonSerializer serializer )
         {
-            var token = JToken.FromObject( value );
+            var token = JToken.FromObject( value, new JsonSerializer { ReferenceLoopHandling = ReferenceLoopHandling.Ignore } );
             // Non-object tokens are written unchanged, without Keys.
             if( token.Type != JTokenType.Object )
                 token.WriteTo( writer );

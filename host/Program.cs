@@ -1,0 +1,84 @@
+// The start: plays the engine's part. Registers the scenes, starts the server stand-ins, loads "MainMenu" and runs
+// frames; typed lines on standard input stand for the person's taps (see README).
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int frameLimit = args.Length > 0 ? int.Parse(args[0]) : 30000;
+		EngineHost.Reset(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? System.IO.Path.Combine(Environment.CurrentDirectory, "gamedata"));
+		Scenes.Register();
+		Servers.GameServers.StartAll();
+		Console.WriteLine("Server stand-ins: leaderboards at " + Servers.GameServers.Leaderboards.HostAndPort + ", analytics at " + Servers.GameServers.Analytics.HostAndPort);
+		Application.LoadLevel("MainMenu");
+		EngineHost.Frame();
+
+		string line;
+		while (!Application.isQuitting && (line = Console.ReadLine()) != null)
+		{
+			Console.WriteLine("> " + line);
+			try { Run(line.Trim()); }
+			catch (Exception e) { Console.WriteLine("command failed: " + (e.InnerException ?? e).Message); }
+		}
+		for (int i = 0; i < frameLimit && !Application.isQuitting && !Scenes.MatchOver(); i++) EngineHost.Frame();
+		EngineHost.RunFrames(10);
+		Console.WriteLine("Stopped after " + EngineHost.FrameCount + " frames (" + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s); scene " + Application.loadedLevelName);
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	// call <object path> <Method> [argument] | key <KeyCode> | mouse down|up <x> <y> | frames <n>
+	static void Run(string line)
+	{
+		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		switch (w[0])
+		{
+			case "call":
+				Call(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+				EngineHost.Frame();
+				break;
+			case "mouse":
+				Input.mousePosition = new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0f);
+				Input.SetMouseButton(0, w[1] == "down");
+				EngineHost.Frame();
+				break;
+			case "frames":
+				EngineHost.RunFrames(int.Parse(w[1]));
+				break;
+			default:
+				Console.WriteLine("unknown command: " + w[0]);
+				break;
+		}
+	}
+
+	/// <summary>Presses a scene button: the public method of a component on the named object, as the button would.</summary>
+	public static void Call(string path, string method, string argument)
+	{
+		GameObject go = GameObject.Find(path);
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (argument == null ? 0 : 1));
+			if (m == null) continue;
+			object[] a = argument == null ? null : new[] { Convert(argument, m.GetParameters()[0].ParameterType) };
+			m.Invoke(c, a);
+			return;
+		}
+		Console.WriteLine("no " + method + " on " + path);
+	}
+
+	static object Convert(string s, Type t)
+	{
+		if (t == typeof(GameObject)) return GameObject.Find(s);
+		if (t.IsEnum) return Enum.Parse(t, s);
+		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+	}
+}

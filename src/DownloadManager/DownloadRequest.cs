@@ -1,0 +1,9 @@
+namespace DownloadManager
+{
+    /// <summary>
+    /// A queued download; nothing makes one yet.
+    /// </summary>
+    public class DownloadRequest
+    {
+    }
+}

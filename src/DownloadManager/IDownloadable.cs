@@ -1,0 +1,10 @@
+namespace DownloadManager
+{
+    public interface IDownloadable
+    {
+        DownloadProgressObserver.DownloadCallback GetCallback();
+        string GetBundleName();
+        string GetAssetName();
+        object[] GetParams();
+    }
+}

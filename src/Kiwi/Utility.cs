@@ -1,0 +1,10 @@
+namespace Kiwi
+{
+    public class Utility
+    {
+        public static string StringToLower(string str)
+        {
+            return str.ToLower();
+        }
+    }
+}
