@@ -1,9 +1,86 @@
-// The few assets the match cannot start without: the level and the character prefabs.
+// The few assets the match cannot start without, as the project's prefabs would hold them: the level with its
+// spawn points, the character prefabs with their abilities, and the projectiles they fire.
+using System;
 using UnityEngine;
 
 public static class Assets
 {
 	public static void Register()
 	{
+		EngineHost.RegisterResource("Levels/DM21", Level("DM21"));
+		GameObject arrow = Projectile("Arrow", 10);
+		GameObject bomb = Projectile("Bomb", 15);
+		GameObject hitBox = EngineHost.NewPrefab("HitBox");
+		hitBox.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		hitBox.AddComponent<MeshRenderer>();
+		hitBox.AddComponent<ColliderQuery>();
+
+		Character("Archer", typeof(AIRanged), Ability<Shoot>("Shoot", a => a.m_Item = arrow), Ability<Throw>("Throw", a => a.m_Item = bomb));
+		Character("Wizard", typeof(AIRanged), Ability<Throw>("Fireball", a => a.m_Item = bomb), Ability<Shoot>("Bolt", a => a.m_Item = arrow));
+		Character("Shadow", typeof(AIMelee), Ability<Melee>("Slash", a => { a.m_HitBox = hitBox; a.m_Damage = 20; a.m_Knockback = 5f; }), Ability<Shoot>("Dagger", a => a.m_Item = arrow));
+		Character("Jester", typeof(AIJester), Ability<Shoot>("Pie", a => a.m_Item = arrow), Ability<Throw>("Bomb", a => a.m_Item = bomb));
+		Character("Angel", typeof(AIRanged), Ability<Shoot>("Light", a => a.m_Item = arrow), Ability<Throw>("Nova", a => a.m_Item = bomb));
+	}
+
+	// The level: the local player's marker, the enemy set, and three spawn points a team on either side.
+	static GameObject Level(string name)
+	{
+		GameObject level = EngineHost.NewPrefab(name);
+		Scenes.Make("Player", level.transform).transform.localPosition = new Vector3(0f, 5f, -20f);
+		Scenes.Make("EnemySet", level.transform);
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject spawn = Scenes.Make("Spawn" + i, level.transform, typeof(MultiplayerSpawnPoint));
+			spawn.tag = "MultiplayerSpawn";
+			spawn.GetComponent<MultiplayerSpawnPoint>().m_SpawnPointTeamID = i % 2;
+			spawn.GetComponent<MultiplayerSpawnPoint>().m_SpawnOrder = i / 2;
+			spawn.transform.localPosition = new Vector3(0f, 5f, (i % 2 == 0 ? -30f : 10f) + (i / 2) * 8f);
+		}
+		return level;
+	}
+
+	static GameObject Projectile(string name, int damage)
+	{
+		GameObject item = EngineHost.NewPrefab(name);
+		item.AddComponent<PhotonView>();
+		item.AddComponent<Rigidbody>();
+		item.AddComponent<SphereCollider>().radius = 0.25f;
+		item.AddComponent<NetworkItem>();
+		Explosive explosive = item.AddComponent<Explosive>();
+		explosive.m_DamageAtCenter = damage;
+		EngineHost.RegisterResource(name, item);
+		return item;
+	}
+
+	static GameObject Ability<T>(string name, Action<T> setUp) where T : Ability
+	{
+		GameObject ability = EngineHost.NewPrefab(name);
+		T a = ability.AddComponent<T>();
+		a.m_AbilityInfoName = name;
+		a.m_Indicator = EngineHost.NewPrefab(name + "Indicator");
+		if (setUp != null) setUp(a);
+		return ability;
+	}
+
+	// A character: ability 0 walks, 1 jumps, then its class's own.
+	static void Character(string className, Type ai, params GameObject[] abilities)
+	{
+		GameObject c = EngineHost.NewPrefab("NC_" + className);
+		c.tag = "Player";
+		c.layer = LayerMask.NameToLayer("Player");
+		Scenes.Make("Mesh", c.transform);
+		c.AddComponent<PhotonView>();
+		c.AddComponent<Rigidbody>();
+		c.AddComponent<CapsuleCollider>();
+		NetworkCharacterView view = c.AddComponent<NetworkCharacterView>();
+		view.m_CharacterType = (CharacterType)Enum.Parse(typeof(CharacterType), className);
+		view.m_CurrentHealth = 100;
+		view.m_Abilities = new GameObject[abilities.Length + 2];
+		view.m_Abilities[0] = Ability<Walk>("Walk", a => a.m_WalkSpeed = 3f);
+		view.m_Abilities[1] = Ability<Jump>("Jump", null);
+		abilities.CopyTo(view.m_Abilities, 2);
+		c.AddComponent(ai).GetType();
+		((Behaviour)c.GetComponent(ai)).enabled = false;
+		EngineHost.RegisterResource("Prefabs/NC_" + className, c);
 	}
 }

@@ -1,9 +1,48 @@
-// The "ImageTerrain" scene: the match.
+// The "ImageTerrain" scene: the match's managers, canvas, camera, bot brain and terrain.
 using UnityEngine;
 
 public static class Match
 {
 	public static void Build()
 	{
+		GameObject overmind = Scenes.Make("AIOvermind", null, typeof(AIOvermind));
+		overmind.SetActive(false);
+
+		GameObject manager = Scenes.Make("MultiplayerManager", null, typeof(PhotonView));
+		MultiplayerCloud cloud = manager.AddComponent<MultiplayerCloud>();
+		cloud.m_MultiplayerGameUI = Scenes.Make("MultiplayerGameUI", null);
+		cloud.m_Overmind = overmind;
+
+		Scenes.Make("GameManager", null, typeof(GameManager));
+
+		Scenes.Make("NetworkSimulationUIManager", null, typeof(NetworkSimulationUIManager));
+
+		GameObject canvas = Scenes.Make("MainCanvas", null, typeof(PopupManager), typeof(GUIManager));
+		Scenes.Make("DrawAbove", canvas.transform);
+		Scenes.MakePopup("EndOfGamePopup", canvas.transform);
+		Scenes.MakePopup("QuitGamePopup", canvas.transform);
+		GameObject button = EngineHost.NewPrefab("AbilityButton");
+		button.AddComponent<UnityEngine.UI.Image>();
+		button.AddComponent<UnityEngine.UI.Button>();
+		canvas.AddComponent<PlayerUI>().m_Button = button;
+
+		GameObject camera = Scenes.Make("MainCamera", null, typeof(Camera), typeof(LineRenderer), typeof(CameraControl));
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(-40f, 0f, 0f);
+		camera.transform.rotation = Quaternion.LookRotation(Vector3.right);
+
+		// The terrain image: solid ground in the lower half, clear sky above.
+		Texture2D image = new Texture2D(64, 64);
+		for (int y = 0; y < 64; y++)
+			for (int x = 0; x < 64; x++)
+				image.SetPixel(x, y, y < 28 ? Color.white : Color.clear);
+		GameObject quad = Scenes.Make("ImageTerrainQuad", null);
+		quad.layer = LayerMask.NameToLayer("Ignore Raycast");
+		quad.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0f);
+		quad.transform.localScale = new Vector3(100f, 100f, 1f);
+		quad.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		ImageTerrainController terrain = quad.AddComponent<ImageTerrainController>();
+		terrain.m_ReferenceImageSinglePlayer = terrain.m_ReferenceImageMultiplayer = image;
+		terrain.m_PatchResolution = 16;
 	}
 }

@@ -16,7 +16,7 @@ public static class Program
 		Servers.GameServers.StartAll();
 		Console.WriteLine("Server stand-ins: leaderboards at " + Servers.GameServers.Leaderboards.HostAndPort + ", analytics at " + Servers.GameServers.Analytics.HostAndPort);
 		Application.LoadLevel("MainMenu");
-		EngineHost.Frame();
+		Step();
 
 		string line;
 		while (!Application.isQuitting && (line = Console.ReadLine()) != null)
@@ -25,11 +25,24 @@ public static class Program
 			try { Run(line.Trim()); }
 			catch (Exception e) { Console.WriteLine("command failed: " + (e.InnerException ?? e).Message); }
 		}
-		for (int i = 0; i < frameLimit && !Application.isQuitting && !Scenes.MatchOver(); i++) EngineHost.Frame();
-		EngineHost.RunFrames(10);
+		for (int i = 0; i < frameLimit && !Application.isQuitting && !Scenes.MatchOver(); i++) Step();
+		for (int i = 0; i < 10; i++) Step();
 		Console.WriteLine("Stopped after " + EngineHost.FrameCount + " frames (" + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s); scene " + Application.loadedLevelName);
 		PlayerPrefs.Save();
 		return 0;
+	}
+
+	static bool? s_MyTurn;
+
+	// One frame, then a line when the turn passes.
+	static void Step()
+	{
+		EngineHost.Frame();
+		MultiplayerCloud cloud = MultiplayerCloud.GetInstance;
+		if (cloud == null || GameManager.GetInstance == null || GameManager.GetInstance.GetGameState() != GameManager.GameState.Active) return;
+		if (s_MyTurn != cloud.m_IsMyTurn)
+			Console.WriteLine("[" + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s] " + (cloud.m_IsMyTurn ? "your turn" : "the other side's turn") + ", game clock " + cloud.GetGameTime().ToString("F0", CultureInfo.InvariantCulture) + " s");
+		s_MyTurn = cloud.m_IsMyTurn;
 	}
 
 	// call <object path> <Method> [argument] | key <KeyCode> | mouse down|up <x> <y> | frames <n>
@@ -44,15 +57,15 @@ public static class Program
 				break;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
-				EngineHost.Frame();
+				Step();
 				break;
 			case "mouse":
 				Input.mousePosition = new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0f);
 				Input.SetMouseButton(0, w[1] == "down");
-				EngineHost.Frame();
+				Step();
 				break;
 			case "frames":
-				EngineHost.RunFrames(int.Parse(w[1]));
+				for (int i = int.Parse(w[1]); i > 0; i--) Step();
 				break;
 			default:
 				Console.WriteLine("unknown command: " + w[0]);
