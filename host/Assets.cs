@@ -46,6 +46,9 @@ public static class Assets
 		item.AddComponent<Rigidbody>();
 		item.AddComponent<SphereCollider>().radius = 0.25f;
 		item.AddComponent<NetworkItem>();
+		ContactTrigger trigger = item.AddComponent<ContactTrigger>();
+		trigger.m_CollisonLayerMask = Physics.AllLayers;
+		trigger.TakeActionOnTrigger = true;
 		Explosive explosive = item.AddComponent<Explosive>();
 		explosive.m_DamageAtCenter = damage;
 		EngineHost.RegisterResource(name, item);
@@ -75,10 +78,11 @@ public static class Assets
 		NetworkCharacterView view = c.AddComponent<NetworkCharacterView>();
 		view.m_CharacterType = (CharacterType)Enum.Parse(typeof(CharacterType), className);
 		view.m_CurrentHealth = 100;
-		view.m_Abilities = new GameObject[abilities.Length + 2];
+		view.m_Abilities = new GameObject[abilities.Length + 3];
 		view.m_Abilities[0] = Ability<Walk>("Walk", a => a.m_WalkSpeed = 3f);
 		view.m_Abilities[1] = Ability<Jump>("Jump", null);
 		abilities.CopyTo(view.m_Abilities, 2);
+		view.m_Abilities[abilities.Length + 2] = Ability<Throw>("Ultimate", a => { a.m_Item = Projectile("Ultimate" + className, 30); a.m_InitialCooldown = 3f; });
 		c.AddComponent(ai).GetType();
 		((Behaviour)c.GetComponent(ai)).enabled = false;
 		EngineHost.RegisterResource("Prefabs/NC_" + className, c);

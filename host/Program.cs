@@ -38,6 +38,7 @@ public static class Program
 	static void Step()
 	{
 		EngineHost.Frame();
+		Contacts.Deliver();
 		MultiplayerCloud cloud = MultiplayerCloud.GetInstance;
 		if (cloud == null || GameManager.GetInstance == null || GameManager.GetInstance.GetGameState() != GameManager.GameState.Active) return;
 		if (s_MyTurn != cloud.m_IsMyTurn)

@@ -51,6 +51,13 @@ public static class Scenes
 			MakePopup(popup, canvas);
 		foreach (string hidden in new[] { "OptionsMenu", "BackButton", "CreditsText", "RoomList" })
 			Make(hidden, canvas).SetActive(false);
+
+		// The first-run name field and its warning, hidden until a name fails; the bot level slider runs 0 to 10.
+		Transform namePanel = Make("Panel", canvas.Find("SetNamePopup")).transform;
+		Make("PlayerNameText", namePanel, typeof(InputField));
+		Make("Warning", namePanel).SetActive(false);
+		Transform aiControl = Make("AIControl", Make("GameplayOptions", canvas.Find("OptionsMenu")).transform).transform;
+		Make("AISlider", aiControl, typeof(Slider)).GetComponent<Slider>().maxValue = 10f;
 	}
 
 	static void BuildMatch()

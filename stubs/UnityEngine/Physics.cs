@@ -158,16 +158,32 @@ namespace UnityEngine
 		public Mesh sharedMesh;
 		public bool convex;
 
-		public override Bounds bounds
+		// The mesh in world space, kept until the mesh or the transform changes.
+		Mesh m_CachedMesh;
+		Vector3[] m_CachedVertices;
+		Vector3[] m_World = new Vector3[0];
+		Vector3 m_Position;
+		Quaternion m_Rotation;
+		Vector3 m_Scale;
+		Bounds m_Bounds;
+
+		Vector3[] World()
 		{
-			get
-			{
-				if (sharedMesh == null || sharedMesh.vertices.Length == 0) return new Bounds(transform.position, Vector3.zero);
-				Bounds b = new Bounds(transform.TransformPoint(sharedMesh.vertices[0]), Vector3.zero);
-				foreach (Vector3 v in sharedMesh.vertices) b.Encapsulate(transform.TransformPoint(v));
-				return b;
-			}
+			Vector3 p = transform.position, s = transform.lossyScale;
+			Quaternion r = transform.rotation;
+			if (m_CachedMesh == sharedMesh && (sharedMesh == null || m_CachedVertices == sharedMesh.vertices) && p == m_Position && r == m_Rotation && s == m_Scale) return m_World;
+			m_CachedMesh = sharedMesh;
+			m_CachedVertices = sharedMesh != null ? sharedMesh.vertices : null;
+			m_Position = p;
+			m_Rotation = r;
+			m_Scale = s;
+			m_World = m_CachedVertices == null ? new Vector3[0] : Array.ConvertAll(m_CachedVertices, v => transform.TransformPoint(v));
+			m_Bounds = new Bounds(m_World.Length > 0 ? m_World[0] : p, Vector3.zero);
+			foreach (Vector3 v in m_World) m_Bounds.Encapsulate(v);
+			return m_World;
 		}
+
+		public override Bounds bounds { get { World(); return m_Bounds; } }
 
 		internal override bool Raycast(Ray ray, float maxDistance, float inflate, out RaycastHit hit)
 		{
@@ -175,13 +191,13 @@ namespace UnityEngine
 			if (sharedMesh == null) return false;
 			RaycastHit boxHit;
 			if (!base.Raycast(ray, maxDistance, inflate, out boxHit) && !bounds.Contains(ray.origin)) return false;
-			Vector3[] v = sharedMesh.vertices;
+			Vector3[] v = World();
 			int[] tris = sharedMesh.triangles;
 			float best = maxDistance;
 			bool found = false;
 			for (int i = 0; i + 2 < tris.Length; i += 3)
 			{
-				Vector3 a = transform.TransformPoint(v[tris[i]]), b = transform.TransformPoint(v[tris[i + 1]]), c = transform.TransformPoint(v[tris[i + 2]]);
+				Vector3 a = v[tris[i]], b = v[tris[i + 1]], c = v[tris[i + 2]];
 				float t;
 				if (RayTriangle(ray, a, b, c, out t) && t - inflate <= best)
 				{
