@@ -27,6 +27,8 @@ public static class Program
 		}
 		for (int i = 0; i < frameLimit && !Application.isQuitting && !Scenes.MatchOver(); i++) Step();
 		for (int i = 0; i < 10; i++) Step();
+		if (Scenes.MatchOver())
+			Console.WriteLine("Match over: " + GameManager.GetInstance.GetEndConditionType() + "; results screen: " + GameObject.Find("Results").GetComponent<UnityEngine.UI.Text>().text.Replace("\n", " "));
 		Console.WriteLine("Stopped after " + EngineHost.FrameCount + " frames (" + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s); scene " + Application.loadedLevelName);
 		PlayerPrefs.Save();
 		return 0;
