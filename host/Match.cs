@@ -1,4 +1,5 @@
 // The "ImageTerrain" scene: the match's managers, canvas, camera, bot brain and terrain.
+using System.Collections;
 using UnityEngine;
 
 public static class Match
@@ -14,6 +15,8 @@ public static class Match
 		cloud.m_Overmind = overmind;
 
 		Scenes.Make("GameManager", null, typeof(GameManager));
+		foreach (string ending in new[] { "VictoryAnimation", "DefeatAnimation", "DrawAnimation" })
+			Scenes.Make(ending, null, typeof(Animator), typeof(EndGameAnimationCallback), typeof(EndGameAnimationClip));
 
 		Scenes.Make("NetworkSimulationUIManager", null, typeof(NetworkSimulationUIManager));
 
@@ -44,5 +47,15 @@ public static class Match
 		ImageTerrainController terrain = quad.AddComponent<ImageTerrainController>();
 		terrain.m_ReferenceImageSinglePlayer = terrain.m_ReferenceImageMultiplayer = image;
 		terrain.m_PatchResolution = 16;
+	}
+}
+
+// The end-game animation clip's event, which the engine would send: AnimationComplete once the two-second clip has played.
+public class EndGameAnimationClip : MonoBehaviour
+{
+	IEnumerator OnEnable()
+	{
+		yield return new WaitForSeconds(2f);
+		SendMessage("AnimationComplete");
 	}
 }

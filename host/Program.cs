@@ -26,7 +26,7 @@ public static class Program
 			catch (Exception e) { Console.WriteLine("command failed: " + (e.InnerException ?? e).Message); }
 		}
 		for (int i = 0; i < frameLimit && !Application.isQuitting && !Scenes.MatchOver(); i++) Step();
-		for (int i = 0; i < 10; i++) Step();
+		for (int i = 0; i < 150; i++) Step();
 		if (Scenes.MatchOver())
 			Console.WriteLine("Match over: " + GameManager.GetInstance.GetEndConditionType() + "; results screen: " + GameObject.Find("Results").GetComponent<UnityEngine.UI.Text>().text.Replace("\n", " "));
 		Console.WriteLine("Stopped after " + EngineHost.FrameCount + " frames (" + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s); scene " + Application.loadedLevelName);

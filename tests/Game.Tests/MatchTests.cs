@@ -75,6 +75,8 @@ namespace Game.Tests
 			Assert.Equal(GameManager.GameState.Finished, GameManager.GetInstance.GetGameState());
 			Assert.True(cloud.GetGameTime() <= 0f);
 			Assert.Equal(GameManager.EndConditionType.Draw, GameManager.GetInstance.GetEndConditionType());
+			EngineHost.RunFrames(150);
+			Assert.Equal("Time ran out and the score was a tie!", GameObject.Find("Results").GetComponent<UnityEngine.UI.Text>().text);
 
 			cloud.Reconnect();
 			EngineHost.Frame();
