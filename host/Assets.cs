@@ -83,8 +83,7 @@ public static class Assets
 		view.m_Abilities[1] = Ability<Jump>("Jump", null);
 		abilities.CopyTo(view.m_Abilities, 2);
 		view.m_Abilities[abilities.Length + 2] = Ability<Throw>("Ultimate", a => { a.m_Item = Projectile("Ultimate" + className, 30); a.m_InitialCooldown = 3f; });
-		c.AddComponent(ai).GetType();
-		((Behaviour)c.GetComponent(ai)).enabled = false;
+		((Behaviour)c.AddComponent(ai)).enabled = false;
 		EngineHost.RegisterResource("Prefabs/NC_" + className, c);
 	}
 }

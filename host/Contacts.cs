@@ -24,8 +24,7 @@ public static class Contacts
 			if (hit.collider == null) continue;
 			ContactPoint point = new ContactPoint { point = hit.point, normal = hit.normal, thisCollider = own, otherCollider = hit.collider };
 			body.SendMessage("OnCollisionEnter", new Collision { collider = hit.collider, contacts = new[] { point }, relativeVelocity = body.velocity }, SendMessageOptions.DontRequireReceiver);
-			if (hit.collider != null)
-				hit.collider.SendMessage("OnCollisionEnter", new Collision { collider = own, contacts = new[] { point }, relativeVelocity = -body.velocity }, SendMessageOptions.DontRequireReceiver);
+			hit.collider.SendMessage("OnCollisionEnter", new Collision { collider = own, contacts = new[] { point }, relativeVelocity = -body.velocity }, SendMessageOptions.DontRequireReceiver);
 		}
 		foreach (Rigidbody gone in s_Last.Keys.Where(b => b == null).ToList()) s_Last.Remove(gone);
 	}

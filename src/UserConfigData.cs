@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Class that holds analytics payload common to all events except DeviceRegistration
+// Class that holds analytics payload common to all events except CreateUser
 public class UserConfigData : IAnalyticsData
 {
     /// <summary>
@@ -57,7 +57,7 @@ public class UserConfigData : IAnalyticsData
     {
         Dictionary<string, string> retVal = new Dictionary<string, string>();
 
-        // DeviceRegistration sends device identity only; every other event sends user id and
+        // CreateUser sends device identity only; every other event sends user id and
         // player name.
         switch (eventID)
         {

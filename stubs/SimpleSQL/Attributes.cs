@@ -41,11 +41,8 @@ namespace SimpleSQL
     [AttributeUsage(AttributeTargets.Property)]
     public class DefaultAttribute : Attribute
     {
-        public object Value { get; private set; }
-
         public DefaultAttribute(object value)
         {
-            Value = value;
         }
     }
 }
