@@ -17,16 +17,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, string> s_Hosts = new Dictionary<string, string>();
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static string s_PendingScene;
-
-		class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float at;
-			public float repeat;
-		}
 
 		public static float FixedStep = 0.02f;
 		public static int FrameCount { get; private set; }
@@ -56,7 +47,6 @@ namespace UnityEngine
 			s_Hosts.Clear();
 			s_PendingDestroys.Clear();
 			s_Coroutines.Clear();
-			s_Invokes.Clear();
 			s_PendingScene = null;
 			s_Time = 0f;
 			FrameCount = 0;
@@ -272,7 +262,6 @@ namespace UnityEngine
 				if (mb.m_EnabledCalled) { mb.m_EnabledCalled = false; Call(mb, "OnDisable"); }
 				if (mb.m_Awoken) Call(mb, "OnDestroy");
 				StopCoroutines(mb, x => true);
-				s_Invokes.RemoveAll(i => i.owner == mb);
 			}
 			c.m_Destroyed = true;
 		}
@@ -292,7 +281,6 @@ namespace UnityEngine
 			Physics.Step(FixedStep);
 			ResumeCoroutines(typeof(WaitForFixedUpdate));
 			foreach (MonoBehaviour mb in live) if (Runs(mb) && mb.m_Started) Call(mb, "Update");
-			RunInvokes();
 			ResumeCoroutines(null);
 			foreach (MonoBehaviour mb in live) if (Runs(mb) && mb.m_Started) Call(mb, "LateUpdate");
 			foreach (KeyValuePair<Object, float> d in s_PendingDestroys.Where(p => p.Value <= s_Time).ToList())
@@ -359,8 +347,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static MethodInfo FindMethod(Type type, string name) { return Methods(type, name).FirstOrDefault(); }
-
 		static void Call(MonoBehaviour mb, string name)
 		{
 			MethodInfo m = Methods(mb.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
@@ -373,7 +359,7 @@ namespace UnityEngine
 			try
 			{
 				object result = m.Invoke(c, args);
-				if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result, m.Name);
+				if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -404,9 +390,9 @@ namespace UnityEngine
 
 		// ---- coroutines and invokes ------------------------------------------------------------------
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine c = new Coroutine { m_Owner = owner, m_MethodName = methodName };
+			Coroutine c = new Coroutine { m_Owner = owner };
 			c.m_Stack.Push(routine);
 			Step(c);
 			if (!c.m_Done) s_Coroutines.Add(c);
@@ -460,24 +446,6 @@ namespace UnityEngine
 				return;
 			}
 			c.m_Done = true;
-		}
-
-		internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
-		{
-			s_Invokes.Add(new InvokeEntry { owner = owner, method = method, at = s_Time + delay, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method) { s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_Invokes.Any(i => i.owner == owner && i.method == method); }
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry i in s_Invokes.Where(i => i.at <= s_Time).ToList())
-			{
-				if (i.repeat > 0f) i.at += i.repeat; else s_Invokes.Remove(i);
-				if (i.owner.m_Destroyed || !i.owner.gameObject.activeInHierarchy) continue;
-				MethodInfo m = Methods(i.owner.GetType(), i.method).FirstOrDefault(x => x.GetParameters().Length == 0);
-				if (m != null) Invoke(i.owner, m, null);
-			}
 		}
 
 		// ---- copies ----------------------------------------------------------------------------------

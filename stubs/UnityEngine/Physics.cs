@@ -8,39 +8,24 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction;
-		public float staticFriction;
-		public float bounciness;
 	}
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public bool freezeRotation;
-		public RigidbodyConstraints constraints;
-		public CollisionDetectionMode collisionDetectionMode;
-		public RigidbodyInterpolation interpolation;
-		bool m_Sleeping;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			m_Sleeping = false;
 			switch (mode)
 			{
 				case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
@@ -49,16 +34,10 @@ namespace UnityEngine
 				default: velocity += force; break;
 			}
 		}
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion q) { transform.rotation = q; }
-		public void Sleep() { m_Sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { m_Sleeping = false; }
-		public bool IsSleeping() { return m_Sleeping; }
 
 		internal void Step(float dt)
 		{
-			if (isKinematic || m_Sleeping || !gameObject.activeInHierarchy) return;
+			if (isKinematic || !gameObject.activeInHierarchy) return;
 			if (drag > 0f) velocity *= Mathf.Clamp01(1f - drag * dt);
 			transform.position += velocity * dt;
 		}
@@ -70,8 +49,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		public PhysicMaterial material;
 		public PhysicMaterial sharedMaterial;
-
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -102,7 +79,6 @@ namespace UnityEngine
 			return n;
 		}
 
-		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, maxDistance, 0f, out hit); }
 		public Vector3 ClosestPointOnBounds(Vector3 p)
 		{
 			Bounds b = bounds;
@@ -156,7 +132,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 
 		// The mesh in world space, kept until the mesh or the transform changes.
 		Mesh m_CachedMesh;
@@ -242,7 +217,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
@@ -260,8 +234,6 @@ namespace UnityEngine
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 		public Vector3 relativeVelocity { get; set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
@@ -302,15 +274,11 @@ namespace UnityEngine
 			return hits.Length > 0;
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity); }
 		public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
 		public static bool Raycast(Ray ray, float maxDistance) { return Raycast(ray, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { return Raycast(new Ray(origin, direction), out hit, maxDistance); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), maxDistance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(new Ray(origin, direction), maxDistance); }
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Cast(ray, maxDistance, 0f, layerMask); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return Cast(ray, maxDistance, 0f, DefaultRaycastLayers); }
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) { return Raycast(new Ray(start, end - start), out hit, (end - start).magnitude, layerMask); }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit) { return Linecast(start, end, out hit, DefaultRaycastLayers); }
@@ -323,8 +291,6 @@ namespace UnityEngine
 			hit = hits.FirstOrDefault();
 			return hits.Length > 0;
 		}
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance) { return SphereCast(origin, radius, direction, out hit, maxDistance, DefaultRaycastLayers); }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float maxDistance, int layerMask) { return SphereCast(ray.origin, radius, ray.direction, out hit, maxDistance, layerMask); }
 
 		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
 		{
@@ -334,7 +300,6 @@ namespace UnityEngine
 			hit = ha && (!hb || a.distance <= b.distance) ? a : b;
 			return ha || hb;
 		}
-		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hit, float maxDistance) { return CapsuleCast(point1, point2, radius, direction, out hit, maxDistance, DefaultRaycastLayers); }
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
@@ -350,10 +315,7 @@ namespace UnityEngine
 			b.extents += Vector3.one * radius;
 			return Colliders(layerMask).Any(c => c.bounds.Intersects(b));
 		}
-		public static bool CheckCapsule(Vector3 start, Vector3 end, float radius) { return CheckCapsule(start, end, radius, DefaultRaycastLayers); }
 
 		public static void IgnoreCollision(Collider a, Collider b) { }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore) { }
 	}
 }

@@ -22,10 +22,8 @@ namespace UnityEngine
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public void SetColor(string name, Color c) { color = c; }
 		public void SetTextureScale(string name, Vector2 scale) { mainTextureScale = scale; }
 		public void SetTextureOffset(string name, Vector2 offset) { mainTextureOffset = offset; }
-		public Color GetColor(string name) { return color; }
 	}
 
 	public class Texture : Object
@@ -34,53 +32,26 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	public class Texture2D : Texture
 	{
 		Color[] m_Pixels;
 
-		public Texture2D() : this(0, 0) { }
 		public Texture2D(int width, int height) { Resize(width, height); }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		public void Resize(int w, int h) { width = w; height = h; m_Pixels = new Color[w * h]; }
-		public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
 		public Color[] GetPixels(int miplevel) { return GetPixels(); }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
-		public void SetPixels(Color[] colors) { m_Pixels = (Color[])colors.Clone(); }
-		public void Apply() { }
 	}
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; set; }
-		public Rect rect { get; set; }
-		public Vector2 pivot { get; set; }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width, rect.height, 0f) / 100f); } }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot }; }
 	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
-		public int subMeshCount { get; set; } = 1;
-		public Bounds bounds
-		{
-			get
-			{
-				if (vertices.Length == 0) return new Bounds();
-				Bounds b = new Bounds(vertices[0], Vector3.zero);
-				foreach (Vector3 v in vertices) b.Encapsulate(v);
-				return b;
-			}
-		}
-		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
 		public void RecalculateNormals() { }
 		public void RecalculateBounds() { }
 	}
@@ -98,46 +69,25 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public Material material { get { return m_Materials.FirstOrDefault(); } set { m_Materials = new[] { value }; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return m_Materials; } set { m_Materials = value; } }
-		public Material[] sharedMaterials { get { return m_Materials; } set { m_Materials = value; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; }
 		public bool castShadows { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Bounds bounds { get { Collider c = GetComponent<Collider>(); return c != null ? c.bounds : new Bounds(transform.position, Vector3.zero); } }
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
-
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-	}
 
 	public class LineRenderer : Renderer
 	{
 		Vector3[] m_Positions = new Vector3[0];
 
-		public bool useWorldSpace { get; set; } = true;
 		public Color startColor { get; private set; }
 		public Color endColor { get; private set; }
 		public float startWidth { get; private set; }
 		public float endWidth { get; private set; }
-		public int vertexCount { get { return m_Positions.Length; } }
 
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetVertexCount(int count) { Array.Resize(ref m_Positions, count); }
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-	}
-
-	public class TrailRenderer : Renderer
-	{
-		public float time { get; set; }
 	}
 
 	public class Camera : Behaviour
@@ -157,13 +107,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		// The half height of the view at distance d in front of the camera.
 		float HalfHeight(float d) { return orthographic ? orthographicSize : d * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
@@ -183,14 +127,6 @@ namespace UnityEngine
 			return transform.TransformPoint(local);
 		}
 
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			Vector3 s = WorldToScreenPoint(p);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
-
 		public Ray ScreenPointToRay(Vector3 s)
 		{
 			if (orthographic)
@@ -201,11 +137,6 @@ namespace UnityEngine
 			Vector3 far = ScreenToWorldPoint(new Vector3(s.x, s.y, 1f));
 			return new Ray(transform.position, far - transform.position);
 		}
-	}
-
-	public class AnimationClip : Object
-	{
-		public float length { get; set; }
 	}
 
 	// The animator controller asset, reduced to what the scenes' controllers do: a bool parameter's value picks a state.
@@ -223,7 +154,6 @@ namespace UnityEngine
 	{
 		internal string m_Name;
 		public float normalizedTime { get; internal set; }
-		public float length { get { return 1f; } }
 		public bool IsName(string name) { return m_Name == name || (m_Name != null && m_Name.EndsWith("." + name)); }
 	}
 
@@ -233,20 +163,14 @@ namespace UnityEngine
 		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 		string m_State;
 
-		public float speed { get; set; } = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public bool applyRootMotion { get; set; }
 
 		public void SetTrigger(string name) { m_Parameters[name] = true; }
-		public void ResetTrigger(string name) { m_Parameters[name] = false; }
 		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
 		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
 		public void SetInteger(string name, int value) { m_Parameters[name] = value; }
 		public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public float GetFloat(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-		public int GetInteger(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { m_State = stateName; }
 		public void Play(int stateNameHash, int layer, float normalizedTime) { m_State = "#" + stateNameHash; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
@@ -259,41 +183,20 @@ namespace UnityEngine
 		}
 	}
 
-	public class Animation : Behaviour
-	{
-		public AnimationClip clip { get; set; }
-		public bool isPlaying { get; private set; }
-		public bool Play() { isPlaying = true; return true; }
-		public bool Play(string name) { isPlaying = true; return true; }
-		public void Stop() { isPlaying = false; }
-	}
-
 	public class AudioClip : Object
 	{
-		public float length { get; set; }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
-		public float time { get; set; }
 
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
 	}
 
 	public class ParticleSystem : Component
@@ -305,23 +208,11 @@ namespace UnityEngine
 		public float startRotation { get; set; }
 		public Color startColor { get; set; } = Color.white;
 		public float duration { get; set; } = 5f;
-		public float emissionRate { get; set; } = 10f;
-		public bool playOnAwake { get; set; } = true;
-		public float time { get; set; }
 		public int particleCount { get; private set; }
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 
 		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Stop(bool withChildren) { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void Clear() { particleCount = 0; }
-		public void Clear(bool withChildren) { particleCount = 0; }
-		public void Emit(int count) { particleCount += count; }
-		public bool IsAlive() { return isPlaying; }
-		public bool IsAlive(bool withChildren) { return isPlaying; }
 	}
 
 	public class LightmapData { }

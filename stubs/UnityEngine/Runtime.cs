@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
 
 	public static class Application
@@ -22,10 +21,6 @@ namespace UnityEngine
 		public static int loadedLevel { get { return s_LoadedLevel; } }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 		public static bool runInBackground { get; set; }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static int targetFrameRate { get; set; }
 		public static bool isQuitting { get; private set; }
 
 		public static void LoadLevel(string name) { EngineHost.LoadScene(name); }
@@ -44,9 +39,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return EngineHost.FixedStep; } }
 		public static float fixedDeltaTime { get { return EngineHost.FixedStep; } }
 		public static float realtimeSinceStartup { get { return EngineHost.s_Time; } }
-		public static float timeSinceLevelLoad { get { return EngineHost.s_Time; } }
-		public static int frameCount { get { return EngineHost.FrameCount; } }
-		public static float timeScale { get; set; } = 1f;
 	}
 
 	public static class Input
@@ -57,7 +49,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; set; }
-		public static int touchCount { get { return 0; } }
 
 		public static bool GetMouseButton(int button) { return s_Buttons[button]; }
 		public static bool GetMouseButtonDown(int button) { return s_Down[button]; }
@@ -87,32 +78,21 @@ namespace UnityEngine
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 		public static int sleepTimeout { get; set; }
-		public static float dpi { get { return 96f; } }
 	}
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c, float duration) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
 		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c, float duration) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 
 	public static class PlayerPrefs
@@ -121,7 +101,7 @@ namespace UnityEngine
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
-		// One "key<TAB>type<TAB>value" line each, backslash escapes for tabs and newlines.
+		// One "key<TAB>value" line each, backslash escapes for tabs and newlines.
 		internal static void Load()
 		{
 			s_Values = new Dictionary<string, string>();
@@ -142,7 +122,6 @@ namespace UnityEngine
 		static string Unescape(string s) { return s.Replace("\\r", "\r").Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\"); }
 
 		public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { s_Values.Remove(key); }
 		public static void DeleteAll() { s_Values.Clear(); }
 		public static void SetString(string key, string value) { s_Values[key] = value; }
 		public static void SetInt(string key, int value) { s_Values[key] = value.ToString(CultureInfo.InvariantCulture); }
@@ -174,8 +153,6 @@ namespace UnityEngine
 	{
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName.ToLowerInvariant() + "-device"; } }
 		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceModel { get { return "PC"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public static class Handheld
@@ -183,16 +160,13 @@ namespace UnityEngine
 		public static void Vibrate() { }
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			throw new Exception("AndroidJavaObject " + className + ": not running on an Android device");
 		}
-		public T Call<T>(string methodName, params object[] args) { throw new NotSupportedException(); }
 		public T CallStatic<T>(string methodName, params object[] args) { throw new NotSupportedException(); }
-		public void Call(string methodName, params object[] args) { throw new NotSupportedException(); }
-		public void Dispose() { }
 	}
 
 	public class YieldInstruction { }
@@ -204,10 +178,9 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	// A real HTTP GET; a setting (EngineHost.MapHost or GAME_HOSTS) maps the game's host names to this machine.
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task m_Request;
@@ -245,10 +218,8 @@ namespace UnityEngine
 		public bool isDone { get { return m_Request.IsCompleted; } }
 		public string error { get { m_Request.Wait(); return m_Error; } }
 		public string text { get { m_Request.Wait(); return m_Text; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public void Dispose() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Method)]
@@ -257,19 +228,9 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { }
 		public AddComponentMenu(string menuName, int order) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public RequireComponent(Type type) { }
 	}
 }

@@ -1,6 +1,5 @@
 // Stands in for the Unity engine's UI (4.6 API: UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events):
-// widgets hold what the game sets; a button's onClick runs its listeners when invoked. Nothing is drawn.
-using System;
+// widgets hold what the game sets. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -12,17 +11,11 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> m_Listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
-		public void RemoveAllListeners() { m_Listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction a in m_Listeners.ToArray()) a(); }
 	}
 
 	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
-		public void RemoveAllListeners() { m_Listeners.Clear(); }
 		public void Invoke(T0 arg) { foreach (UnityAction<T0> a in m_Listeners.ToArray()) a(arg); }
 	}
 }
@@ -31,7 +24,6 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		public static void LoadScene(string name) { Application.LoadLevel(name); }
 	}
 }
 
@@ -47,9 +39,6 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public int pointerId { get; set; }
 	}
 
 	public interface IEventSystemHandler { }
@@ -62,19 +51,12 @@ namespace UnityEngine
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Vector3 normal;
 		public Color32 color;
-		public Vector2 uv0;
-		public Vector2 uv1;
-		public Vector4 tangent;
 	}
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-		public Vector2 anchorMin { get; set; }
-		public Vector2 anchorMax { get; set; }
 		public Vector2 offsetMin { get; set; }
 		public Vector2 offsetMax { get; set; }
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
@@ -95,13 +77,6 @@ namespace UnityEngine
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 	}
-
-	public class Canvas : Behaviour
-	{
-		public int sortingOrder { get; set; }
-	}
-
-	public class Font : Object { }
 }
 
 namespace UnityEngine.UI
@@ -112,12 +87,8 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
-		public Material material { get; set; }
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public int verticesDirtyCount { get; private set; }
 		public virtual void SetVerticesDirty() { verticesDirtyCount++; }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
 	}
 
 	public class MaskableGraphic : Graphic { }
@@ -127,14 +98,9 @@ namespace UnityEngine.UI
 		public int fontSizeUsedForBestFit { get; set; }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
 	public class Text : MaskableGraphic
 	{
 		public string text { get; set; } = "";
-		public int fontSize { get; set; } = 14;
-		public Font font { get; set; }
-		public TextAnchor alignment { get; set; }
 		public bool resizeTextForBestFit { get; set; }
 		public int resizeTextMaxSize { get; set; } = 40;
 		public TextGenerator cachedTextGenerator { get; } = new TextGenerator();
@@ -142,25 +108,13 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
 		public float fillAmount { get; set; } = 1f;
-		public Type type { get; set; }
-		public bool preserveAspect { get; set; }
-		public void SetNativeSize() { }
-	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture { get; set; }
 	}
 
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
-		public Graphic targetGraphic { get; set; }
 		public virtual void Select() { }
 	}
 
@@ -175,15 +129,12 @@ namespace UnityEngine.UI
 		public class ToggleEvent : UnityEvent<bool> { }
 		bool m_IsOn;
 		public ToggleEvent onValueChanged { get; } = new ToggleEvent();
-		public ToggleGroup group { get; set; }
 		public bool isOn
 		{
 			get { return m_IsOn; }
 			set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
 		}
 	}
-
-	public class ToggleGroup : UIBehaviour { }
 
 	public class Slider : Selectable
 	{
@@ -209,26 +160,12 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public class SubmitEvent : UnityEvent<string> { }
 		public class OnChangeEvent : UnityEvent<string> { }
 		string m_Text = "";
 		public string text { get { return m_Text; } set { m_Text = value ?? ""; onValueChange.Invoke(m_Text); } }
-		public int characterLimit { get; set; }
-		public Graphic placeholder { get; set; }
-		public Text textComponent { get; set; }
 		public bool isFocused { get; private set; }
-		public SubmitEvent onEndEdit { get; } = new SubmitEvent();
 		public OnChangeEvent onValueChange { get; } = new OnChangeEvent();
-		public void ActivateInputField() { isFocused = true; }
-		public void DeactivateInputField() { isFocused = false; }
 		public override void Select() { isFocused = true; }
-	}
-
-	public class ScrollRect : UIBehaviour
-	{
-		public RectTransform content { get; set; }
-		public float verticalNormalizedPosition { get; set; } = 1f;
-		public float horizontalNormalizedPosition { get; set; }
 	}
 
 	public abstract class BaseVertexEffect : UIBehaviour
@@ -266,6 +203,4 @@ namespace UnityEngine.UI
 			ApplyShadow(verts, effectColor, 0, verts.Count, effectDistance.x, effectDistance.y);
 		}
 	}
-
-	public class Outline : Shadow { }
 }
