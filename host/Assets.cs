@@ -11,13 +11,16 @@ public static class Assets
 		GameObject arrow = Projectile("Arrow", 10);
 		GameObject bomb = Projectile("Bomb", 15);
 		GameObject hitBox = EngineHost.NewPrefab("HitBox");
-		hitBox.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		// The hit box reaches ahead of the character, along the aim that turns it.
+		BoxCollider reach = hitBox.AddComponent<BoxCollider>();
+		reach.size = new Vector3(2f, 2f, 2f);
+		reach.center = new Vector3(0f, 0f, 1.5f);
 		hitBox.AddComponent<MeshRenderer>();
 		hitBox.AddComponent<ColliderQuery>();
 
 		Character("Archer", typeof(AIRanged), Ability<Shoot>("Shoot", a => a.m_Item = arrow), Ability<Throw>("Throw", a => a.m_Item = bomb));
 		Character("Wizard", typeof(AIRanged), Ability<Throw>("Fireball", a => a.m_Item = bomb), Ability<Shoot>("Bolt", a => a.m_Item = arrow));
-		Character("Shadow", typeof(AIMelee), Ability<Melee>("Slash", a => { a.m_HitBox = hitBox; a.m_Damage = 20; a.m_Knockback = 5f; }), Ability<Shoot>("Dagger", a => a.m_Item = arrow));
+		Character("Shadow", typeof(AIMelee), Ability<Melee>("Slash", a => { a.m_HitBox = hitBox; a.m_Damage = 20; a.m_Knockback = 5f; a.m_ValidTargetReticule = EngineHost.NewPrefab("ValidReticule"); a.m_InvalidTargetReticule = EngineHost.NewPrefab("InvalidReticule"); a.m_ContactParticles = EngineHost.NewPrefab("SlashParticles"); }), Ability<Shoot>("Dagger", a => a.m_Item = arrow));
 		Character("Jester", typeof(AIJester), Ability<Shoot>("Pie", a => a.m_Item = arrow), Ability<Throw>("Bomb", a => a.m_Item = bomb));
 		Character("Angel", typeof(AIRanged), Ability<Shoot>("Light", a => a.m_Item = arrow), Ability<Throw>("Nova", a => a.m_Item = bomb));
 	}
@@ -26,7 +29,10 @@ public static class Assets
 	static GameObject Level(string name)
 	{
 		GameObject level = EngineHost.NewPrefab(name);
-		Scenes.Make("Player", level.transform).transform.localPosition = new Vector3(0f, 5f, -20f);
+		// Characters face along local z, so a marker turned a quarter about y faces them along x, the plane's axis.
+		Transform player = Scenes.Make("Player", level.transform).transform;
+		player.localPosition = new Vector3(-20f, -6f, 0f);
+		player.localRotation = Quaternion.Euler(0f, 90f, 0f);
 		Scenes.Make("EnemySet", level.transform);
 		for (int i = 0; i < 6; i++)
 		{
@@ -34,7 +40,8 @@ public static class Assets
 			spawn.tag = "MultiplayerSpawn";
 			spawn.GetComponent<MultiplayerSpawnPoint>().m_SpawnPointTeamID = i % 2;
 			spawn.GetComponent<MultiplayerSpawnPoint>().m_SpawnOrder = i / 2;
-			spawn.transform.localPosition = new Vector3(0f, 5f, (i % 2 == 0 ? -30f : 10f) + (i / 2) * 8f);
+			spawn.transform.localPosition = new Vector3((i % 2 == 0 ? -24f : 4f) + (i / 2) * 8f, -6f, 0f);
+			spawn.transform.localRotation = player.localRotation;
 		}
 		return level;
 	}
@@ -46,11 +53,15 @@ public static class Assets
 		item.AddComponent<Rigidbody>();
 		item.AddComponent<SphereCollider>().radius = 0.25f;
 		item.AddComponent<NetworkItem>();
+		item.AddComponent<CameraTarget>();
+		item.AddComponent<ObjectDestroyer>();
+		item.AddComponent<TelefragPrevention>();
 		ContactTrigger trigger = item.AddComponent<ContactTrigger>();
 		trigger.m_CollisonLayerMask = Physics.AllLayers;
 		trigger.TakeActionOnTrigger = true;
 		Explosive explosive = item.AddComponent<Explosive>();
 		explosive.m_DamageAtCenter = damage;
+		explosive.m_DamageTerrainRadius = 4f;
 		EngineHost.RegisterResource(name, item);
 		return item;
 	}
@@ -61,6 +72,11 @@ public static class Assets
 		T a = ability.AddComponent<T>();
 		a.m_AbilityInfoName = name;
 		a.m_Indicator = EngineHost.NewPrefab(name + "Indicator");
+		// Walking and jumping leave the turn running; every other ability ends it, and the camera follows what it moves.
+		a.m_EndsTurn = !(a is Walk || a is Jump);
+		a.m_MaxCooldown = 3f;
+		a.m_OverviewTrigger = a.m_EndsTurn ? OverviewTrigger.GoesNull : OverviewTrigger.StopsMoving;
+		a.m_OverviewDelay = 1f;
 		if (setUp != null) setUp(a);
 		return ability;
 	}
@@ -74,7 +90,7 @@ public static class Assets
 		Scenes.Make("Mesh", c.transform);
 		c.AddComponent<PhotonView>();
 		c.AddComponent<Rigidbody>();
-		c.AddComponent<CapsuleCollider>();
+		c.AddComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
 		NetworkCharacterView view = c.AddComponent<NetworkCharacterView>();
 		view.m_CharacterType = (CharacterType)Enum.Parse(typeof(CharacterType), className);
 		view.m_CurrentHealth = 100;
@@ -82,7 +98,7 @@ public static class Assets
 		view.m_Abilities[0] = Ability<Walk>("Walk", a => a.m_WalkSpeed = 3f);
 		view.m_Abilities[1] = Ability<Jump>("Jump", null);
 		abilities.CopyTo(view.m_Abilities, 2);
-		view.m_Abilities[abilities.Length + 2] = Ability<Throw>("Ultimate", a => { a.m_Item = Projectile("Ultimate" + className, 30); a.m_InitialCooldown = 3f; });
+		view.m_Abilities[abilities.Length + 2] = Ability<Throw>("Ultimate", a => { a.m_Item = Projectile("Ultimate" + className, 30); a.m_InitialCooldown = a.m_SelfCooldown = 3f; });
 		((Behaviour)c.AddComponent(ai)).enabled = false;
 		EngineHost.RegisterResource("Prefabs/NC_" + className, c);
 	}

@@ -1,4 +1,5 @@
-// The "ImageTerrain" scene: the match's managers, canvas, camera, bot brain and terrain.
+// The "ImageTerrain" scene: the match's managers, canvas, camera, bot brain and terrain, in the x-y plane at z = 0 with
+// the camera looking along +z.
 using System.Collections;
 using UnityEngine;
 
@@ -13,6 +14,7 @@ public static class Match
 		MultiplayerCloud cloud = manager.AddComponent<MultiplayerCloud>();
 		cloud.m_MultiplayerGameUI = Scenes.Make("MultiplayerGameUI", null);
 		cloud.m_Overmind = overmind;
+		cloud.m_CurrentTurnTime = cloud.m_SecondsPerTurn;
 
 		Scenes.Make("GameManager", null, typeof(GameManager));
 		foreach (string ending in new[] { "VictoryAnimation", "DefeatAnimation", "DrawAnimation" })
@@ -31,8 +33,8 @@ public static class Match
 
 		GameObject camera = Scenes.Make("MainCamera", null, typeof(Camera), typeof(LineRenderer), typeof(CameraControl));
 		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(-40f, 0f, 0f);
-		camera.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		camera.transform.position = new Vector3(0f, 0f, -40f);
+		camera.GetComponent<CameraControl>().m_CameraPosition = new Vector3(0f, 3f, -25f);
 
 		// The terrain image: solid ground in the lower half, clear sky above.
 		Texture2D image = new Texture2D(64, 64);
@@ -43,7 +45,6 @@ public static class Match
 		quad.layer = LayerMask.NameToLayer("Ignore Raycast");
 		quad.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0f);
 		quad.transform.localScale = new Vector3(100f, 100f, 1f);
-		quad.transform.rotation = Quaternion.LookRotation(Vector3.right);
 		ImageTerrainController terrain = quad.AddComponent<ImageTerrainController>();
 		terrain.m_ReferenceImageSinglePlayer = terrain.m_ReferenceImageMultiplayer = image;
 		terrain.m_PatchResolution = 16;

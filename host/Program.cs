@@ -1,6 +1,7 @@
 // The start: plays the engine's part. Registers the scenes, starts the server stand-ins, loads "MainMenu" and runs
 // frames; typed lines on standard input stand for the person's taps (see README).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -35,17 +36,32 @@ public static class Program
 	}
 
 	static bool? s_MyTurn;
+	static readonly Dictionary<NetworkCharacterView, int> s_Health = new Dictionary<NetworkCharacterView, int>();
 
-	// One frame, then a line when the turn passes.
+	// One frame, then a line when the turn passes and when a character's health changes.
 	static void Step()
 	{
 		EngineHost.Frame();
-		Contacts.Deliver();
 		MultiplayerCloud cloud = MultiplayerCloud.GetInstance;
-		if (cloud == null || GameManager.GetInstance == null || GameManager.GetInstance.GetGameState() != GameManager.GameState.Active) return;
-		if (s_MyTurn != cloud.m_IsMyTurn)
-			Console.WriteLine("[" + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s] " + (cloud.m_IsMyTurn ? "your turn" : "the other side's turn") + ", game clock " + cloud.GetGameTime().ToString("F0", CultureInfo.InvariantCulture) + " s");
-		s_MyTurn = cloud.m_IsMyTurn;
+		if (cloud == null || GameManager.GetInstance == null) return;
+		string now = "[" + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s] ";
+		if (GameManager.GetInstance.GetGameState() == GameManager.GameState.Active)
+		{
+			if (s_MyTurn != cloud.m_IsMyTurn)
+				Console.WriteLine(now + (cloud.m_IsMyTurn ? "your turn" : "the other side's turn") + ", game clock " + cloud.GetGameTime().ToString("F0", CultureInfo.InvariantCulture) + " s");
+			s_MyTurn = cloud.m_IsMyTurn;
+		}
+		foreach (NetworkCharacterView c in UnityEngine.Object.FindObjectsOfType<NetworkCharacterView>())
+			if (!s_Health.ContainsKey(c)) s_Health[c] = c.m_CurrentHealth;
+		foreach (NetworkCharacterView c in s_Health.Keys.ToList())
+		{
+			int last = s_Health[c];
+			if (last != c.m_CurrentHealth)
+				Console.WriteLine(now + c.GetClassName() + " of team " + c.GetPlayerTeam() + (last > c.m_CurrentHealth ? " takes " + (last - c.m_CurrentHealth) + " damage" : " heals " + (c.m_CurrentHealth - last))
+					+ ", health " + c.m_CurrentHealth + (c.m_CurrentHealth == 0 ? ": killed" : ""));
+			if (c == null) s_Health.Remove(c);
+			else s_Health[c] = c.m_CurrentHealth;
+		}
 	}
 
 	// call <object path> <Method> [argument] | key <KeyCode> | mouse down|up <x> <y> | frames <n>

@@ -1,6 +1,7 @@
-// Stands in for the Unity engine's physics (4.6 API), which is not rebuilt: bodies move by their velocity each
-// fixed step (no gravity pull, no contacts, no OnCollision/OnTrigger messages); casts and overlaps test collider
-// bounds (a MeshCollider's triangles for rays).
+// Stands in for the Unity engine's physics (4.6 API), which is not rebuilt: each fixed step a body falls by gravity,
+// moves by its velocity and stops just touching a collider with no body on it (losing its velocity); contacts and
+// trigger overlaps send the OnCollision/OnTrigger messages. Casts and overlaps test collider bounds (a
+// MeshCollider's triangles for rays); a cast does not see a collider it starts inside.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,11 +36,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal void Step(float dt)
+		internal void Step(float dt, List<Collider> colliders, HashSet<KeyValuePair<Collider, Collider>> touching)
 		{
 			if (isKinematic || !gameObject.activeInHierarchy) return;
+			if (useGravity) velocity += Physics.gravity * dt;
 			if (drag > 0f) velocity *= Mathf.Clamp01(1f - drag * dt);
-			transform.position += velocity * dt;
+			Physics.Move(this, velocity * dt, colliders, touching);
 		}
 	}
 
@@ -58,7 +60,7 @@ namespace UnityEngine
 			Bounds b = bounds;
 			b.extents += Vector3.one * inflate;
 			float d;
-			if (!b.IntersectRay(ray, out d) || d > maxDistance) return false;
+			if (b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > maxDistance) return false;
 			hit.point = ray.GetPoint(d);
 			hit.normal = FaceNormal(b, hit.point);
 			hit.distance = d;
@@ -66,7 +68,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		static Vector3 FaceNormal(Bounds b, Vector3 p)
+		internal static Vector3 FaceNormal(Bounds b, Vector3 p)
 		{
 			Vector3 local = p - b.center;
 			Vector3 n = Vector3.zero;
@@ -242,10 +244,118 @@ namespace UnityEngine
 		public const int AllLayers = -1;
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
+		const float Skin = 0.001f;
+		static readonly HashSet<KeyValuePair<Collider, Collider>> s_Ignored = new HashSet<KeyValuePair<Collider, Collider>>();
+		static HashSet<KeyValuePair<Collider, Collider>> s_Touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		static KeyValuePair<Collider, Collider> Pair(Collider a, Collider b)
+		{
+			return a.GetInstanceID() < b.GetInstanceID() ? new KeyValuePair<Collider, Collider>(a, b) : new KeyValuePair<Collider, Collider>(b, a);
+		}
+
 		internal static void Step(float dt)
 		{
-			foreach (GameObject go in EngineHost.SceneObjects())
-				foreach (Rigidbody rb in go.m_Components.OfType<Rigidbody>().ToList()) rb.Step(dt);
+			HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+			List<Collider> colliders = Colliders(AllLayers).ToList();
+			foreach (Rigidbody rb in EngineHost.SceneObjects().SelectMany(g => g.m_Components.OfType<Rigidbody>()).ToList())
+				if (!rb.m_Destroyed) rb.Step(dt, colliders, touching);
+			foreach (KeyValuePair<Collider, Collider> gone in s_Touching.Where(p => !touching.Contains(p) && p.Key != null && p.Value != null))
+			{
+				bool trigger = gone.Key.isTrigger || gone.Value.isTrigger;
+				Report(gone.Key, gone.Value, trigger ? "OnTriggerExit" : "OnCollisionExit", Vector3.zero, Vector3.zero, Vector3.zero);
+			}
+			s_Touching = touching;
+			s_Ignored.RemoveWhere(p => p.Key == null || p.Value == null);
+		}
+
+		// One fixed step of a body: the path up to the first solid collider with no body on it (then the rest of the
+		// step along its surface, and the velocity is lost), and the contacts and trigger overlaps on the way.
+		internal static void Move(Rigidbody body, Vector3 move, List<Collider> colliders, HashSet<KeyValuePair<Collider, Collider>> touching)
+		{
+			Collider own = body.collider;
+			if (own == null || !own.enabled) { body.transform.position += move; return; }
+			List<Collider> others = colliders.Where(c => !c.m_Destroyed && !c.transform.IsChildOf(body.transform) && !s_Ignored.Contains(Pair(own, c))).ToList();
+			Bounds path = own.bounds;
+			RaycastHit stop;
+			if (!own.isTrigger && Sweep(own, others, move, out stop))
+			{
+				body.transform.position += move.normalized * stop.distance + stop.normal * Skin;
+				Meet(own, stop.collider, stop.point, stop.normal, body.velocity, touching);
+				Vector3 rest = move - move.normalized * stop.distance;
+				rest -= Vector3.Dot(rest, stop.normal) * stop.normal;
+				RaycastHit wall;
+				body.transform.position += Sweep(own, others, rest, out wall) ? rest.normalized * wall.distance + wall.normal * Skin : rest;
+				body.velocity = Vector3.zero;
+			}
+			else body.transform.position += move;
+			path.Encapsulate(own.bounds.min);
+			path.Encapsulate(own.bounds.max);
+			foreach (Collider c in others)
+				if (!(c is MeshCollider) && (c.isTrigger || own.isTrigger || HasBody(c)) && c.bounds.Intersects(path))
+					Meet(own, c, c.ClosestPointOnBounds(path.center), Vector3.zero, body.velocity, touching);
+		}
+
+		// The first solid collider with no body on it that the collider meets along move, as a sweep of its bounds
+		// (sample rays for a MeshCollider); a collider it starts inside is not met.
+		static bool Sweep(Collider own, List<Collider> others, Vector3 move, out RaycastHit first)
+		{
+			first = new RaycastHit { distance = float.MaxValue };
+			float length = move.magnitude;
+			if (length < 1E-06f) return false;
+			Bounds b = own.bounds;
+			foreach (Collider c in others.Where(c => !c.isTrigger && !HasBody(c)))
+			{
+				RaycastHit h;
+				if (c is MeshCollider)
+				{
+					for (int i = -1; i <= 1; i++)
+						for (int j = -1; j <= 1; j++)
+						{
+							Vector3 from = b.center + new Vector3(i * b.extents.x, j * b.extents.y, 0f);
+							if (c.Raycast(new Ray(from, move), length, 0f, out h) && h.distance < first.distance) first = h;
+						}
+					continue;
+				}
+				Bounds grown = c.bounds;
+				grown.extents += b.extents;
+				float d;
+				if (grown.Contains(b.center) || !grown.IntersectRay(new Ray(b.center, move), out d) || d > length || d >= first.distance) continue;
+				first = new RaycastHit { distance = d, m_Collider = c };
+				first.point = c.ClosestPointOnBounds(b.center + move.normalized * d);
+				first.normal = Collider.FaceNormal(grown, b.center + move.normalized * d);
+			}
+			return first.collider != null;
+		}
+
+		static bool HasBody(Collider c)
+		{
+			for (Transform t = c.transform; t != null; t = t.parent)
+				if (t.GetComponent<Rigidbody>() != null) return true;
+			return false;
+		}
+
+		// A contact or trigger overlap of the pair this step: Enter the first time, Stay for triggers after that.
+		static void Meet(Collider own, Collider other, Vector3 point, Vector3 normal, Vector3 velocity, HashSet<KeyValuePair<Collider, Collider>> touching)
+		{
+			KeyValuePair<Collider, Collider> pair = Pair(own, other);
+			if (!touching.Add(pair)) return;
+			bool trigger = own.isTrigger || other.isTrigger;
+			if (!s_Touching.Contains(pair)) Report(own, other, trigger ? "OnTriggerEnter" : "OnCollisionEnter", point, normal, velocity);
+			else if (trigger) Report(own, other, "OnTriggerStay", point, normal, velocity);
+		}
+
+		static void Report(Collider own, Collider other, string message, Vector3 point, Vector3 normal, Vector3 velocity)
+		{
+			if (message.StartsWith("OnTrigger"))
+			{
+				own.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+				if (other != null && !other.m_Destroyed) other.SendMessage(message, own, SendMessageOptions.DontRequireReceiver);
+				return;
+			}
+			ContactPoint contact = new ContactPoint { point = point, normal = normal, thisCollider = own, otherCollider = other };
+			own.SendMessage(message, new Collision { collider = other, contacts = new[] { contact }, relativeVelocity = velocity }, SendMessageOptions.DontRequireReceiver);
+			contact = new ContactPoint { point = point, normal = -normal, thisCollider = other, otherCollider = own };
+			if (other != null && !other.m_Destroyed) other.SendMessage(message, new Collision { collider = own, contacts = new[] { contact }, relativeVelocity = -velocity }, SendMessageOptions.DontRequireReceiver);
 		}
 
 		static IEnumerable<Collider> Colliders(int layerMask)
@@ -316,6 +426,6 @@ namespace UnityEngine
 			return Colliders(layerMask).Any(c => c.bounds.Intersects(b));
 		}
 
-		public static void IgnoreCollision(Collider a, Collider b) { }
+		public static void IgnoreCollision(Collider a, Collider b) { s_Ignored.Add(Pair(a, b)); }
 	}
 }

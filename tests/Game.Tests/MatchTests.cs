@@ -51,7 +51,8 @@ namespace Game.Tests
 			PhotonPlayer[] turns = (PhotonPlayer[])typeof(MultiplayerCloud).GetField("m_PlayerTurnList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cloud);
 			Assert.Equal(new[] { PhotonNetwork.player, PhotonNetwork.player }, turns);
 
-			// A short match: two-second turns, one second between, forty on the clock.
+			// A short match: two-second turns, one second between, forty on the clock, and no damage dealt.
+			Tools.GetGameOptions().m_DamageMultiplier = 0f;
 			cloud.m_SecondsPerTurn = 2f;
 			cloud.m_SecondsBetweenTurns = 1f;
 			cloud.photonView.RPC("SetGameTime", PhotonTargets.All, 40f);
@@ -81,6 +82,68 @@ namespace Game.Tests
 			cloud.Reconnect();
 			EngineHost.Frame();
 			Assert.Equal("MainMenu", Application.loadedLevelName);
+		}
+
+		static int SolidTexels()
+		{
+			ImageTerrain terrain = GameObject.Find("ImageTerrainQuad").GetComponent<ImageTerrainController>().GetTerrain();
+			int solid = 0;
+			for (int x = 0; x < 64; x++)
+				for (int y = 0; y < 64; y++)
+					if (terrain.IsLocationInTerrain(new Vector3((x / 64f - 0.5f) * 100f, (y / 64f - 0.5f) * 100f, 0f))) solid++;
+			return solid;
+		}
+
+		[Fact]
+		public void AThrownBombArcsLandsDamagesTheOtherSideAndCutsTheTerrain()
+		{
+			EngineHost.Reset(m_Folder);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f);
+			cloud.m_SecondsPerTurn = 30f;
+			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
+
+			// The squad's Jester, in front, throws its bomb (ability 3) at the nearest character of the other side, aimed as the bots aim.
+			cloud.SelectSpecificCharacter(cloud.SpawnedBotList.FindIndex(c => c.GetComponent<NetworkCharacterView>().m_CharacterType == CharacterType.Jester));
+			NetworkCharacterView jester = Tools.GetPlayer().GetComponent<NetworkCharacterView>();
+			NetworkCharacterView target = Characters(1).Select(c => c.GetComponent<NetworkCharacterView>()).OrderBy(c => Mathf.Abs(c.transform.position.x - jester.transform.position.x)).First();
+			jester.SelectAbility(3);
+			Vector3 aim = Vector3.zero;
+			float power = 0f;
+			jester.GetActiveAbility().CalculatePerfectAimAndPower(target.collider.bounds.center, 1f, ref aim, ref power);
+			int solid = SolidTexels();
+			jester.Aim(aim.normalized, power);
+			jester.Action();
+
+			GameObject bomb = UnityEngine.Object.FindObjectsOfType<NetworkItem>().Single().gameObject;
+			float start = bomb.transform.position.y, top = start;
+			for (int i = 0; i < 300 && bomb != null; i++)
+			{
+				top = Mathf.Max(top, bomb.transform.position.y);
+				EngineHost.Frame();
+			}
+			Assert.True(bomb == null);
+			Assert.True(top > start + 1f);
+			Assert.True(target.m_CurrentHealth < 100);
+			Assert.Equal(100, jester.m_CurrentHealth);
+			Assert.True(SolidTexels() < solid);
+		}
+
+		[Fact]
+		public void ThePracticeMatchEndsByKillsInDefeatWithTheKillsCounted()
+		{
+			EngineHost.Reset(m_Folder);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f);
+			// Short turns, and every hit kills.
+			cloud.m_SecondsPerTurn = 4f;
+			cloud.m_SecondsBetweenTurns = 1f;
+			Tools.GetGameOptions().m_DamageMultiplier = 10f;
+
+			for (int i = 0; i < 20000 && GameManager.GetInstance.GetGameState() != GameManager.GameState.Finished; i++) EngineHost.Frame();
+			Assert.Equal(GameManager.EndConditionType.Kills, GameManager.GetInstance.GetEndConditionType());
+			Assert.Empty(Characters(0));
+			Assert.Equal(3f, (float)typeof(GameManager).GetField("m_OtherTeamKills", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.GetInstance));
+			EngineHost.RunFrames(150);
+			Assert.Equal("CPU Team won by defeating all of your team's characters.", GameObject.Find("Results").GetComponent<UnityEngine.UI.Text>().text);
 		}
 
 		[Fact]
