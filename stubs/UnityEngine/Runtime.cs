@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -183,7 +182,6 @@ namespace UnityEngine
 	public class WWW
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-		readonly Task m_Request;
 		string m_Text = "";
 		string m_Error;
 
@@ -195,29 +193,26 @@ namespace UnityEngine
 			if (mapped == null)
 			{
 				m_Error = "Could not resolve host: " + (uri != null ? uri.Host : url);
-				m_Request = Task.CompletedTask;
 				return;
 			}
 			Uri target = new Uri(uri.Scheme + "://" + mapped + uri.PathAndQuery);
-			m_Request = Task.Run(async () =>
+			// Made now, so the answer is there by the next frame whatever the frame rate.
+			try
 			{
-				try
-				{
-					HttpResponseMessage response = await s_Client.GetAsync(target);
-					m_Text = await response.Content.ReadAsStringAsync();
-					if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
-				}
-				catch (Exception e)
-				{
-					m_Error = e.Message;
-				}
-			});
+				HttpResponseMessage response = s_Client.Send(new HttpRequestMessage(HttpMethod.Get, target));
+				m_Text = response.Content.ReadAsStringAsync().Result;
+				if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+			catch (Exception e)
+			{
+				m_Error = e.Message;
+			}
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return m_Request.IsCompleted; } }
-		public string error { get { m_Request.Wait(); return m_Error; } }
-		public string text { get { m_Request.Wait(); return m_Text; } }
+		public bool isDone { get { return true; } }
+		public string error { get { return m_Error; } }
+		public string text { get { return m_Text; } }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
 	}
