@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -48,7 +49,7 @@ public static class Program
 		s_MyTurn = cloud.m_IsMyTurn;
 	}
 
-	// call <object path> <Method> [argument] | key <KeyCode> | mouse down|up <x> <y> | frames <n>
+	// call <object path> <Method> [argument] | key <KeyCode> | mouse down|up <x> <y> | frames <n> | show <object path>
 	static void Run(string line)
 	{
 		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -70,6 +71,9 @@ public static class Program
 			case "frames":
 				for (int i = int.Parse(w[1]); i > 0; i--) Step();
 				break;
+			case "show":
+				Show(string.Join(" ", w.Skip(1)));
+				break;
 			default:
 				Console.WriteLine("unknown command: " + w[0]);
 				break;
@@ -84,17 +88,32 @@ public static class Program
 		{
 			MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (argument == null ? 0 : 1));
 			if (m == null) continue;
-			object[] a = argument == null ? null : new[] { Convert(argument, m.GetParameters()[0].ParameterType) };
+			object[] a = argument == null ? null : new[] { Convert(argument, m.GetParameters()[0].ParameterType, go.transform) };
 			m.Invoke(c, a);
 			return;
 		}
 		Console.WriteLine("no " + method + " on " + path);
 	}
 
-	static object Convert(string s, Type t)
+	// A component argument: that component of the object named, looked for in the called object's hierarchy, inactive
+	// popups too.
+	static object Convert(string s, Type t, Transform scope)
 	{
 		if (t == typeof(GameObject)) return GameObject.Find(s);
+		if (typeof(Component).IsAssignableFrom(t))
+			return scope.root.gameObject.GetComponentsInChildren<Component>(true).FirstOrDefault(c => c.name == s && t.IsInstanceOfType(c)) ?? GameObject.Find(s).GetComponent(t);
 		if (t.IsEnum) return Enum.Parse(t, s);
 		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>Prints the active texts under the named object, as the screen would show them.</summary>
+	static void Show(string path)
+	{
+		foreach (Component c in GameObject.Find(path).GetComponentsInChildren<Component>())
+		{
+			string shown = c is Text x ? x.text : c is InputField f ? f.text : c is Toggle g ? (g.isOn ? "on" : "off")
+				: c is Slider l ? l.value.ToString(CultureInfo.InvariantCulture) : null;
+			if (shown != null) Console.WriteLine("  " + c.name + ": " + shown.Replace("\n", " "));
+		}
 	}
 }

@@ -56,6 +56,13 @@ public static class Scenes
 		Transform namePanel = Make("Panel", canvas.Find("SetNamePopup")).transform;
 		Make("PlayerNameText", namePanel, typeof(InputField));
 		Make("Warning", namePanel).SetActive(false);
+		// The how-to-play movie pages: their animators play "MoviePlay" while "isPlaying" is set.
+		Transform howToPlay = Make("Panel", canvas.Find("HowToPlayPopup")).transform;
+		RuntimeAnimatorController movie = new RuntimeAnimatorController();
+		movie.AddState("isPlaying", true, "MoviePlay");
+		foreach (string page in new[] { "WalkPage", "JumpPage", "ShootPage" })
+			Make(page, howToPlay, typeof(Animator)).GetComponent<Animator>().runtimeAnimatorController = movie;
+		Make("LeaderboardScrollRectContent", canvas.Find("LeaderboardPopup"), typeof(RectTransform));
 		Transform aiControl = Make("AIControl", Make("GameplayOptions", canvas.Find("OptionsMenu")).transform).transform;
 		Make("AISlider", aiControl, typeof(Slider)).GetComponent<Slider>().maxValue = 10f;
 	}
