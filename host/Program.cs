@@ -12,9 +12,10 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		int frameLimit = args.Length > 0 ? int.Parse(args[0]) : 30000;
-		EngineHost.Reset(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? System.IO.Path.Combine(Environment.CurrentDirectory, "gamedata"));
+		string dataFolder = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? System.IO.Path.Combine(Environment.CurrentDirectory, "gamedata");
+		EngineHost.Reset(dataFolder);
 		Scenes.Register();
-		Servers.GameServers.StartAll();
+		Servers.GameServers.StartAll(dataFolder);
 		Console.WriteLine("Server stand-ins: leaderboards at " + Servers.GameServers.Leaderboards.HostAndPort + ", analytics at " + Servers.GameServers.Analytics.HostAndPort);
 		Application.LoadLevel("MainMenu");
 		Step();

@@ -1,6 +1,8 @@
-// Stands in for the game's leaderboard and analytics servers: plain in-memory HTTP servers on 127.0.0.1.
+// Stands in for the game's leaderboard and analytics servers: plain HTTP servers on 127.0.0.1; the leaderboards keep
+// their users in a file in the data folder, as a server keeps them across the game's launches.
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -17,11 +19,11 @@ namespace Servers
 		public static LeaderboardServer Leaderboards { get; private set; }
 		public static AnalyticsServer Analytics { get; private set; }
 
-		public static void StartAll()
+		public static void StartAll(string dataFolder)
 		{
 			if (Leaderboards == null)
 			{
-				Leaderboards = new LeaderboardServer();
+				Leaderboards = new LeaderboardServer(dataFolder);
 				Leaderboards.Start();
 				Analytics = new AnalyticsServer();
 				Analytics.Start();
@@ -85,7 +87,8 @@ namespace Servers
 		protected abstract string Answer(string path, NameValueCollection query, ref int status);
 	}
 
-	/// <summary>The leaderboards at /g666/: users made by users/new, ranked by score, hackers left off the boards.</summary>
+	/// <summary>The leaderboards at /g666/: users made by users/new, ranked by score, hackers left off the boards; the users
+	/// are kept in leaderboards.json in the data folder.</summary>
 	public class LeaderboardServer : LoopbackServer
 	{
 		class User
@@ -98,7 +101,15 @@ namespace Servers
 			public bool hacker;
 		}
 
+		readonly string m_File;
 		readonly List<User> m_Users = new List<User>();
+
+		public LeaderboardServer(string dataFolder)
+		{
+			Directory.CreateDirectory(dataFolder);
+			m_File = Path.Combine(dataFolder, "leaderboards.json");
+			if (File.Exists(m_File)) m_Users = JsonConvert.DeserializeObject<List<User>>(File.ReadAllText(m_File));
+		}
 
 		/// <summary>Puts a player on the board as if it had played already; returns its id.</summary>
 		public int AddUser(string baseName, int score)
@@ -107,6 +118,7 @@ namespace Servers
 			{
 				User user = new User { id = m_Users.Count + 1, name = baseName, score = score };
 				m_Users.Add(user);
+				Save();
 				return user.id;
 			}
 		}
@@ -119,6 +131,7 @@ namespace Servers
 				case "/g666/users/new":
 					user = new User { id = m_Users.Count + 1, deviceId = query["device_id"], email = query["email"] };
 					m_Users.Add(user);
+					Save();
 					return ItemId(user.id.ToString());
 				case "/g666/leaderboards":
 					return Boards(user);
@@ -144,8 +157,11 @@ namespace Servers
 					status = 404;
 					return "{}";
 			}
+			Save();
 			return ItemId(user.id.ToString());
 		}
+
+		void Save() { File.WriteAllText(m_File, JsonConvert.SerializeObject(m_Users)); }
 
 		static string ItemId(string id) { return JsonConvert.SerializeObject(new { itemId = id }); }
 

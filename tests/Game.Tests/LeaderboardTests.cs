@@ -16,7 +16,7 @@ namespace Game.Tests
     public class LeaderboardTests : IDisposable
     {
         readonly string m_Folder;
-        readonly LeaderboardServer m_Server = new LeaderboardServer();
+        LeaderboardServer m_Server;
         readonly StringWriter m_Log = new StringWriter();
         readonly TextWriter m_Console = Console.Out;
         LeaderboardManager m_Manager;
@@ -29,6 +29,7 @@ namespace Game.Tests
             m_Folder = Path.Combine(Path.GetTempPath(), "lbtest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_Folder);
             EngineHost.Reset(m_Folder);
+            m_Server = new LeaderboardServer(m_Folder);
             m_Server.Start();
             Console.SetOut(m_Log);
         }
@@ -106,6 +107,22 @@ namespace Game.Tests
             RunUntil(() => true);
             Assert.Single(m_Server.Requests);
             Assert.Equal(id, PlayerPrefs.GetString("leaderboardID"));
+        }
+
+        [Fact]
+        public void ARelaunchOnTheSameDataFolderRenamesTheUserOnTheRestartedServer()
+        {
+            LaunchAndWaitForUser();
+            m_Server.Stop();
+            EngineHost.Reset(m_Folder);
+            m_Server = new LeaderboardServer(m_Folder);
+            m_Server.Start();
+
+            Launch();
+            m_Manager.UpdateUserName("Turbo Bro");
+            RunUntil(() => m_Server.Requests.Count == 1);
+            Assert.Equal(new[] { "Turbo Bro 0" }, Board());
+            Assert.DoesNotContain("Error", m_Log.ToString());
         }
 
         [Fact]
