@@ -30,6 +30,7 @@ public static class Match
 		button.AddComponent<UnityEngine.UI.Image>();
 		button.AddComponent<UnityEngine.UI.Button>();
 		canvas.AddComponent<PlayerUI>().m_Button = button;
+		Scenes.Make("InputManager", null, typeof(TouchControl)).GetComponent<TouchControl>().m_FingerCursorUI = Scenes.Make("FingerCursor", canvas.transform);
 
 		GameObject camera = Scenes.Make("MainCamera", null, typeof(Camera), typeof(LineRenderer), typeof(CameraControl));
 		camera.tag = "MainCamera";

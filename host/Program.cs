@@ -66,7 +66,8 @@ public static class Program
 		}
 	}
 
-	// call <object path> <Method> [argument] | key <KeyCode> | mouse down|up <x> <y> | frames <n> | show <object path>
+	// call <object path> <Method> [argument] | click <object path> | key <KeyCode> | mouse down|up <x> <y> | frames <n> |
+	// show <object path>
 	static void Run(string line)
 	{
 		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -87,6 +88,12 @@ public static class Program
 				break;
 			case "frames":
 				for (int i = int.Parse(w[1]); i > 0; i--) Step();
+				break;
+			case "click":
+				Button b = GameObject.Find(w[1]).GetComponent<Button>();
+				if (b.interactable) b.onClick.Invoke();
+				else Console.WriteLine(w[1] + " is not interactable");
+				Step();
 				break;
 			case "show":
 				Show(string.Join(" ", w.Skip(1)));

@@ -134,9 +134,9 @@ public class TouchControl : MonoBehaviour
     private void CheckForInput()
     {
 		GUIManager.TurnState currentTurnState = GUIManager.GetInstance.GetTurnState();
-		// Input is handled only when no local turn is running or the remote turn has ended;
-		// otherwise the aim circle is cleared.
-		if(currentTurnState == GUIManager.TurnState.None || currentTurnState == GUIManager.TurnState.RemoteTurnEnds)
+		// Input is handled when no turn is running, in the local player's own turn, or once the
+		// remote turn has ended; otherwise the aim circle is cleared.
+		if(currentTurnState == GUIManager.TurnState.None || currentTurnState == GUIManager.TurnState.LocalTurnBegins || currentTurnState == GUIManager.TurnState.RemoteTurnEnds)
 		{
 			// check for mouse down
 	        if(Input.GetMouseButtonDown(0))

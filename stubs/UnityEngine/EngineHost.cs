@@ -510,6 +510,8 @@ namespace UnityEngine
 			if (map == null || value == null) return value;
 			Object o = value as Object;
 			if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : value; }
+			// A copy gets its own events: listeners added at run time stay with the original.
+			if (value is Events.UnityEvent) return Activator.CreateInstance(value.GetType());
 			Array a = value as Array;
 			if (a != null)
 			{

@@ -146,6 +146,42 @@ namespace Game.Tests
 			Assert.Equal("CPU Team won by defeating all of your team's characters.", GameObject.Find("Results").GetComponent<UnityEngine.UI.Text>().text);
 		}
 
+		static void Tap(Vector3 screen, bool down)
+		{
+			Input.mousePosition = screen;
+			Input.SetMouseButton(0, down);
+			EngineHost.Frame();
+		}
+
+		[Fact]
+		public void APlayersTurnFromTheMousePicksASquadMemberAimsAndFires()
+		{
+			EngineHost.Reset(m_Folder);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f);
+			cloud.m_SecondsPerTurn = cloud.m_CurrentTurnTime = 2f;
+			cloud.m_SecondsBetweenTurns = 0.5f;
+			// The squad can be picked once the other side's first turn has ended.
+			for (int i = 0; i < 3000 && GUIManager.GetInstance.GetTurnState() != GUIManager.TurnState.LocalTurnBegins; i++) EngineHost.Frame();
+			cloud.m_CurrentTurnTime = 30f;
+
+			// Tap the Jester, press its Bomb button, then press, drag up and right, and release.
+			GameObject jester = Characters(0).Single(c => c.GetComponent<NetworkCharacterView>().m_CharacterType == CharacterType.Jester);
+			Vector3 onJester = Camera.main.WorldToScreenPoint(jester.collider.bounds.center);
+			Tap(onJester, true);
+			Tap(onJester, false);
+			Assert.Equal(jester, Tools.GetPlayer());
+			GameObject.Find("MainCanvas/AbilityMenu/AbilityMenuContents/Container/Slot4/AbilityButton(Clone)").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Tap(new Vector3(640f, 450f, 0f), true);
+			Tap(new Vector3(760f, 510f, 0f), true);
+			Assert.True(jester.GetComponent<NetworkCharacterView>().GetCurrentPowerFactor() > 0.5f);
+			int flying = UnityEngine.Object.FindObjectsOfType<NetworkItem>().Length;
+			Tap(new Vector3(760f, 510f, 0f), false);
+
+			Assert.Equal(flying + 1, UnityEngine.Object.FindObjectsOfType<NetworkItem>().Length);
+			EngineHost.Frame();
+			Assert.True(cloud.m_InBetweenTurns);
+		}
+
 		[Fact]
 		public void OnlineWithNobodyElseCreatesARoomThenBotsFillIn()
 		{
