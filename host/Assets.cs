@@ -93,7 +93,7 @@ public static class Assets
 		c.AddComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
 		NetworkCharacterView view = c.AddComponent<NetworkCharacterView>();
 		view.m_CharacterType = (CharacterType)Enum.Parse(typeof(CharacterType), className);
-		view.m_CurrentHealth = 100;
+		view.m_CurrentHealth = view.m_MaxHealth = 100;
 		view.m_Abilities = new GameObject[abilities.Length + 3];
 		view.m_Abilities[0] = Ability<Walk>("Walk", a => a.m_WalkSpeed = 3f);
 		view.m_Abilities[1] = Ability<Jump>("Jump", null);
