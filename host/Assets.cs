@@ -3,7 +3,7 @@
 using System;
 using UnityEngine;
 
-public static class Assets
+public static partial class Assets
 {
 	public static void Register()
 	{
@@ -23,6 +23,7 @@ public static class Assets
 		Character("Shadow", typeof(AIMelee), Ability<Melee>("Slash", a => { a.m_HitBox = hitBox; a.m_Damage = 20; a.m_Knockback = 5f; a.m_ValidTargetReticule = EngineHost.NewPrefab("ValidReticule"); a.m_InvalidTargetReticule = EngineHost.NewPrefab("InvalidReticule"); a.m_ContactParticles = EngineHost.NewPrefab("SlashParticles"); }), Ability<Shoot>("Dagger", a => a.m_Item = arrow));
 		Character("Jester", typeof(AIJester), Ability<Shoot>("Pie", a => a.m_Item = arrow), Ability<Throw>("Bomb", a => a.m_Item = bomb));
 		Character("Angel", typeof(AIRanged), Ability<Shoot>("Light", a => a.m_Item = arrow), Ability<Throw>("Nova", a => a.m_Item = bomb));
+		Powers(arrow, bomb);
 	}
 
 	// The level: the local player's marker, the enemy set, and three spawn points a team on either side.
@@ -43,6 +44,7 @@ public static class Assets
 			spawn.transform.localPosition = new Vector3((i % 2 == 0 ? -24f : 4f) + (i / 2) * 8f, -6f, 0f);
 			spawn.transform.localRotation = player.localRotation;
 		}
+		Objectives(level.transform);
 		return level;
 	}
 
@@ -57,7 +59,7 @@ public static class Assets
 		item.AddComponent<ObjectDestroyer>();
 		item.AddComponent<TelefragPrevention>();
 		ContactTrigger trigger = item.AddComponent<ContactTrigger>();
-		trigger.m_CollisonLayerMask = Physics.AllLayers;
+		trigger.m_CollisonLayerMask = Physics.DefaultRaycastLayers;
 		trigger.TakeActionOnTrigger = true;
 		Explosive explosive = item.AddComponent<Explosive>();
 		explosive.m_DamageAtCenter = damage;

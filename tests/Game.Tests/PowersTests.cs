@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The abilities past each character's first five, the items they spawn and the level's objectives, in a practice match
+	// whose other side passes.
+	[Collection("Engine")]
+	public class PowersTests : IDisposable
+	{
+		readonly string m_Folder = Path.Combine(Path.GetTempPath(), "powerstest-" + Guid.NewGuid().ToString("N"));
+
+		public void Dispose()
+		{
+			EngineHost.Reset(m_Folder);
+			Directory.Delete(m_Folder, true);
+		}
+
+		MultiplayerCloud Start(params int[] squad)
+		{
+			EngineHost.Reset(m_Folder);
+			Scenes.Register();
+			Application.LoadLevel("MainMenu");
+			EngineHost.RunFrames(2);
+			// The other side's bots pass their turns.
+			Tools.GetGameOptions().m_TimeBeforeAIBotsJoin = 0f;
+			Tools.GetGameOptions().m_BotIntelligence = 0;
+			MainMenuScript.GetInstance.SetPracticeMode(true);
+			foreach (int character in squad) MainMenuScript.GetInstance.OnCharacterSelectPressed(character);
+			MainMenuScript.GetInstance.OnMultiPlayerPressed();
+			EngineHost.RunFrames(2);
+			MultiplayerCloud cloud = MultiplayerCloud.GetInstance;
+			cloud.m_SecondsPerTurn = 4f;
+			cloud.m_SecondsBetweenTurns = 0.5f;
+			return cloud;
+		}
+
+		// In the local side's next turn, the squad's character of that class with the ability selected.
+		static NetworkCharacterView Select(MultiplayerCloud cloud, CharacterType type, int ability)
+		{
+			for (int i = 0; i < 1000 && !(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn && !cloud.m_InBetweenTurns
+				&& cloud.m_CurrentTurnTime > 1f); i++) EngineHost.Frame();
+			cloud.SelectSpecificCharacter(cloud.SpawnedBotList.FindIndex(c => c.GetComponent<NetworkCharacterView>().m_CharacterType == type));
+			NetworkCharacterView view = Tools.GetPlayer().GetComponent<NetworkCharacterView>();
+			view.SelectAbility(ability);
+			return view;
+		}
+
+		static void Act(NetworkCharacterView view, float x, float y, float power)
+		{
+			view.Aim(new Vector2(x, y), power);
+			view.Action();
+		}
+
+		static NetworkCharacterView Enemy()
+		{
+			return GameObject.FindGameObjectsWithTag("Player").Select(c => c.GetComponent<NetworkCharacterView>()).Where(c => c.GetPlayerTeam() == 1).OrderBy(c => c.transform.position.x).First();
+		}
+
+		// Stands the character on the ground at x.
+		static void Place(NetworkCharacterView view, float x)
+		{
+			view.transform.position = new Vector3(x, -6.5f, 0f);
+			view.rigidbody.velocity = Vector3.zero;
+			EngineHost.Frame();
+			for (int i = 0; i < 50 && !view.IsGroundedNew(); i++) EngineHost.Frame();
+		}
+
+		static GameObject Spawned(string name)
+		{
+			NetworkItem item = UnityEngine.Object.FindObjectsOfType<NetworkItem>().FirstOrDefault(i => i.name == name + "(Clone)");
+			return item != null ? item.gameObject : null;
+		}
+
+		static void TurnsEnd(MultiplayerCloud cloud, int turns)
+		{
+			for (int i = 0; i < turns; i++)
+			{
+				bool mine = cloud.m_IsMyTurn;
+				for (int f = 0; f < 500 && cloud.m_IsMyTurn == mine; f++) EngineHost.Frame();
+			}
+		}
+
+		[Fact]
+		public void EachNewAbilityActsInAPlayersTurn()
+		{
+			MultiplayerCloud cloud = Start(1, 2, 3);
+
+			// Jester 7 aimed along the ground sneaks, as Shadow 6 does; neither ends the turn.
+			foreach (CharacterType type in new[] { CharacterType.Jester, CharacterType.Shadow })
+			{
+				NetworkCharacterView walker = Select(cloud, type, type == CharacterType.Jester ? 7 : 6);
+				Place(walker, -40f);
+				Act(walker, -1f, 0f, 1f);
+				EngineHost.RunFrames(30);
+				Assert.True(walker.transform.position.x < -41f);
+			}
+
+			// Shadow 5 vanishes as soon as it is selected.
+			NetworkCharacterView shadow = Select(cloud, CharacterType.Shadow, 5);
+			Assert.True(shadow.IsInvisible());
+
+			// Archer 5 looses an arrow and a bomb at once; 6 shoots a grapple whose hook, spawned where it lands, pulls it along.
+			Act(Select(cloud, CharacterType.Archer, 5), 1f, 0.5f, 1f);
+			Assert.Equal(new[] { "Arrow(Clone)", "Bomb(Clone)" }, UnityEngine.Object.FindObjectsOfType<NetworkItem>().Select(i => i.name).OrderBy(n => n));
+			NetworkCharacterView archer = Select(cloud, CharacterType.Archer, 6);
+			Place(archer, -30f);
+			cloud.m_SecondsBetweenTurns = 1f;
+			Act(archer, -1f, -0.2f, 1f);
+			for (int i = 0; i < 100 && Spawned("GrappleHook") == null; i++) EngineHost.Frame();
+			Assert.NotNull(Spawned("GrappleHook"));
+			EngineHost.RunFrames(20);
+			Assert.True(archer.transform.position.x < -31f);
+			cloud.m_SecondsBetweenTurns = 0.5f;
+
+			// Jester 5 leaves a decoy.
+			Act(Select(cloud, CharacterType.Jester, 5), 1f, 0f, 1f);
+			Assert.NotNull(Spawned("JesterDecoy"));
+
+			// Angel 5 flies up while aimed, without ending the turn; Wizard 6 stuns the other side's front character.
+			cloud = Start(4, 5, 1);
+			NetworkCharacterView angel = Select(cloud, CharacterType.Angel, 5);
+			float ground = angel.transform.position.y;
+			angel.Aim(new Vector2(0f, 1f), 1f);
+			EngineHost.RunFrames(20);
+			angel.Action();
+			Assert.True(angel.transform.position.y > ground + 2f);
+			NetworkCharacterView wizard = Select(cloud, CharacterType.Wizard, 6);
+			NetworkCharacterView enemy = Enemy();
+			Place(wizard, enemy.transform.position.x - 6f);
+			Act(wizard, 1f, 0f, 1f);
+			for (int i = 0; i < 100 && enemy.GetAbility(0).GetCooldownPercent() == 0f; i++) EngineHost.Frame();
+			Assert.True(enemy.GetAbility(0).GetCooldownPercent() > 0f);
+
+			// Wizard 5 warps beside it and leaves a field that hurts it when the turn ends.
+			wizard = Select(cloud, CharacterType.Wizard, 5);
+			Place(wizard, enemy.transform.position.x - 10f);
+			Act(wizard, 1f, 0f, 0.8f);
+			Assert.Equal(enemy.transform.position.x - 2f, wizard.transform.position.x, 1);
+			TurnsEnd(cloud, 1);
+			EngineHost.RunFrames(2);
+			Assert.True(enemy.m_CurrentHealth < 100);
+
+			// Angel 6 is invincible as soon as it is selected.
+			angel = Select(cloud, CharacterType.Angel, 6);
+			angel.TakeDamage(new DamageData { m_DamageAmount = 30, m_InvokerTeamID = 1 });
+			Assert.Equal(100, angel.m_CurrentHealth);
+		}
+	}
+}
