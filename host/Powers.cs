@@ -116,7 +116,7 @@ public static partial class Assets
 	{
 		Transform objectives = Scenes.Make("GameplayObjectives", level).transform;
 		Crystal("LargeCrystal_L", objectives, -36f, 0);
-		Crystal("LargeCrystal_R", objectives, 32f, 1);
+		Crystal("LargeCrystal_R", objectives, 36f, 1);
 		GameObject capture = Volume("CapturePoint", objectives, -2f, 3f, typeof(CaptureObjective));
 		capture.tag = "ControlObjective";
 		Scenes.Make("Platform_01", capture.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>().material = new Material();

@@ -149,5 +149,57 @@ namespace Game.Tests
 			angel.TakeDamage(new DamageData { m_DamageAmount = 30, m_InvokerTeamID = 1 });
 			Assert.Equal(100, angel.m_CurrentHealth);
 		}
+
+		[Fact]
+		public void EachTriggerOfTheItemsFiresItsAction()
+		{
+			MultiplayerCloud cloud = Start(2, 4, 1);
+
+			// Time: the Jester's decoy beside the other side's front character blows up as the third turn ends.
+			NetworkCharacterView jester = Select(cloud, CharacterType.Jester, 5);
+			NetworkCharacterView[] enemies = GameObject.FindGameObjectsWithTag("Player").Select(c => c.GetComponent<NetworkCharacterView>()).Where(c => c.GetPlayerTeam() == 1).OrderBy(c => c.transform.position.x).ToArray();
+			Place(jester, enemies[0].transform.position.x - 1.5f);
+			Act(jester, 1f, 0f, 1f);
+			TurnsEnd(cloud, 2);
+			Assert.NotNull(Spawned("JesterDecoy"));
+			Assert.Equal(100, enemies[0].m_CurrentHealth);
+
+			// Distance: the Wizard's frost bolt ends its range short of the back character and stuns it from there.
+			NetworkCharacterView wizard = Select(cloud, CharacterType.Wizard, 6);
+			Place(wizard, enemies[2].transform.position.x + 11f);
+			Act(wizard, -1f, 0f, 1f);
+			GameObject bolt = Spawned("FrostBolt");
+			float reached = 0f;
+			for (int i = 0; i < 100 && bolt != null; i++)
+			{
+				reached = bolt.transform.position.x;
+				EngineHost.Frame();
+			}
+			Assert.True(reached > enemies[2].transform.position.x + 0.75f);
+			Assert.True(enemies[2].GetAbility(0).GetCooldownPercent() > 0f);
+			TurnsEnd(cloud, 1);
+			EngineHost.Frame();
+			Assert.Null(Spawned("JesterDecoy"));
+			Assert.True(enemies[0].m_CurrentHealth < 100);
+
+			// Proximity: the Jester's mine blinks once armed, and blows up when a character comes near.
+			jester = Select(cloud, CharacterType.Jester, 6);
+			Place(jester, -40f);
+			Act(jester, -1f, 0.3f, 0.3f);
+			GameObject mine = Spawned("JesterMine");
+			EngineHost.RunFrames(60);
+			Assert.Equal(Color.red, mine.renderer.material.color);
+			Place(enemies[1], mine.transform.position.x + 1f);
+			EngineHost.RunFrames(30);
+			Assert.Null(Spawned("JesterMine"));
+			Assert.True(enemies[1].m_CurrentHealth < 100);
+
+			// Damage: another decoy blows up when hurt.
+			Act(Select(cloud, CharacterType.Jester, 5), 1f, 0f, 1f);
+			EngineHost.Frame();
+			Spawned("JesterDecoy").SendMessage("TakeDamage", new DamageData { m_DamageAmount = 15, m_InvokerTeamID = 1 }, SendMessageOptions.RequireReceiver);
+			EngineHost.Frame();
+			Assert.Null(Spawned("JesterDecoy"));
+		}
 	}
 }
