@@ -201,5 +201,34 @@ namespace Game.Tests
 			EngineHost.Frame();
 			Assert.Null(Spawned("JesterDecoy"));
 		}
+
+		[Fact]
+		public void CrystalsCapturePointAndKillzoneCountInTheMatch()
+		{
+			MultiplayerCloud cloud = Start(1, 2, 3);
+			NetworkCharacterView archer = Select(cloud, CharacterType.Archer, 0);
+			Func<float> myCrystals = () => (float)typeof(GameManager).GetField("m_MyTeamCrystals", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.GetInstance);
+
+			// The other side's crystal takes the local side's damage, and its destruction counts a crystal for the local side.
+			DestructibleObjective crystal = GameObject.FindGameObjectsWithTag("DestructibleObjective").Single(c => c.name == "LargeCrystal_R").GetComponent<DestructibleObjective>();
+			Assert.Equal(1, crystal.m_TeamID);
+			crystal.TakeDamage(new DamageData { m_DamageAmount = 60, m_InvokerTeamID = 0 });
+			Assert.Equal(40, crystal.m_Health);
+			Assert.Equal(0f, myCrystals());
+			crystal.TakeDamage(new DamageData { m_DamageAmount = 60, m_InvokerTeamID = 0 });
+			Assert.Equal(1f, myCrystals());
+			Assert.Equal(1f, GameManager.GetInstance.GetTeamProgress(0));
+
+			// An archer held on the capture point takes it after five seconds and scores each second after; the other side's
+			// front character in the killzone takes damage each second.
+			NetworkCharacterView enemy = Enemy();
+			Place(archer, -2f);
+			Place(enemy, 45f);
+			EngineHost.RunFrames(350);
+			Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("DestructibleObjective"), c => c.name == "LargeCrystal_R");
+			Assert.True(GameManager.GetInstance.GetTeamProgress(0) > 2.5f);
+			Assert.Equal(0f, GameManager.GetInstance.GetTeamProgress(1));
+			Assert.True(enemy.m_CurrentHealth <= 40);
+		}
 	}
 }
