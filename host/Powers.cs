@@ -20,7 +20,6 @@ public static partial class Assets
 		// Wizard: a warp that leaves a field hurting the other side each turn; a frost bolt that stuns where it hits or where its
 		// range ends.
 		GameObject field = Item("WarpField", false, typeof(TakeActionOverTime), typeof(AreaOfEffect));
-		field.GetComponent<TakeActionOverTime>().m_Duration = 3f;
 		field.GetComponent<AreaOfEffect>().m_Radius = 3f;
 		field.GetComponent<AreaOfEffect>().m_Damage = 10f;
 		GameObject ghost = EngineHost.NewPrefab("WarpGhost");
@@ -34,11 +33,12 @@ public static partial class Assets
 			a.m_ValidColor = Color.green; a.m_InvalidColor = Color.red; a.m_SourceParticles = a.m_DestinationParticles = EngineHost.NewPrefab("WarpParticles"); }),
 			Ability<Shoot>("Frost", a => a.m_Item = frost));
 
-		// Shadow: vanishing for two turns; a planned sneak along the ground, which walks to the target it leaves.
+		// Shadow: vanishing for two turns (TurnInvisible's own duration); a planned sneak along the ground, which walks to
+		// the target it leaves.
 		GameObject target = Item("SneakTarget", false, typeof(WalkInvoker));
 		GameObject sneak = Ability<PlannedWalk>("Sneak", a => { a.m_WalkTarget = target; a.m_MaxWalkDistance = 8; a.m_CollisionLayers = 1 << LayerMask.NameToLayer("World") | 1 << LayerMask.NameToLayer("Player");
 			a.m_EndsTurn = false; a.m_OverviewTrigger = OverviewTrigger.StopsMoving; });
-		Add("Shadow", stun, Ability<TurnInvisible>("Vanish", a => a.m_InvisibleDuration = 2f), sneak);
+		Add("Shadow", stun, Ability<TurnInvisible>("Vanish", null), sneak);
 
 		// Jester: a decoy that blows up when hurt or after three turns; a mine, armed after a second, that blinks and blows up
 		// near a character; a tumble that jumps when aimed up and sneaks when aimed along the ground.

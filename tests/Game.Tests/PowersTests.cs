@@ -55,9 +55,10 @@ namespace Game.Tests
 			view.Action();
 		}
 
-		static NetworkCharacterView Enemy()
+		// The other side's characters, front first.
+		static NetworkCharacterView[] Enemies()
 		{
-			return GameObject.FindGameObjectsWithTag("Player").Select(c => c.GetComponent<NetworkCharacterView>()).Where(c => c.GetPlayerTeam() == 1).OrderBy(c => c.transform.position.x).First();
+			return GameObject.FindGameObjectsWithTag("Player").Select(c => c.GetComponent<NetworkCharacterView>()).Where(c => c.GetPlayerTeam() == 1).OrderBy(c => c.transform.position.x).ToArray();
 		}
 
 		// Stands the character on the ground at x.
@@ -93,10 +94,10 @@ namespace Game.Tests
 			foreach (CharacterType type in new[] { CharacterType.Jester, CharacterType.Shadow })
 			{
 				NetworkCharacterView walker = Select(cloud, type, type == CharacterType.Jester ? 7 : 6);
-				Place(walker, -40f);
+				float x = walker.transform.position.x;
 				Act(walker, -1f, 0f, 1f);
 				EngineHost.RunFrames(30);
-				Assert.True(walker.transform.position.x < -41f);
+				Assert.True(walker.transform.position.x < x - 1f);
 			}
 
 			// Shadow 5 vanishes as soon as it is selected.
@@ -107,13 +108,13 @@ namespace Game.Tests
 			Act(Select(cloud, CharacterType.Archer, 5), 1f, 0.5f, 1f);
 			Assert.Equal(new[] { "Arrow(Clone)", "Bomb(Clone)" }, UnityEngine.Object.FindObjectsOfType<NetworkItem>().Select(i => i.name).OrderBy(n => n));
 			NetworkCharacterView archer = Select(cloud, CharacterType.Archer, 6);
-			Place(archer, -30f);
+			float start = archer.transform.position.x;
 			cloud.m_SecondsBetweenTurns = 1f;
 			Act(archer, -1f, -0.2f, 1f);
 			for (int i = 0; i < 100 && Spawned("GrappleHook") == null; i++) EngineHost.Frame();
 			Assert.NotNull(Spawned("GrappleHook"));
 			EngineHost.RunFrames(20);
-			Assert.True(archer.transform.position.x < -31f);
+			Assert.True(archer.transform.position.x < start - 1f);
 			cloud.m_SecondsBetweenTurns = 0.5f;
 
 			// Jester 5 leaves a decoy.
@@ -129,7 +130,7 @@ namespace Game.Tests
 			angel.Action();
 			Assert.True(angel.transform.position.y > ground + 2f);
 			NetworkCharacterView wizard = Select(cloud, CharacterType.Wizard, 6);
-			NetworkCharacterView enemy = Enemy();
+			NetworkCharacterView enemy = Enemies()[0];
 			Place(wizard, enemy.transform.position.x - 6f);
 			Act(wizard, 1f, 0f, 1f);
 			for (int i = 0; i < 100 && enemy.GetAbility(0).GetCooldownPercent() == 0f; i++) EngineHost.Frame();
@@ -157,7 +158,7 @@ namespace Game.Tests
 
 			// Time: the Jester's decoy beside the other side's front character blows up as the third turn ends.
 			NetworkCharacterView jester = Select(cloud, CharacterType.Jester, 5);
-			NetworkCharacterView[] enemies = GameObject.FindGameObjectsWithTag("Player").Select(c => c.GetComponent<NetworkCharacterView>()).Where(c => c.GetPlayerTeam() == 1).OrderBy(c => c.transform.position.x).ToArray();
+			NetworkCharacterView[] enemies = Enemies();
 			Place(jester, enemies[0].transform.position.x - 1.5f);
 			Act(jester, 1f, 0f, 1f);
 			TurnsEnd(cloud, 2);
@@ -221,7 +222,7 @@ namespace Game.Tests
 
 			// An archer held on the capture point takes it after five seconds and scores each second after; the other side's
 			// front character in the killzone takes damage each second.
-			NetworkCharacterView enemy = Enemy();
+			NetworkCharacterView enemy = Enemies()[0];
 			Place(archer, -2f);
 			Place(enemy, 45f);
 			EngineHost.RunFrames(350);
