@@ -110,7 +110,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARelaunchOnTheSameDataFolderRenamesTheUserOnTheRestartedServer()
+        public void ARelaunchOnTheSameDataFolderRenamesTheUserAndRegistersAWinOnTheRestartedServer()
         {
             LaunchAndWaitForUser();
             m_Server.Stop();
@@ -121,7 +121,9 @@ namespace Game.Tests
             Launch();
             m_Manager.UpdateUserName("Turbo Bro");
             RunUntil(() => m_Server.Requests.Count == 1);
-            Assert.Equal(new[] { "Turbo Bro 0" }, Board());
+            EventManager.GetInstance().SendEvent(EventID.OnWinConditionVictory, 0);
+            RunUntil(() => m_Server.Requests.Count == 2);
+            Assert.Equal(new[] { "Turbo Bro 1" }, Board());
             Assert.DoesNotContain("Error", m_Log.ToString());
         }
 
