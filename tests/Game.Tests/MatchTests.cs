@@ -51,8 +51,10 @@ namespace Game.Tests
 			PhotonPlayer[] turns = (PhotonPlayer[])typeof(MultiplayerCloud).GetField("m_PlayerTurnList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cloud);
 			Assert.Equal(new[] { PhotonNetwork.player, PhotonNetwork.player }, turns);
 
-			// A short match: two-second turns, one second between, forty on the clock, and no damage dealt.
+			// A short match: two-second turns, one second between, forty on the clock, and nothing scores (no damage dealt,
+			// the capture point off).
 			Tools.GetGameOptions().m_DamageMultiplier = 0f;
+			UnityEngine.Object.FindObjectOfType<CaptureObjective>().gameObject.SetActive(false);
 			cloud.m_SecondsPerTurn = 2f;
 			cloud.m_SecondsBetweenTurns = 1f;
 			cloud.photonView.RPC("SetGameTime", PhotonTargets.All, 40f);
