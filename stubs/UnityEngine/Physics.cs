@@ -275,35 +275,36 @@ namespace UnityEngine
 			Collider own = body.collider;
 			if (own == null || !own.enabled) { body.transform.position += move; return; }
 			List<Collider> others = colliders.Where(c => !c.m_Destroyed && !c.transform.IsChildOf(body.transform) && !s_Ignored.Contains(Pair(own, c))).ToList();
+			HashSet<Collider> solid = new HashSet<Collider>(others.Where(c => !c.isTrigger && !HasBody(c)));
 			Bounds path = own.bounds;
 			RaycastHit stop;
-			if (!own.isTrigger && Sweep(own, others, move, out stop))
+			if (!own.isTrigger && Sweep(own, solid, move, out stop))
 			{
 				body.transform.position += move.normalized * stop.distance + stop.normal * Skin;
 				Meet(own, stop.collider, stop.point, stop.normal, body.velocity, touching);
 				Vector3 rest = move - move.normalized * stop.distance;
 				rest -= Vector3.Dot(rest, stop.normal) * stop.normal;
 				RaycastHit wall;
-				body.transform.position += Sweep(own, others, rest, out wall) ? rest.normalized * wall.distance + wall.normal * Skin : rest;
+				body.transform.position += Sweep(own, solid, rest, out wall) ? rest.normalized * wall.distance + wall.normal * Skin : rest;
 				body.velocity = Vector3.zero;
 			}
 			else body.transform.position += move;
 			path.Encapsulate(own.bounds.min);
 			path.Encapsulate(own.bounds.max);
 			foreach (Collider c in others)
-				if (!(c is MeshCollider) && (c.isTrigger || own.isTrigger || HasBody(c)) && c.bounds.Intersects(path))
+				if (!(c is MeshCollider) && (own.isTrigger || !solid.Contains(c)) && c.bounds.Intersects(path))
 					Meet(own, c, c.ClosestPointOnBounds(path.center), Vector3.zero, body.velocity, touching);
 		}
 
-		// The first solid collider with no body on it that the collider meets along move, as a sweep of its bounds
-		// (sample rays for a MeshCollider); a collider it starts inside is not met.
-		static bool Sweep(Collider own, List<Collider> others, Vector3 move, out RaycastHit first)
+		// The first of the solid colliders with no body on them that the collider meets along move, as a sweep of its
+		// bounds (sample rays for a MeshCollider); a collider it starts inside is not met.
+		static bool Sweep(Collider own, HashSet<Collider> solid, Vector3 move, out RaycastHit first)
 		{
 			first = new RaycastHit { distance = float.MaxValue };
 			float length = move.magnitude;
 			if (length < 1E-06f) return false;
 			Bounds b = own.bounds;
-			foreach (Collider c in others.Where(c => !c.isTrigger && !HasBody(c)))
+			foreach (Collider c in solid)
 			{
 				RaycastHit h;
 				if (c is MeshCollider)
