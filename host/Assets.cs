@@ -48,23 +48,13 @@ public static partial class Assets
 		return level;
 	}
 
+	// A shot or thrown item that explodes where it meets something.
 	static GameObject Projectile(string name, int damage)
 	{
-		GameObject item = EngineHost.NewPrefab(name);
-		item.AddComponent<PhotonView>();
-		item.AddComponent<Rigidbody>();
-		item.AddComponent<SphereCollider>().radius = 0.25f;
-		item.AddComponent<NetworkItem>();
-		item.AddComponent<CameraTarget>();
-		item.AddComponent<ObjectDestroyer>();
-		item.AddComponent<TelefragPrevention>();
-		ContactTrigger trigger = item.AddComponent<ContactTrigger>();
-		trigger.m_CollisonLayerMask = Physics.DefaultRaycastLayers;
-		trigger.TakeActionOnTrigger = true;
-		Explosive explosive = item.AddComponent<Explosive>();
+		GameObject item = Item(name, true, typeof(ContactTrigger), typeof(Explosive));
+		Explosive explosive = item.GetComponent<Explosive>();
 		explosive.m_DamageAtCenter = damage;
 		explosive.m_DamageTerrainRadius = 4f;
-		EngineHost.RegisterResource(name, item);
 		return item;
 	}
 
