@@ -18,7 +18,7 @@ namespace Game.Tests
 			Directory.Delete(m_Folder, true);
 		}
 
-		static MultiplayerCloud StartFromMenu(bool practice, float botWait)
+		internal static MultiplayerCloud StartFromMenu(bool practice, float botWait, params int[] squad)
 		{
 			Scenes.Register();
 			Application.LoadLevel("MainMenu");
@@ -26,7 +26,7 @@ namespace Game.Tests
 			MainMenuScript menu = MainMenuScript.GetInstance;
 			menu.SetPracticeMode(practice);
 			Tools.GetGameOptions().m_TimeBeforeAIBotsJoin = botWait;
-			for (int character = 1; character <= 3; character++) menu.OnCharacterSelectPressed(character);
+			foreach (int character in squad) menu.OnCharacterSelectPressed(character);
 			menu.OnMultiPlayerPressed();
 			EngineHost.RunFrames(2);
 			return MultiplayerCloud.GetInstance;
@@ -41,7 +41,7 @@ namespace Game.Tests
 		public void PracticeMatchStartsAlternatesTurnsAndEnds()
 		{
 			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(true, 0f);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
 			EngineHost.RunFrames(60);
 
 			Assert.Equal("offline room", PhotonNetwork.room.name);
@@ -100,7 +100,7 @@ namespace Game.Tests
 		public void AThrownBombArcsLandsDamagesTheOtherSideAndCutsTheTerrain()
 		{
 			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(true, 0f);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
 			cloud.m_SecondsPerTurn = 30f;
 			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
 
@@ -134,7 +134,7 @@ namespace Game.Tests
 		public void ThePracticeMatchEndsByKillsInDefeatWithTheKillsCounted()
 		{
 			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(true, 0f);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
 			// Short turns, and every hit kills.
 			cloud.m_SecondsPerTurn = 4f;
 			cloud.m_SecondsBetweenTurns = 1f;
@@ -159,7 +159,7 @@ namespace Game.Tests
 		public void APlayersTurnFromTheMousePicksASquadMemberAimsAndFires()
 		{
 			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(true, 0f);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
 			cloud.m_SecondsPerTurn = cloud.m_CurrentTurnTime = 2f;
 			cloud.m_SecondsBetweenTurns = 0.5f;
 			// The squad can be picked once the other side's first turn has ended.
@@ -188,7 +188,7 @@ namespace Game.Tests
 		public void OnlineWithNobodyElseCreatesARoomThenBotsFillIn()
 		{
 			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(false, 2f);
+			MultiplayerCloud cloud = StartFromMenu(false, 2f, 1, 2, 3);
 			EngineHost.RunFrames(5);
 
 			Assert.True(PhotonNetwork.isMasterClient);

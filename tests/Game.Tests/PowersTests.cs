@@ -22,17 +22,9 @@ namespace Game.Tests
 		MultiplayerCloud Start(params int[] squad)
 		{
 			EngineHost.Reset(m_Folder);
-			Scenes.Register();
-			Application.LoadLevel("MainMenu");
-			EngineHost.RunFrames(2);
+			MultiplayerCloud cloud = MatchTests.StartFromMenu(true, 0f, squad);
 			// The other side's bots pass their turns.
-			Tools.GetGameOptions().m_TimeBeforeAIBotsJoin = 0f;
 			Tools.GetGameOptions().m_BotIntelligence = 0;
-			MainMenuScript.GetInstance.SetPracticeMode(true);
-			foreach (int character in squad) MainMenuScript.GetInstance.OnCharacterSelectPressed(character);
-			MainMenuScript.GetInstance.OnMultiPlayerPressed();
-			EngineHost.RunFrames(2);
-			MultiplayerCloud cloud = MultiplayerCloud.GetInstance;
 			cloud.m_SecondsPerTurn = 4f;
 			cloud.m_SecondsBetweenTurns = 0.5f;
 			return cloud;
