@@ -1,7 +1,8 @@
 // The few assets the match cannot start without, as the project's prefabs would hold them: the level with its
-// spawn points, the character prefabs with their abilities, and the projectiles they fire.
+// spawn points, the character prefabs with their abilities, the projectiles they fire, and the damage number.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Assets
 {
@@ -24,6 +25,16 @@ public static partial class Assets
 		Character("Jester", typeof(AIJester), Ability<Shoot>("Pie", a => a.m_Item = arrow), Ability<Throw>("Bomb", a => a.m_Item = bomb));
 		Character("Angel", typeof(AIRanged), Ability<Shoot>("Light", a => a.m_Item = arrow), Ability<Throw>("Nova", a => a.m_Item = bomb));
 		Powers(arrow, bomb);
+
+		// The number or message shown over a character that is hit, on the HUD until its clip ends.
+		GameObject damage = EngineHost.NewPrefab("DamageOffset");
+		damage.AddComponent<FollowTarget2D>().m_Anchor = FollowTarget2D.Anchor.top;
+		damage.AddComponent<Animator>();
+		damage.AddComponent<RemoveFromCanvas>();
+		ClipEvent.Add(damage, "SelfDestruct", "bShowDamage", "bShowMessage");
+		Scenes.Make("DamageNumber", damage.transform, typeof(Text));
+		Scenes.Make("DamageMessage", damage.transform, typeof(Text));
+		EngineHost.RegisterResource("Prefabs/DamageOffset", damage);
 	}
 
 	// The level: the local player's marker, the enemy set, and three spawn points a team on either side.

@@ -125,7 +125,8 @@ public static partial class Assets
 
 	static void Crystal(string name, Transform parent, float x, int team)
 	{
-		GameObject crystal = Scenes.Make(name, parent, typeof(PhotonView), typeof(Animator), typeof(CrystalDestroyClip));
+		GameObject crystal = Scenes.Make(name, parent, typeof(PhotonView), typeof(Animator));
+		ClipEvent.Add(crystal, "Cleanup", "doDestroy");
 		crystal.tag = "DestructibleObjective";
 		crystal.layer = LayerMask.NameToLayer("Dynamic");
 		crystal.transform.localPosition = new Vector3(x, -6.25f, 0f);
@@ -148,13 +149,23 @@ public static partial class Assets
 	}
 }
 
-// The crystal's destruction clip's event, which the engine would send: Cleanup once "doDestroy" has played a second.
-public class CrystalDestroyClip : MonoBehaviour
+// A clip's event, which the engine would send: m_Event once a clip that one of m_Parameters starts has played a second
+// (the crystal's destruction clip sends Cleanup, the damage number's SelfDestruct).
+public class ClipEvent : MonoBehaviour
 {
+	public string[] m_Parameters;
+	public string m_Event;
 	float m_Played;
+
+	public static void Add(GameObject go, string clipEvent, params string[] parameters)
+	{
+		ClipEvent clip = go.AddComponent<ClipEvent>();
+		clip.m_Event = clipEvent;
+		clip.m_Parameters = parameters;
+	}
 
 	void Update()
 	{
-		if (GetComponent<Animator>().GetBool("doDestroy") && (m_Played += Time.deltaTime) >= 1f) SendMessage("Cleanup");
+		if (Array.Exists(m_Parameters, GetComponent<Animator>().GetBool) && (m_Played += Time.deltaTime) >= 1f) SendMessage(m_Event);
 	}
 }

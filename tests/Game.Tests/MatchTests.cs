@@ -148,6 +148,20 @@ namespace Game.Tests
 			Assert.Equal("CPU Team won by defeating all of your team's characters.", GameObject.Find("Results").GetComponent<UnityEngine.UI.Text>().text);
 		}
 
+		[Fact]
+		public void AHitsNumberShowsOnTheHudUntilItsClipEnds()
+		{
+			EngineHost.Reset(m_Folder);
+			StartFromMenu(true, 0f, 1, 2, 3);
+			EngineHost.RunFrames(60);
+			Func<UnityEngine.UI.Text[]> numbers = () => GameObject.Find("MainCanvas/DrawBelow").GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.name == "DamageNumber").ToArray();
+			Characters(1)[0].GetComponent<NetworkCharacterView>().TakeDamage(new DamageData { m_DamageAmount = 15f, m_InvokerName = "Archer", m_InvokerTeamID = 0 });
+
+			Assert.Equal("15", numbers().Single().text);
+			EngineHost.RunFrames(100);
+			Assert.Empty(numbers());
+		}
+
 		static void Tap(Vector3 screen, bool down)
 		{
 			Input.mousePosition = screen;
