@@ -16,16 +16,17 @@ public class AIMelee : AIBase
     protected override void SelectBestAbility()
     {
         // Prioritize ultimate if possible, otherwise choose between melee and flying projectile.
-        if (!SelectUltimate() && Tools.GetGameOptions().m_BotIntelligence >= Tools.GetGameOptions().m_UltimateUsageBotIntelligence)
+        bool selected = SelectUltimate();
+        if (!selected && Tools.GetGameOptions().m_BotIntelligence >= Tools.GetGameOptions().m_UltimateUsageBotIntelligence)
         {
             int Chance = UnityEngine.Random.Range(0, Tools.GetGameOptions().m_MaxBotIntelligence);
             if (Chance <= Tools.GetGameOptions().m_BotIntelligence)
             {
-                SelectAbility(3);
+                selected = SelectAbility(3);
             }
         }
 
-        if (SelectAbility(2) == false)
+        if (!selected && SelectAbility(2) == false)
         {
             SelectAbility(1);
         }
@@ -102,7 +103,7 @@ public class AIMelee : AIBase
         else
         {
             // Else bot is too dumb, and just picks a random target
-            int indexToChoose = UnityEngine.Random.Range(0, m_TargetList.Count - 1);
+            int indexToChoose = UnityEngine.Random.Range(0, m_TargetList.Count);
             retTarget = m_TargetList[indexToChoose] as GameObject;
         }
 
