@@ -81,7 +81,6 @@ public class CharacterBase : Photon.MonoBehaviour {
 		m_Animator = gameObject.GetComponent<Animator>();
 		
 		// Instantiate this character's abilities
-		m_AbilityInstances = new Ability[m_Abilities.Length];
 		if(!DbConfig.LOAD_DATA_FROM_DATABASE)
 		{
 			UpdateAbilityInstances();
@@ -149,6 +148,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	}
 	
 	private void UpdateAbilityInstances() {
+		m_AbilityInstances = new Ability[m_Abilities.Length];
 		for(int i = 0; i < m_Abilities.Length; i++) 
 		{
 			m_AbilityInstances[i] = 
@@ -227,7 +227,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	public void LookLeft(){
 		 if (m_Mesh != null){
 				if (m_Mesh.transform.localEulerAngles.y < 90){
-						m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localRotation.x, 180, m_Mesh.transform.localRotation.z);
+						m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localEulerAngles.x, 180, m_Mesh.transform.localEulerAngles.z);
 				}
 			}
     }
@@ -236,7 +236,7 @@ public class CharacterBase : Photon.MonoBehaviour {
     {
          if (m_Mesh != null){
 				if (m_Mesh.transform.localEulerAngles.y > 90){
-	                	m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localRotation.x, 0, m_Mesh.transform.localRotation.z);
+	                	m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localEulerAngles.x, 0, m_Mesh.transform.localEulerAngles.z);
 				}
 			}
     }
@@ -248,7 +248,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 			}
 			else{
 				// Not incrementing turn in this case, because walking and jumping is free
-				if (m_ActiveAbility.GetAbilityType() != AbilityType.eJump && m_ActiveAbility.GetAbilityType() != AbilityType.eWalk){	
+				if (m_ActiveAbility != null && m_ActiveAbility.GetAbilityType() != AbilityType.eJump && m_ActiveAbility.GetAbilityType() != AbilityType.eWalk){	
 					
 					MultiplayerCloud MC = (GameObject.Find("MultiplayerManager").GetComponent("MultiplayerCloud")) as MultiplayerCloud;
 					MC.GetComponent<PhotonView>().RPC("SetTurnTimer",PhotonTargets.All, 0.0f, false);
@@ -283,7 +283,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	public bool ActionRPC() {
 		
 		if(m_ActiveAbility == null) {
-			return true;
+			return false;
 		}
 
 		
