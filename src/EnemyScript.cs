@@ -76,7 +76,7 @@ public class EnemyScript : CharacterBase {
         {
             m_CurrentCooldown -= Time.deltaTime; //count down to think again
         }
-        else
+        else if (!m_bIsAttacking)
         { 
             // select action
             float result = Random.Range(0.0f, 100.0f); //determines attack or move
@@ -198,7 +198,7 @@ public class EnemyScript : CharacterBase {
         float angle = 90.0f;
 
         //DistanceToShoot * distanceToShoot * sin(90) / - gravity / gravity
-        float tempVel = targetPower * targetPower * Mathf.Sin(angle) / -Physics.gravity.y / gravity;
+        float tempVel = targetPower * targetPower * Mathf.Sin(angle * Mathf.Deg2Rad) / -Physics.gravity.y / gravity;
         // Power is clamped to 0..1, so every speed above the threshold fires at full power.
         m_PerfectPower = Mathf.Clamp(tempVel, 0.0f, 1.0f);
     }
