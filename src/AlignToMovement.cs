@@ -11,6 +11,7 @@ public class AlignToMovement : MonoBehaviour {
 
 	void LateUpdate () {
 		// Disabled in Start when no rigidbody exists, so velocity is always readable here.
-		transform.rotation = Quaternion.LookRotation(rigidbody.velocity);
+		if(rigidbody.velocity != Vector3.zero)
+			transform.rotation = Quaternion.LookRotation(rigidbody.velocity);
 	}
 }
