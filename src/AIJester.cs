@@ -10,9 +10,8 @@ public class AIJester : AIBase
     #region Selecting Abilities
     protected override void SelectBestAbility()
     {
-        // m_Target is read before the base class replaces a null target, so this throws when there
-        // is none.
-        bool isObjective = m_Target.GetComponent<DestructibleObjective>() != null;
+        // m_Target is read before the base class replaces a null target, so a null target is no objective.
+        bool isObjective = m_Target != null && m_Target.GetComponent<DestructibleObjective>() != null;
 
         // Prioritize ultimate if possible, otherwise try to bop them first and foremost
         bool selected = SelectUltimate() || SelectAbility(3);
