@@ -167,14 +167,14 @@ public abstract class AIBase : MonoBehaviour
 
         // Jump is always treated as usable whether or not it reaches the target, and it resets the
         // horde move timer.
-        if (networkCharView.GetActiveAbility().GetAbilityType() == AbilityType.eJump)
+        if (networkCharView.GetActiveAbility() != null && networkCharView.GetActiveAbility().GetAbilityType() == AbilityType.eJump)
         {
             didHit = true;
             m_TimeSinceMove = 0f;
         }
 
         bDidHit = didHit;
-        bIsJump = (networkCharView.GetActiveAbility().GetAbilityType() == AbilityType.eJump);
+        bIsJump = (networkCharView.GetActiveAbility() != null && networkCharView.GetActiveAbility().GetAbilityType() == AbilityType.eJump);
     }
 
     /**
