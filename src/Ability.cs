@@ -626,8 +626,8 @@ public abstract class Ability : MonoBehaviour, IEventObserver
     }
 
     /// <summary>
-    /// Computes sqrt(maxDistance * g * percentage / sin(90)). Mathf.Sin takes radians, so sin(90)
-    /// is about 0.894, not 1. For example, 10 * 9.81 * 1 / 0.894 gives about 10.5.
+    /// Computes sqrt(maxDistance * g * percentage / sin(90 degrees)). For example, 10 * 9.81 * 1
+    /// gives about 9.9.
     /// </summary>
     protected float CalculateArcVelocity(int maxDistance, float percentage)
     {
@@ -639,7 +639,7 @@ public abstract class Ability : MonoBehaviour, IEventObserver
         //but we don't know time, so formula rearranged:
         //u = sqrt(s*-a / sin(2B)), where ½at2 = s
 
-        float arcVelocityChecked = Mathf.Sqrt(maxDistance * -Physics.gravity.y * (float)(percentage / Mathf.Sin(90)));
+        float arcVelocityChecked = Mathf.Sqrt(maxDistance * -Physics.gravity.y * (float)(percentage / Mathf.Sin(90 * Mathf.Deg2Rad)));
         return arcVelocityChecked;
     }
 
@@ -720,7 +720,7 @@ public abstract class Ability : MonoBehaviour, IEventObserver
         }
 
         //Physics.gravity.y might be a minus number, so convert to positive and do this as y = a + bx + cx2 solving for c, and given b=0, a=0
-        float reqDrawbackPower = (aimMag * aimMag * Mathf.Sin(90)) / -Physics.gravity.y / maxArcY;
+        float reqDrawbackPower = (aimMag * aimMag * Mathf.Sin(90 * Mathf.Deg2Rad)) / -Physics.gravity.y / maxArcY;
 
         return reqDrawbackPower;
     }
@@ -749,7 +749,7 @@ public abstract class Ability : MonoBehaviour, IEventObserver
 
 
         //Calculate arcVelocity and magnitude needed to be thrown and exactly reach the target position, based on half how far is drawn back
-        float arcVelocity = Mathf.Sqrt(GetMaxArcDistance() * -Physics.gravity.y * (float)(drawbackPower / Mathf.Sin(90f)));
+        float arcVelocity = Mathf.Sqrt(GetMaxArcDistance() * -Physics.gravity.y * (float)(drawbackPower / Mathf.Sin(90f * Mathf.Deg2Rad)));
 
         //2.Plot trajectory all arcPoints prediction times
         for (int i = 1; i <= arcPoints; i++)
