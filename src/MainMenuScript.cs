@@ -333,14 +333,14 @@ public class MainMenuScript : MonoBehaviour
 
         string name = t_Container.FindChild("PlayerNameText").GetComponent<InputField>().text;
 
-        // Accepts six to twenty runs of letters, digits or dots, each run followed by at most one
-        // whitespace, after optional leading digits. Every run is at least one character, so a
-        // name needs at least six non-space characters, and because a run can be any length there
-        // is no upper limit on length. "Turbo Bro" passes. "Mr. Elf" passes with six. "Ab Cd"
+        // Accepts one to twenty words of letters, digits or dots, each followed by at most one
+        // whitespace and holding at least six such characters in all, after optional leading
+        // digits. Each word matches one way only, so a long name that fails is refused at once.
+        // There is no upper limit on length. "Turbo Bro" passes. "Mr. Elf" passes with six. "Ab Cd"
         // fails with four. Two spaces in a row, a leading space, or any character outside ASCII
         // letters, digits and dots fail. The same pattern is repeated in OnFUESavePlayerName, so
         // change both together.
-        if (Regex.IsMatch(name, @"^\d*([.a-zA-Z0-9]+\s?){6,20}$"))
+        if (Regex.IsMatch(name, @"^(?>(?:\d*[^\D0-9])?)(?=(?:\s?[.a-zA-Z0-9]){6})[.a-zA-Z0-9]+(?:\s[.a-zA-Z0-9]+){0,19}\s?$"))
         {
             SaveName(name);
             t_Container.FindChild("Save").GetComponent<Button>().interactable = false;
@@ -391,7 +391,7 @@ public class MainMenuScript : MonoBehaviour
 
         // Same pattern as SavePlayerName; keep the two in step so a name accepted here is also
         // accepted from the chat settings popup.
-        if (Regex.IsMatch(name, @"^\d*([.a-zA-Z0-9]+\s?){6,20}$"))
+        if (Regex.IsMatch(name, @"^(?>(?:\d*[^\D0-9])?)(?=(?:\s?[.a-zA-Z0-9]){6})[.a-zA-Z0-9]+(?:\s[.a-zA-Z0-9]+){0,19}\s?$"))
         {
             t_Container.FindChild("Save").GetComponent<Button>().interactable = false;
             SaveName(name);

@@ -84,6 +84,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALongNameEndingInAStrayCharacterIsRefusedAtOnceOnBothScreens()
+        {
+            PopupManager popups = Launch();
+            string name = new string('a', 24) + "!";
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+
+            Canvas("SetNamePopup/Panel/PlayerNameText").GetComponent<InputField>().text = name;
+            MainMenuScript.GetInstance.OnFUESavePlayerName();
+            popups.ShowPopup(popups.GetPopup("ChatSettingsPopup"));
+            Canvas("ChatSettingsPopup/Panel/PlayerNameText").GetComponent<InputField>().text = name;
+            MainMenuScript.GetInstance.SavePlayerName();
+
+            Assert.True(watch.ElapsedMilliseconds < 1000, watch.ElapsedMilliseconds + " ms");
+            Assert.True(Canvas("SetNamePopup/Panel/Warning").gameObject.activeSelf);
+            Assert.True(Canvas("ChatSettingsPopup/Panel/Warning").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void EscapeClosesThePopupOnTopElseAsksToQuit()
         {
             PopupManager popups = Launch();
