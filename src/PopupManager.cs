@@ -36,13 +36,14 @@ public class PopupManager : MonoBehaviour
 
     /// <summary>
     /// popup must not be null, or SetActive throws. The previous popup closes through its own
-    /// animation.
+    /// animation, after its close handling runs as in HidePopup.
     /// </summary>
     public void ShowPopup(Popup popup)
     {
         if (CurrentPopup != null)
         {
             CurrentPopup.IsOpen = false;
+            ProcessPopup(false);
             CurrentPopup = null;
         }
 

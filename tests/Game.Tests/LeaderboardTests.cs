@@ -140,6 +140,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShowingAnotherPopupOverTheBoardEmptiesIt()
+        {
+            m_Server.AddUser("Alice", 5);
+            LaunchAndWaitForUser();
+            Popup other = new GameObject("HowToPlayPopup", typeof(Animator), typeof(CanvasGroup), typeof(RectTransform)).AddComponent<Popup>();
+
+            m_Popups.ShowPopup(m_BoardPopup);
+            RunUntil(() => m_Content.transform.childCount > 0);
+            m_Popups.ShowPopup(other);
+            EngineHost.Frame();
+            Assert.Equal(0, m_Content.transform.childCount);
+        }
+
+        [Fact]
         public void AVictoryRaisesTheScore()
         {
             m_Server.AddUser("Alice", 5);
