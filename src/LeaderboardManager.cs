@@ -249,7 +249,8 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
             string errorMsg = string.Format( "Error handling leaderboard data:{0} - {1}", qt.ToString(), www.error );
             KiwiDebug.ErrorMsg( errorMsg );
 
-            if( www.error.Contains( "503" ) || www.error.Contains( "404" ) )
+            // A failed fetch is reported, or the open popup would wait on its loading circle.
+            if( www.error.Contains( "503" ) || www.error.Contains( "404" ) || qt == QueryType.GetLeaderboard )
             {
                 showErrorDialog = true;
             }

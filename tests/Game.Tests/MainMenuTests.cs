@@ -102,6 +102,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALeaderboardThatCannotBeFetchedIsReportedWithTheAlert()
+        {
+            // No server is mapped here, so every request fails as with no network.
+            PopupManager popups = Launch();
+
+            popups.ShowPopup(popups.GetPopup("LeaderboardPopup"));
+            EngineHost.Frame();
+            Assert.Equal("AlertPopup", popups.CurrentPopup.name);
+            Assert.Equal("There was a problem fetching the leaderboard. Please try again later.",
+                Canvas("AlertPopup/Panel/Description").GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void EscapeClosesThePopupOnTopElseAsksToQuit()
         {
             PopupManager popups = Launch();
