@@ -51,8 +51,9 @@ public class AssetCost : KiwiCommonDatabase.BaseDbModel
         }
         set
         {
-            // Stores only the id, so value must not be null.
+            // Stores the id and keeps value as the loaded asset, so value must not be null.
             assetId = value.id;
+            _asset = value;
         }
     }
 
@@ -81,6 +82,7 @@ public class AssetCost : KiwiCommonDatabase.BaseDbModel
         set
         {
             resourceId = value.id;
+            _resource = value;
         }
     }
 

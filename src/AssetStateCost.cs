@@ -50,8 +50,9 @@ public class AssetStateCost : KiwiCommonDatabase.BaseDbModel
         }
         set
         {
-            // Only the id is stored; value must not be null.
+            // The id is stored and value kept as the loaded state; value must not be null.
             assetStateId = value.id;
+            _assetState = value;
         }
     }
 
@@ -80,6 +81,7 @@ public class AssetStateCost : KiwiCommonDatabase.BaseDbModel
         set
         {
             resourceId = value.id;
+            _resource = value;
         }
     }
 

@@ -50,8 +50,9 @@ public class AssetStateReward : BaseDbModel
         }
         set
         {
-            // Only the id is stored; value must not be null.
+            // The id is stored and value kept as the loaded state; value must not be null.
             assetStateId = value.id;
+            _assetState = value;
         }
     }
 
@@ -86,6 +87,7 @@ public class AssetStateReward : BaseDbModel
         set
         {
             resourceId = value.id;
+            _resource = value;
         }
     }
 

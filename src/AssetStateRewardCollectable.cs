@@ -41,8 +41,9 @@ public class AssetStateRewardCollectable : BaseDbModel
         }
         set
         {
-            // Only the id is stored; value must not be null.
+            // The id is stored and value kept as the loaded state; value must not be null.
             assetStateId = value.id;
+            _assetState = value;
         }
     }
 
