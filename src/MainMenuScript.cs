@@ -199,6 +199,12 @@ public class MainMenuScript : MonoBehaviour
 
     public void OnSinglePlayerPressed()
     {
+        if(PhotonNetwork.connected)
+        {
+            // Drops any connection left from the room list, as the other start buttons do.
+            PhotonNetwork.Disconnect();
+        }
+
 		GameObject.Find ("Options").GetComponent<GameOptions> ().m_EnableMultiplayer = false;
         GameObject.Find("Options").GetComponent<GameOptions>().m_TeamMode = false;
 
@@ -1363,9 +1369,10 @@ public class MainMenuScript : MonoBehaviour
             if (t_Cancel)
             {
                 Button t_Button = t_Cancel.GetComponent<Button>();
-                // A listener is added on every call and none are removed here. After n calls, one
-                // press runs OnErrorClickOkay n times, and each run calls HidePopup.
-                t_Button.onClick.AddListener(() => { OnErrorClickOkay(); });
+                // Removed before it is added, so one press runs OnErrorClickOkay once however often
+                // the dialog shows.
+                t_Button.onClick.RemoveListener(OnErrorClickOkay);
+                t_Button.onClick.AddListener(OnErrorClickOkay);
             }
 
             // Set the description
