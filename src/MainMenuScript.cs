@@ -199,6 +199,12 @@ public class MainMenuScript : MonoBehaviour
 
     public void OnSinglePlayerPressed()
     {
+        if(PhotonNetwork.connected)
+        {
+            // Drops any connection left from the room list, as the other start buttons do.
+            PhotonNetwork.Disconnect();
+        }
+
 		GameObject.Find ("Options").GetComponent<GameOptions> ().m_EnableMultiplayer = false;
         GameObject.Find("Options").GetComponent<GameOptions>().m_TeamMode = false;
 
@@ -333,14 +339,14 @@ public class MainMenuScript : MonoBehaviour
 
         string name = t_Container.FindChild("PlayerNameText").GetComponent<InputField>().text;
 
-        // Accepts six to twenty runs of letters, digits or dots, each run followed by at most one
-        // whitespace, after optional leading digits. Every run is at least one character, so a
-        // name needs at least six non-space characters, and because a run can be any length there
-        // is no upper limit on length. "Turbo Bro" passes. "Mr. Elf" passes with six. "Ab Cd"
+        // Accepts one to twenty words of letters, digits or dots, each followed by at most one
+        // whitespace and holding at least six such characters in all, after optional leading
+        // digits. Each word matches one way only, so a long name that fails is refused at once.
+        // There is no upper limit on length. "Turbo Bro" passes. "Mr. Elf" passes with six. "Ab Cd"
         // fails with four. Two spaces in a row, a leading space, or any character outside ASCII
         // letters, digits and dots fail. The same pattern is repeated in OnFUESavePlayerName, so
         // change both together.
-        if (Regex.IsMatch(name, @"^\d*([.a-zA-Z0-9]+\s?){6,20}$"))
+        if (Regex.IsMatch(name, @"^(?>(?:\d*[^\D0-9])?)(?=(?:\s?[.a-zA-Z0-9]){6})[.a-zA-Z0-9]+(?:\s[.a-zA-Z0-9]+){0,19}\s?$"))
         {
             SaveName(name);
             t_Container.FindChild("Save").GetComponent<Button>().interactable = false;
@@ -391,7 +397,7 @@ public class MainMenuScript : MonoBehaviour
 
         // Same pattern as SavePlayerName; keep the two in step so a name accepted here is also
         // accepted from the chat settings popup.
-        if (Regex.IsMatch(name, @"^\d*([.a-zA-Z0-9]+\s?){6,20}$"))
+        if (Regex.IsMatch(name, @"^(?>(?:\d*[^\D0-9])?)(?=(?:\s?[.a-zA-Z0-9]){6})[.a-zA-Z0-9]+(?:\s[.a-zA-Z0-9]+){0,19}\s?$"))
         {
             t_Container.FindChild("Save").GetComponent<Button>().interactable = false;
             SaveName(name);
@@ -1363,9 +1369,10 @@ public class MainMenuScript : MonoBehaviour
             if (t_Cancel)
             {
                 Button t_Button = t_Cancel.GetComponent<Button>();
-                // A listener is added on every call and none are removed here. After n calls, one
-                // press runs OnErrorClickOkay n times, and each run calls HidePopup.
-                t_Button.onClick.AddListener(() => { OnErrorClickOkay(); });
+                // Removed before it is added, so one press runs OnErrorClickOkay once however often
+                // the dialog shows.
+                t_Button.onClick.RemoveListener(OnErrorClickOkay);
+                t_Button.onClick.AddListener(OnErrorClickOkay);
             }
 
             // Set the description
