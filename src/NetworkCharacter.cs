@@ -165,8 +165,8 @@ public abstract class NetworkCharacter : NetworkObject
 
 		bool localPlayerTookDamage = (gameObject == Tools.GetPlayer());
 
-		// Did character get killeed?
-		if(CurrentHealth == 0)
+		// Did character get killeed? A hit on a character already at zero takes nothing and kills nothing.
+		if(CurrentHealth == 0 && amount > 0)
 		{
 			// Score points!
 			GameManager.GetInstance.ReportCharacterDamage(m_TeamID, amount, true, localPlayerTookDamage);
