@@ -21,7 +21,7 @@ public class WalkInvoker : MonoBehaviour, IEventObserver
 
             if (m_InvokerNetworkCharacterView)
             {
-                float directionSign = m_InvokerNetworkCharacterView.GetCurrentAimVector().x / Mathf.Abs(m_InvokerNetworkCharacterView.GetCurrentAimVector().x);
+                float directionSign = (m_InvokerNetworkCharacterView.GetCurrentAimVector().x == 0.0f) ? 0.0f : m_InvokerNetworkCharacterView.GetCurrentAimVector().x / Mathf.Abs(m_InvokerNetworkCharacterView.GetCurrentAimVector().x);
                 m_MovementSpeed = m_WalkSpeed * m_InvokerNetworkCharacterView.GetCurrentPowerFactor() * directionSign;
                 m_AnimationSpeed = m_InvokerNetworkCharacterView.GetCurrentPowerFactor();
             }
