@@ -448,7 +448,9 @@ public class NetworkCharacterView : NetworkCharacter {
 	}
 
 	protected override void OnAnyPlayerTurnEnded(){
-		m_KnockbackDuration = 0.0f;
+		if (IsInKnockback()) {
+			EndKnockback();
+		}
 		// Stun turns count down on every player's turn end, not only this character's.
 		m_StunTurnsRemaining--;
 		m_UsedPassiveAbility = false;
