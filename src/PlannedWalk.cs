@@ -62,6 +62,7 @@ public class PlannedWalk : Ability
 			Vector3 currLinePosition = invokerCapsule.transform.position;
 
 			vertices.Add(currLinePosition);
+			m_TargetPosition = currLinePosition;
 
 			// For example, distance 5 with step 2 gives 3 knots, the last covering the remaining
 			// 1.
@@ -107,8 +108,8 @@ public class PlannedWalk : Ability
 					
 					vertices.Add(currLinePosition);
 					
-					// The target is only updated when the walk is not aimed by the local player;
-					// for other invokers it keeps its last value.
+					// The target is only updated when the walk is aimed by the local player; for
+					// other invokers it keeps its last value.
 					m_TargetPosition = currLinePosition;
 					
 				}
