@@ -73,9 +73,7 @@ public class PlannedWalk : Ability
 				float last = stepSize;
 				if( i == (numKnots - 1) )
 				{
-					// This multiplies the remainder by stepSize again, e.g. 2 * (5 - 4) = 2, not
-					// 1.
-					last = stepSize * (maxDistance - (stepSize * (numKnots - 1)));
+					last = maxDistance - (stepSize * (numKnots - 1));
 					
 				}
 
