@@ -152,10 +152,10 @@ public class PlannedWalk : Ability
 	{
 		base.TakeAction(aimVector, drawbackPower, onNetworkOriginator);
 
-		if(onNetworkOriginator == true)
+		if(onNetworkOriginator == true && m_WalkTarget)
 		{
-			// The walk target prefab is instantiated by name at the last reached ground point,
-			// only on the originator.
+			// The walk target prefab, when one is set, is instantiated by name at the last reached
+			// ground point, only on the originator.
 			GameObject go = m_InvokerCharacter.InstancePrefab( m_WalkTarget.name, m_TargetPosition, Quaternion.identity, m_Invoker, false );
 
 			NetworkItem networkItem = go.GetComponent<NetworkItem>();
