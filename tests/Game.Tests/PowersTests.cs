@@ -144,6 +144,43 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HitsKnockbackAndSneaksEndRight()
+		{
+			MultiplayerCloud cloud = Start(1, 2, 3);
+			NetworkCharacterView shadow = Select(cloud, CharacterType.Shadow, 6);
+			NetworkCharacterView[] enemies = Enemies();
+
+			// The Shadow's sneak with its first step blocked by a character leaves its target where it stands; aimed
+			// straight up it stays put; with no target object it still acts.
+			Place(shadow, -20f);
+			Place(enemies[0], -18.8f);
+			Act(shadow, 1f, 0f, 1f);
+			Assert.Equal(-20f, Spawned("SneakTarget").transform.position.x, 1);
+			EngineHost.RunFrames(10);
+			shadow.SelectAbility(6);
+			Act(shadow, 0f, 1f, 1f);
+			EngineHost.RunFrames(10);
+			Assert.Equal(-20f, shadow.transform.position.x, 0);
+			((PlannedWalk)shadow.GetAbility(6)).m_WalkTarget = null;
+			shadow.SelectAbility(6);
+			Act(shadow, -1f, 0f, 1f);
+			Assert.Null(shadow.GetActiveAbility());
+
+			// A knockback slide still running when the turn ends leaves the character's own physics material.
+			PhysicMaterial initial = enemies[1].GetComponent<CapsuleCollider>().material;
+			enemies[1].m_KnockbackPhysicMaterial = new PhysicMaterial();
+			enemies[1].StartKnockback(Vector3.up, 1f);
+			cloud.m_CurrentTurnTime = 0f;
+			TurnsEnd(cloud, 1);
+			Assert.Same(initial, enemies[1].GetComponent<CapsuleCollider>().material);
+
+			// A second hit in the frame of a kill finds the character dead: one kill is scored.
+			enemies[2].TakeDamage(new DamageData { m_DamageAmount = 100, m_InvokerTeamID = 0 });
+			enemies[2].TakeDamage(new DamageData { m_DamageAmount = 30, m_InvokerTeamID = 0 });
+			Assert.Equal(1f, GameManager.GetInstance.GetTeamProgress(0));
+		}
+
+		[Fact]
 		public void EachTriggerOfTheItemsFiresItsAction()
 		{
 			MultiplayerCloud cloud = Start(2, 4, 1);
