@@ -26,8 +26,9 @@ public class Multiaim : Ability
 		for(int i = 0; i < m_Abilities.Length; i++)
 		{
 			// Each child ability is a clone of its prefab component, so each Multiaim owns its own
-			// instances.
+			// instances, kept as its children so they are destroyed with it.
 			m_AbilityInstances[i] = Instantiate(m_Abilities[i].GetComponent<Ability>()) as Ability;
+			m_AbilityInstances[i].transform.parent = transform;
 		}
 	}
 	
