@@ -574,6 +574,9 @@ public class NetworkCharacterView : NetworkCharacter {
 			m_AbilityInstances [i].SetCooldown (turnsStuned, false);
 		}
 
+		if (m_StunParticleInstanceGO != null) {
+			Destroy(m_StunParticleInstanceGO);
+		}
 		m_StunParticleInstanceGO = Instantiate(m_StunParticleSystem) as GameObject;
 		m_StunParticleInstanceGO.transform.parent = transform;
 		m_StunParticleInstanceGO.transform.localPosition = Vector3.zero;
