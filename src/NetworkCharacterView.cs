@@ -206,9 +206,9 @@ public class NetworkCharacterView : NetworkCharacter {
 		}
 		
 		if(m_ActiveAbility.m_UseAimingLine) {
-			// An aimed ability fires only when power exceeds the minimum; at or below it the
-			// release counts as a cancel and nothing happens.
-			if(m_CurrentPowerFactor > m_MinAimingPower) {
+			// An aimed ability fires when power reaches the minimum; below it the release counts
+			// as a cancel and nothing happens.
+			if(m_CurrentPowerFactor >= m_MinAimingPower) {
 				m_UsedPassiveAbility = false;
 				takeAction = true;
 			}
