@@ -567,6 +567,15 @@ public class NetworkCharacterView : NetworkCharacter {
 		if (m_MyStatusUI != null) {
 			Destroy(m_MyStatusUI.gameObject);
 		}
+
+		// The invisibility effects made in Start have no parent, so they go with the character, once a
+		// burst still playing could end.
+		if (m_DamageParticlesWhileInvisibleInstance != null)
+			Destroy(m_DamageParticlesWhileInvisibleInstance.gameObject, m_DamageParticlesWhileInvisibleInstance.duration);
+		if (m_ActionParticlesWhileInvisibleInstance != null)
+			Destroy(m_ActionParticlesWhileInvisibleInstance.gameObject, m_ActionParticlesWhileInvisibleInstance.duration);
+		if (m_ParticlesOnReappearInstance != null)
+			Destroy(m_ParticlesOnReappearInstance.gameObject, m_ParticlesOnReappearInstance.duration);
 	}
 
 	public void TakeStunDamage(int turnsStuned) {
