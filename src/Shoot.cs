@@ -38,7 +38,7 @@ public class Shoot : Ability
 		}
 		else
 		{
-			m_StraightLine.SetColors( m_EndColor, m_EndColor );
+			m_StraightLine.SetColors( m_StartColor, m_EndColor );
 		}
 
 		TurnInvoker(aimVector, false);
