@@ -34,9 +34,8 @@ public class Teleport : Ability {
 
 		m_MyGhost = Instantiate(m_Ghost) as GameObject;
 		m_MyGhostRenderers = m_MyGhost.GetComponentsInChildren<MeshRenderer>();
-		// Only the first renderer's shared material is recoloured; any renderer sharing that
-		// material changes colour with it.
-		m_MyGhostMaterial = (Material) m_MyGhostRenderers[0].sharedMaterial;
+		// Only the first renderer's material is recoloured, through this ghost's own copy of it.
+		m_MyGhostMaterial = (Material) m_MyGhostRenderers[0].material;
 		m_StraightLine = CreateArcLine(2, 1.0f);
 		m_InvokerCollider = m_Invoker.GetComponent<CapsuleCollider>();
 		m_BoundaryMask = 1 << LayerMask.NameToLayer("Boundary");
