@@ -206,9 +206,9 @@ public class NetworkCharacterView : NetworkCharacter {
 		}
 		
 		if(m_ActiveAbility.m_UseAimingLine) {
-			// An aimed ability fires only when power exceeds the minimum; at or below it the
-			// release counts as a cancel and nothing happens.
-			if(m_CurrentPowerFactor > m_MinAimingPower) {
+			// An aimed ability fires when power reaches the minimum; below it the release counts
+			// as a cancel and nothing happens.
+			if(m_CurrentPowerFactor >= m_MinAimingPower) {
 				m_UsedPassiveAbility = false;
 				takeAction = true;
 			}
@@ -448,7 +448,9 @@ public class NetworkCharacterView : NetworkCharacter {
 	}
 
 	protected override void OnAnyPlayerTurnEnded(){
-		m_KnockbackDuration = 0.0f;
+		if (IsInKnockback()) {
+			EndKnockback();
+		}
 		// Stun turns count down on every player's turn end, not only this character's.
 		m_StunTurnsRemaining--;
 		m_UsedPassiveAbility = false;
@@ -565,6 +567,15 @@ public class NetworkCharacterView : NetworkCharacter {
 		if (m_MyStatusUI != null) {
 			Destroy(m_MyStatusUI.gameObject);
 		}
+
+		// The invisibility effects made in Start have no parent, so they go with the character, once a
+		// burst still playing could end.
+		if (m_DamageParticlesWhileInvisibleInstance != null)
+			Destroy(m_DamageParticlesWhileInvisibleInstance.gameObject, m_DamageParticlesWhileInvisibleInstance.duration);
+		if (m_ActionParticlesWhileInvisibleInstance != null)
+			Destroy(m_ActionParticlesWhileInvisibleInstance.gameObject, m_ActionParticlesWhileInvisibleInstance.duration);
+		if (m_ParticlesOnReappearInstance != null)
+			Destroy(m_ParticlesOnReappearInstance.gameObject, m_ParticlesOnReappearInstance.duration);
 	}
 
 	public void TakeStunDamage(int turnsStuned) {
@@ -572,6 +583,9 @@ public class NetworkCharacterView : NetworkCharacter {
 			m_AbilityInstances [i].SetCooldown (turnsStuned, false);
 		}
 
+		if (m_StunParticleInstanceGO != null) {
+			Destroy(m_StunParticleInstanceGO);
+		}
 		m_StunParticleInstanceGO = Instantiate(m_StunParticleSystem) as GameObject;
 		m_StunParticleInstanceGO.transform.parent = transform;
 		m_StunParticleInstanceGO.transform.localPosition = Vector3.zero;

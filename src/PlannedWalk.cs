@@ -62,6 +62,7 @@ public class PlannedWalk : Ability
 			Vector3 currLinePosition = invokerCapsule.transform.position;
 
 			vertices.Add(currLinePosition);
+			m_TargetPosition = currLinePosition;
 
 			// For example, distance 5 with step 2 gives 3 knots, the last covering the remaining
 			// 1.
@@ -72,9 +73,7 @@ public class PlannedWalk : Ability
 				float last = stepSize;
 				if( i == (numKnots - 1) )
 				{
-					// This multiplies the remainder by stepSize again, e.g. 2 * (5 - 4) = 2, not
-					// 1.
-					last = stepSize * (maxDistance - (stepSize * (numKnots - 1)));
+					last = maxDistance - (stepSize * (numKnots - 1));
 					
 				}
 
@@ -107,8 +106,8 @@ public class PlannedWalk : Ability
 					
 					vertices.Add(currLinePosition);
 					
-					// The target is only updated when the walk is not aimed by the local player;
-					// for other invokers it keeps its last value.
+					// The target is only updated when the walk is aimed by the local player; for
+					// other invokers it keeps its last value.
 					m_TargetPosition = currLinePosition;
 					
 				}
@@ -153,10 +152,10 @@ public class PlannedWalk : Ability
 	{
 		base.TakeAction(aimVector, drawbackPower, onNetworkOriginator);
 
-		if(onNetworkOriginator == true)
+		if(onNetworkOriginator == true && m_WalkTarget)
 		{
-			// The walk target prefab is instantiated by name at the last reached ground point,
-			// only on the originator.
+			// The walk target prefab, when one is set, is instantiated by name at the last reached
+			// ground point, only on the originator.
 			GameObject go = m_InvokerCharacter.InstancePrefab( m_WalkTarget.name, m_TargetPosition, Quaternion.identity, m_Invoker, false );
 
 			NetworkItem networkItem = go.GetComponent<NetworkItem>();
