@@ -385,9 +385,9 @@ public class CharacterBase : Photon.MonoBehaviour {
 		m_CurrentHealth -= amount;
 		m_MyStatusUI.SetFillAmount(GetNormalizedHealth());
 
-		// Kill off character if health reaches zero
+		// Kill off character if this hit takes health to zero
 		bool isPlayer = gameObject == Tools.GetPlayer();
-		if(m_CurrentHealth == 0) {
+		if(m_CurrentHealth == 0 && amount > 0) {
 			GameManager.GetInstance.ReportCharacterDamage(m_TeamID, amount, true, isPlayer);
 			KillCharacter();
 		} else {

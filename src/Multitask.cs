@@ -16,8 +16,10 @@ public class Multitask : Ability
 		m_AbilityInstances = new Ability[m_Abilities.Length];
 		for(int i = 0; i < m_Abilities.Length; i++)
 		{
-			// Children are clones, so their state is separate from the prefabs.
+			// Children are clones, so their state is separate from the prefabs; kept as this object's
+			// children, they are destroyed with it.
 			m_AbilityInstances[i] = Instantiate(m_Abilities[i].GetComponent<Ability>()) as Ability;
+			m_AbilityInstances[i].transform.parent = transform;
 		}
 	}
 

@@ -389,9 +389,7 @@ public class NetworkCharacterView : NetworkCharacter {
 			// Facing is judged by local Y below or above 90 degrees, so 0 faces right and 180
 			// faces left.
 			if (m_Mesh.transform.localEulerAngles.y < 90) {
-				// This passes quaternion components as Euler angles; with no X or Z rotation on
-				// the mesh both are 0.
-				m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localRotation.x, 180, m_Mesh.transform.localRotation.z);
+				m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localEulerAngles.x, 180, m_Mesh.transform.localEulerAngles.z);
 			}
 		}
 	}
@@ -399,7 +397,7 @@ public class NetworkCharacterView : NetworkCharacter {
 	public void LookRight(){
 		if (m_Mesh!=null) {
 			if (m_Mesh.transform.localEulerAngles.y > 90) {
-				m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localRotation.x, 0, m_Mesh.transform.localRotation.z);
+				m_Mesh.transform.localRotation = Quaternion.Euler(m_Mesh.transform.localEulerAngles.x, 0, m_Mesh.transform.localEulerAngles.z);
 			}
 		}
 	}
