@@ -82,9 +82,10 @@ public class CameraControl : MonoBehaviour, IEventObserver {
         overviewTimer = 0.0f;
         stoppedTimer = 0;
 
-        // Fits whichever side of the map is longer. The Z position is negative so the camera sits
-        // in front of the map looking along +Z: half-size divided by tan(halfFov).
-        if (imageQuadBounds.size.x > imageQuadBounds.size.y)
+        // Fits the width when the map is wider than the screen's aspect, else the height. The Z
+        // position is negative so the camera sits in front of the map looking along +Z: half-size
+        // divided by tan(halfFov).
+        if (imageQuadBounds.size.x / imageQuadBounds.size.y > camera.aspect)
         {
             overviewPosition = new Vector3(imageQuadBounds.center.x,
                                            imageQuadBounds.center.y,
