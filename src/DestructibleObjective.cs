@@ -70,6 +70,12 @@ public class DestructibleObjective : Photon.MonoBehaviour {
     [RPC]
     public void TakeDamageRPC(int amount, string attackerName, int attackerTeam)
     {
+        // A crystal already destroyed takes no more hits while it waits for Cleanup.
+        if ( m_Health == 0 )
+        {
+            return;
+        }
+
         // Clamping to the remaining health keeps m_Health from going negative, so the zero test
         // below is reached: 30 damage at 20 health applies 20.
         amount = Mathf.Clamp( amount, 0, m_Health );
