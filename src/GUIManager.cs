@@ -243,8 +243,9 @@ public class GUIManager : Photon.MonoBehaviour, IEventObserver
         if (GameManager.GetInstance.GetGameState() == GameManager.GameState.Active)
         {
             // Deferred to the first Active frame because it reads the local player's team, which
-            // InitializeSelectableSquadModeGUI needs. The flag keeps it from running again.
-            if (m_Initialized == false)
+            // InitializeSelectableSquadModeGUI needs. The flag keeps it from running again. With
+            // turn-based play off the turn GUI is inactive, so neither it nor the turn bars run.
+            if (m_Initialized == false && m_TurnBasedGameplayEnabled == true)
             {
                 InitializeSelectableSquadModeGUI();
                 m_Initialized = true;
@@ -252,7 +253,10 @@ public class GUIManager : Photon.MonoBehaviour, IEventObserver
             UpdateGUI();                                    // Update the GUI
             // UpdateTurnBars uses the bars that InitializeSelectableSquadModeGUI looked up, so it
             // must come after the initialization above.
-            UpdateTurnBars();
+            if (m_Initialized == true)
+            {
+                UpdateTurnBars();
+            }
         }
         // FINISHED - every Update
         if (GameManager.GetInstance.GetGameState() == GameManager.GameState.Finished)
