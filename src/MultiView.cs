@@ -23,7 +23,7 @@ class MultiView : MonoBehaviour {
 		// Instanciate masked version
 		if( view == null ) {
 			// Created only once, so later calls keep the first mode's view.
-			view = Instantiate(viewPrefab, transform.position, transform.localRotation) as GameObject;
+			view = Instantiate(viewPrefab, transform.position, transform.rotation) as GameObject;
             KiwiDebug.Trace(Verbosity.eAll, "Setting MV rot:", view.transform.localRotation, " from:", transform.localRotation);
 			view.transform.parent = transform;
 		}
