@@ -56,10 +56,10 @@ public class NetworkMovement : Photon.MonoBehaviour
                 {
                     body.velocity = m_CorrectPlayerVel;
                 }
-            }
 
-            // Snapping happens once per received packet, not every frame.
-            m_NewData = false;
+                // Snapping happens once per received packet, not every frame.
+                m_NewData = false;
+            }
         }
     }
 
