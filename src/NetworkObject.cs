@@ -53,10 +53,11 @@ public class NetworkObject : Photon.MonoBehaviour, IEventObserver
     public void StateUpdate(Vector3 position, Vector3 velocity, bool gravity)
     {
         // Runs on receiving clients and overwrites position, velocity and gravity together, so the
-        // clone snaps to the owner's state at turn end.
+        // clone snaps to the owner's state at turn end. A smooth clone keeps its gravity off, as
+        // its collider is off.
         transform.position = position;
         rigidbody.velocity = velocity;
-        rigidbody.useGravity = gravity;
+        rigidbody.useGravity = gravity && !m_bSmoothMovement;
     }
 
     #endregion
