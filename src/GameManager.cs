@@ -259,9 +259,10 @@ public class GameManager : MonoBehaviour, IEventObserver
 			Animator animator = GUIManager.GetInstance.GetStatusMessageAnimator ();
 			animator.SetBool ("showMessage", ShowNetworkError ());
 			
-			// Once the countdown starts the state is no longer Waiting, so this branch and the
-			// coroutine start only once per match.
-			if(m_GameState == GameState.Waiting && Tools.HasMultiplayerStarted())
+			// Once the countdown starts the state is no longer Waiting, and no countdown starts while
+			// a network error holds it at Waiting, so this branch and the coroutine start only once
+			// per match.
+			if(m_GameState == GameState.Waiting && Tools.HasMultiplayerStarted() && Tools.GetNetworkErrorCode() == 0)
 			{
 				// Show "Opponent Found!" message
 				if (m_MultiplayerStatus != null) {
