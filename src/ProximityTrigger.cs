@@ -57,10 +57,12 @@ public class ProximityTrigger : TriggerBase
         else if( m_Triggered )
         {
             m_Timer += Time.deltaTime;
-            // The timer is not reset, so the action repeats every frame after this point unless
-            // Destruct removes the object.
+            // The timer and the flag are reset, so the action is sent once for each detection.
             if( m_Timer >= m_TriggerTime )
             {
+                m_Timer = 0.0f;
+                m_Triggered = false;
+
                 if( TakeActionOnTrigger ) {
                     SendMessage( "TakeAction" , null, SendMessageOptions.DontRequireReceiver);
                 }
