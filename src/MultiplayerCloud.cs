@@ -361,7 +361,7 @@ public class MultiplayerCloud : Photon.MonoBehaviour
         Splunk.GetInstance.BreadCrumb("startMatch");
 
 		{
-        	if(PhotonNetwork.room.playerCount == PhotonNetwork.room.maxPlayers)
+        	if(PhotonNetwork.isMasterClient == true && PhotonNetwork.room.playerCount == PhotonNetwork.room.maxPlayers)
         	{
         	    ForceMultiplayerStart();
         	}
