@@ -1164,7 +1164,9 @@ public class MultiplayerCloud : Photon.MonoBehaviour
             }
 
         }
-        else if(Tools.GetPlayer() == null)
+
+        // Still no player, e.g. after asking for the next turn: nothing to hand the turn to here.
+        if(Tools.GetPlayer() == null)
         {
             return;
         }
