@@ -1090,11 +1090,11 @@ public class MultiplayerCloud : Photon.MonoBehaviour
         Transform gameObj = m_MultiplayerGameUI.transform.FindChild("ToggleOvermind");
         if (setAI)
         {
-            gameObj.FindChild("Text").GetComponent<Text>().text = "Engage Autopilot";
+            gameObj.FindChild("Text").GetComponent<Text>().text = "Disengage Autopilot";
         }
         else
         {
-            gameObj.FindChild("Text").GetComponent<Text>().text = "Disengage Autopilot";
+            gameObj.FindChild("Text").GetComponent<Text>().text = "Engage Autopilot";
         }
     }
 
