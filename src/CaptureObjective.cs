@@ -94,6 +94,7 @@ public class CaptureObjective : MonoBehaviour, IEventObserver
 
             m_TeamColorMaterial[0].color = GameManager.GetInstance.GetTeamColor(0);
             m_TeamColorMaterial[1].color = GameManager.GetInstance.GetTeamColor(1);
+            SetMeshRendererMaterial();
         }
 
         bool dirty = false;
@@ -158,8 +159,8 @@ public class CaptureObjective : MonoBehaviour, IEventObserver
     void SetMeshRendererMaterial()
     {
         // Only teams 0 and 1 have materials, and the material array is null until Update has built
-        // it.
-        if (m_ChildMeshRenderer && m_OwnerTeamID != -1 && m_OwnerTeamID <= 1)
+        // it, which then sets the owner's material.
+        if (m_ChildMeshRenderer && m_TeamColorMaterial != null && m_OwnerTeamID != -1 && m_OwnerTeamID <= 1)
         {
             m_ChildMeshRenderer.material = m_TeamColorMaterial[m_OwnerTeamID];
         }
