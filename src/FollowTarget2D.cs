@@ -40,9 +40,9 @@ public class FollowTarget2D : MonoBehaviour
 				transform.position = Camera.main.WorldToScreenPoint(m_Target.transform.position);
 			}
 			
-			// Stored with the top anchor whatever m_Anchor is.
+			// Stored with the element's anchor, as placed above.
 			if(m_Target.collider != null)
-				m_LastKnownPos = Camera.main.WorldToScreenPoint(new Vector3(m_Target.position.x, m_Target.transform.position.y + m_Target.collider.bounds.size.y, m_Target.position.z));
+				m_LastKnownPos = Camera.main.WorldToScreenPoint(m_Anchor == Anchor.center ? m_Target.collider.bounds.center : new Vector3(m_Target.position.x, m_Target.transform.position.y + m_Target.collider.bounds.size.y, m_Target.position.z));
 			else
 				m_LastKnownPos = Camera.main.WorldToScreenPoint(m_Target.transform.position);
 		}
