@@ -152,7 +152,7 @@ public class TouchControl : MonoBehaviour
 					float safeZone = Screen.width*0.11f; // 11% of screen width
 					// Taps within the bottom 11% of screen width never start aiming, which keeps
 					// them for the UI there.
-					if(m_NCV.GetActiveAbility() != null && m_ClickPosition.y > safeZone)
+					if(m_NCV != null && m_NCV.GetActiveAbility() != null && m_ClickPosition.y > safeZone)
 						ActivatePlayer();
 				}
 				else
