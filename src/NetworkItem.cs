@@ -81,7 +81,7 @@ public class NetworkItem : NetworkObject {
 	public override void OnDestroy(){
 		base.OnDestroy ();
 		// When the item goes, the bar it took over returns to its owner.
-		if (statusBarIsOnThisObject) {
+		if (statusBarIsOnThisObject && statusBarOwnerGO != null) {
 			KiwiDebug.Trace (Verbosity.eAll, "<color=#ffff00ff>Resetting Bar to owner</color> Name:" + statusBarOwnerGO.name);
 			statusBarOwnerGO.GetComponent<NetworkCharacterView> ().SetStatusTarget (statusBarOwnerGO.transform);
 		}
