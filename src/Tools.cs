@@ -186,6 +186,8 @@ public static class Tools
 	
 	#region DEBUG TOOLS
 	
+	static Material m_DebugLineMaterial;
+
 	// helper method for drawing a vector at runtime without gizmos and with a color
 	public static void DebugDrawLine(Vector3 src, Vector3 dst)
 	{
@@ -198,7 +200,11 @@ public static class Tools
 		lineRenderer.enabled = true;
 		lineRenderer.SetVertexCount(2);
 		lineRenderer.SetColors(Color.red, Color.red);
-		lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
+		if(m_DebugLineMaterial == null)
+		{
+			m_DebugLineMaterial = new Material(Shader.Find("Particles/Additive"));
+		}
+		lineRenderer.material = m_DebugLineMaterial;
 		lineRenderer.SetWidth(0.2f, 0.2f);
 		lineRenderer.SetPosition(0, src);
 		lineRenderer.SetPosition(1, dst);
