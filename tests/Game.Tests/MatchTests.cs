@@ -20,7 +20,14 @@ namespace Game.Tests
 
 		internal static MultiplayerCloud StartFromMenu(bool practice, float botWait, params int[] squad)
 		{
+			return StartFromMenu(practice, botWait, null, squad);
+		}
+
+		// As above, on the host's level as the given step changes it once built.
+		internal static MultiplayerCloud StartFromMenu(bool practice, float botWait, Action level, params int[] squad)
+		{
 			Scenes.Register();
+			if (level != null) EngineHost.RegisterScene("ImageTerrain", () => { Match.Build(); level(); });
 			Application.LoadLevel("MainMenu");
 			EngineHost.RunFrames(2);
 			MainMenuScript menu = MainMenuScript.GetInstance;
@@ -84,6 +91,86 @@ namespace Game.Tests
 			cloud.Reconnect();
 			EngineHost.Frame();
 			Assert.Equal("MainMenu", Application.loadedLevelName);
+		}
+
+		static float GameManagerField(string name)
+		{
+			return (float)typeof(GameManager).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.GetInstance);
+		}
+
+		[Fact]
+		public void ANetworkErrorAfterTheStartHoldsTheMatchWithoutCountingTheTeamsAgain()
+		{
+			EngineHost.Reset(m_Folder);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
+			while (GameManager.GetInstance.GetGameState() != GameManager.GameState.Active) EngineHost.Frame();
+			Assert.Equal(300f, GameManagerField("m_MyTeamMaxHealth"));
+
+			cloud.SendMessage("OnFailedToConnectToPhoton");
+			EngineHost.RunFrames(400);
+			Assert.Equal(300f, GameManagerField("m_MyTeamMaxHealth"));
+			Assert.Equal(GameManager.GameState.Waiting, GameManager.GetInstance.GetGameState());
+		}
+
+		[Fact]
+		public void TheOverviewShowsAllOfAWideMapOnAWiderScreen()
+		{
+			EngineHost.Reset(m_Folder);
+			// A map half again as wide as it is tall, on the 16:9 screen.
+			StartFromMenu(true, 0f, () => GameObject.Find("ImageTerrainQuad").transform.localScale = new Vector3(150f, 100f, 1f), 1, 2, 3);
+			EngineHost.RunFrames(200);
+
+			Bounds map = GameObject.Find("ImageTerrainQuad").collider.bounds;
+			Assert.InRange(Camera.main.WorldToScreenPoint(map.max).y, Screen.height - 10f, Screen.height + 1f);
+			Assert.InRange(Camera.main.WorldToScreenPoint(map.min).y, -1f, 10f);
+		}
+
+		[Fact]
+		public void ACrystalHitAgainBeforeItsCleanupCountsOnce()
+		{
+			EngineHost.Reset(m_Folder);
+			StartFromMenu(true, 0f, 1, 2, 3);
+			while (GameManager.GetInstance.GetGameState() != GameManager.GameState.Active) EngineHost.Frame();
+
+			DestructibleObjective crystal = GameObject.FindGameObjectsWithTag("DestructibleObjective").Single(c => c.name == "LargeCrystal_R").GetComponent<DestructibleObjective>();
+			crystal.TakeDamage(new DamageData { m_DamageAmount = 100, m_InvokerTeamID = 0 });
+			EngineHost.Frame();
+			Assert.NotNull(GameObject.Find("LargeCrystal_R"));
+			crystal.TakeDamage(new DamageData { m_DamageAmount = 20, m_InvokerTeamID = 0 });
+			Assert.Equal(1f, GameManagerField("m_MyTeamCrystals"));
+			Assert.Equal(1f, GameManager.GetInstance.GetTeamProgress(0));
+		}
+
+		[Fact]
+		public void AMineThatOutlastsItsBlastActsOnceForACharacterNearIt()
+		{
+			EngineHost.Reset(m_Folder);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
+			Tools.GetGameOptions().m_BotIntelligence = 0;
+			cloud.m_SecondsPerTurn = 30f;
+			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
+
+			// The Jester, at the left end, throws a mine that stays after it blows up and may blow up more than once.
+			cloud.SelectSpecificCharacter(cloud.SpawnedBotList.FindIndex(c => c.GetComponent<NetworkCharacterView>().m_CharacterType == CharacterType.Jester));
+			NetworkCharacterView jester = Tools.GetPlayer().GetComponent<NetworkCharacterView>();
+			jester.transform.position = new Vector3(-40f, -6.5f, 0f);
+			EngineHost.RunFrames(20);
+			jester.SelectAbility(6);
+			jester.Aim(new Vector2(-1f, 0.3f), 0.3f);
+			jester.Action();
+			GameObject mine = UnityEngine.Object.FindObjectsOfType<NetworkItem>().Single(i => i.name == "JesterMine(Clone)").gameObject;
+			mine.GetComponent<ProximityTrigger>().DestroyOnTrigger = false;
+			mine.GetComponent<Explosive>().m_EnableMultipleExplosions = true;
+			EngineHost.RunFrames(60);
+
+			// A character of the other side comes near: one blast.
+			NetworkCharacterView enemy = Characters(1)[0].GetComponent<NetworkCharacterView>();
+			enemy.transform.position = new Vector3(mine.transform.position.x + 1f, -6.5f, 0f);
+			for (int i = 0; i < 100 && enemy.m_CurrentHealth == 100; i++) EngineHost.Frame();
+			int health = enemy.m_CurrentHealth;
+			Assert.True(health < 100);
+			EngineHost.RunFrames(30);
+			Assert.Equal(health, enemy.m_CurrentHealth);
 		}
 
 		static int SolidTexels()
