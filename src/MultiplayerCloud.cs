@@ -361,7 +361,7 @@ public class MultiplayerCloud : Photon.MonoBehaviour
         Splunk.GetInstance.BreadCrumb("startMatch");
 
 		{
-        	if(PhotonNetwork.room.playerCount == PhotonNetwork.room.maxPlayers)
+        	if(PhotonNetwork.isMasterClient == true && PhotonNetwork.room.playerCount == PhotonNetwork.room.maxPlayers)
         	{
         	    ForceMultiplayerStart();
         	}
@@ -1090,11 +1090,11 @@ public class MultiplayerCloud : Photon.MonoBehaviour
         Transform gameObj = m_MultiplayerGameUI.transform.FindChild("ToggleOvermind");
         if (setAI)
         {
-            gameObj.FindChild("Text").GetComponent<Text>().text = "Engage Autopilot";
+            gameObj.FindChild("Text").GetComponent<Text>().text = "Disengage Autopilot";
         }
         else
         {
-            gameObj.FindChild("Text").GetComponent<Text>().text = "Disengage Autopilot";
+            gameObj.FindChild("Text").GetComponent<Text>().text = "Engage Autopilot";
         }
     }
 
@@ -1164,7 +1164,9 @@ public class MultiplayerCloud : Photon.MonoBehaviour
             }
 
         }
-        else if(Tools.GetPlayer() == null)
+
+        // Still no player, e.g. after asking for the next turn: nothing to hand the turn to here.
+        if(Tools.GetPlayer() == null)
         {
             return;
         }
