@@ -173,6 +173,26 @@ namespace Game.Tests
 			Assert.Equal(health, enemy.m_CurrentHealth);
 		}
 
+		// A bot's choice, as the overmind asks it.
+		[Fact]
+		public void AMeleeBotKeepsTheProjectileItRolledFor()
+		{
+			EngineHost.Reset(m_Folder);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
+			cloud.m_SecondsPerTurn = 30f;
+			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
+
+			// The squad's Shadow with its bot on; a bot at the top skill always rolls for its projectile (ability 3) while the
+			// ultimate still cools down.
+			NetworkCharacterView shadow = cloud.SpawnedBotList.Find(c => c.GetComponent<NetworkCharacterView>().m_CharacterType == CharacterType.Shadow).GetComponent<NetworkCharacterView>();
+			shadow.EnableAI(true);
+			EngineHost.Frame();
+			Assert.True(shadow.GetAbility(4).GetCooldownPercent() > 0f);
+			shadow.GetComponent<AIMelee>().DetermineBestActionForThisTurn();
+
+			Assert.Equal(shadow.GetAbility(3), shadow.GetActiveAbility());
+		}
+
 		static int SolidTexels()
 		{
 			ImageTerrain terrain = GameObject.Find("ImageTerrainQuad").GetComponent<ImageTerrainController>().GetTerrain();
