@@ -39,6 +39,16 @@ namespace Game.Tests
 			return MultiplayerCloud.GetInstance;
 		}
 
+		// A practice match of Archer, Jester and Shadow, at the start of the local side's first turn, thirty seconds long.
+		MultiplayerCloud StartMyTurn()
+		{
+			EngineHost.Reset(m_Folder);
+			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
+			cloud.m_SecondsPerTurn = 30f;
+			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
+			return cloud;
+		}
+
 		static GameObject[] Characters(int team)
 		{
 			return GameObject.FindGameObjectsWithTag("Player").Where(c => c.GetComponent<NetworkCharacterView>().GetPlayerTeam() == team).ToArray();
@@ -144,11 +154,8 @@ namespace Game.Tests
 		[Fact]
 		public void AMineThatOutlastsItsBlastActsOnceForACharacterNearIt()
 		{
-			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
+			MultiplayerCloud cloud = StartMyTurn();
 			Tools.GetGameOptions().m_BotIntelligence = 0;
-			cloud.m_SecondsPerTurn = 30f;
-			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
 
 			// The Jester, at the left end, throws a mine that stays after it blows up and may blow up more than once.
 			cloud.SelectSpecificCharacter(cloud.SpawnedBotList.FindIndex(c => c.GetComponent<NetworkCharacterView>().m_CharacterType == CharacterType.Jester));
@@ -177,10 +184,7 @@ namespace Game.Tests
 		[Fact]
 		public void AMeleeBotKeepsTheProjectileItRolledFor()
 		{
-			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
-			cloud.m_SecondsPerTurn = 30f;
-			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
+			MultiplayerCloud cloud = StartMyTurn();
 
 			// The squad's Shadow with its bot on; a bot at the top skill always rolls for its projectile (ability 3) while the
 			// ultimate still cools down.
@@ -206,10 +210,7 @@ namespace Game.Tests
 		[Fact]
 		public void AThrownBombArcsLandsDamagesTheOtherSideAndCutsTheTerrain()
 		{
-			EngineHost.Reset(m_Folder);
-			MultiplayerCloud cloud = StartFromMenu(true, 0f, 1, 2, 3);
-			cloud.m_SecondsPerTurn = 30f;
-			while (!(GameManager.GetInstance.GetGameState() == GameManager.GameState.Active && cloud.m_IsMyTurn)) EngineHost.Frame();
+			MultiplayerCloud cloud = StartMyTurn();
 
 			// The squad's Jester, in front, throws its bomb (ability 3) at the nearest character of the other side, aimed as the bots aim.
 			cloud.SelectSpecificCharacter(cloud.SpawnedBotList.FindIndex(c => c.GetComponent<NetworkCharacterView>().m_CharacterType == CharacterType.Jester));
