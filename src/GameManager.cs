@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour, IEventObserver
 	/// Compared against each frame's result, so the end animations and events fire once per change,
 	/// not every frame.
 	/// </summary>
-	private GameEndCondition lastWinCondition;
+	private GameEndCondition m_LastEndCondition;
 
 	public enum EndConditionType
 	{
@@ -294,11 +294,11 @@ public class GameManager : MonoBehaviour, IEventObserver
 
 			// Detect end-of-game conditions
 			GameEndCondition end = CheckForGameEnd();
-			// When the result goes back to None after an end, lastWinCondition is reset, though
+			// When the result goes back to None after an end, m_LastEndCondition is reset, though
 			// the state is already Finished by then.
-			if(lastWinCondition != end)
+			if(m_LastEndCondition != end)
 			{
-				lastWinCondition = end;
+				m_LastEndCondition = end;
 				
 				switch(end)
 				{
@@ -515,11 +515,11 @@ public class GameManager : MonoBehaviour, IEventObserver
 		
 		// Update turn timer fill
 		float remainingTime = GameObject.Find ("MultiplayerManager").GetComponent<MultiplayerCloud>().m_CurrentTurnTime;
-		float seconds = MultiplayerCloud.GetInstance.m_SecondsPerTurn;
+		float secondsPerTurn = MultiplayerCloud.GetInstance.m_SecondsPerTurn;
 		bool betweenTurns = GameObject.Find ("MultiplayerManager").GetComponent<MultiplayerCloud>().m_InBetweenTurns;
 		if (!betweenTurns) {
 			// Gives the timer fill a value from 0 to 1, e.g. 15 s left of a 30 s turn gives 0.5.
-			float remainingTimeFactor = remainingTime / seconds;
+			float remainingTimeFactor = remainingTime / secondsPerTurn;
 			m_TurnTimer.SetActive (true);
 			m_TurnTimerFill.fillAmount = remainingTimeFactor;
 			m_TurnTimerText.text = ((int)remainingTime + 1).ToString ();
@@ -553,8 +553,8 @@ public class GameManager : MonoBehaviour, IEventObserver
 			m_CurrentPlayerMarkerCanvas.alpha = 0.9f;
 			if(GUIManager.GetInstance.GetCurrentPlayer() != null)
 			{
-				NetworkCharacterView look = GUIManager.GetInstance.GetCurrentPlayer().GetComponent<NetworkCharacterView>();
-				if (look.IsInvisibleOnRemoteClients()) {
+				NetworkCharacterView currentPlayerView = GUIManager.GetInstance.GetCurrentPlayer().GetComponent<NetworkCharacterView>();
+				if (currentPlayerView.IsInvisibleOnRemoteClients()) {
 					m_CurrentPlayerMarkerCanvas.alpha = 0;
 				} else {
 					m_CurrentPlayerMarker.GetComponent<FollowTarget2D>().SetTarget(GUIManager.GetInstance.GetCurrentPlayer().transform);
@@ -577,10 +577,10 @@ public class GameManager : MonoBehaviour, IEventObserver
 				// m_MyTeamList has three slots; a spawned list with more than three bots would
 				// index past the end.
 				int iteratorCount = 0;
-				foreach(GameObject obj in MultiplayerCloud.GetInstance.SpawnedBotList)
+				foreach(GameObject bot in MultiplayerCloud.GetInstance.SpawnedBotList)
 				{
-					m_MyTeamList[iteratorCount] = obj;
-					if(Tools.GetPlayer() == obj)
+					m_MyTeamList[iteratorCount] = bot;
+					if(Tools.GetPlayer() == bot)
 					{
 						selectedPlayerID = iteratorCount;
 					}
@@ -671,20 +671,20 @@ public class GameManager : MonoBehaviour, IEventObserver
 
 		// Both tag groups are merged, since which side each character is on comes from TeamsMatch,
 		// not from its tag.
-		GameObject[] teamOne = GameObject.FindGameObjectsWithTag("Player");
-		GameObject[] teamZero = GameObject.FindGameObjectsWithTag("Enemy");
-		GameObject[] allChars = new GameObject[teamOne.Length + teamZero.Length];
-		teamOne.CopyTo(allChars, 0);
-		teamZero.CopyTo(allChars, teamOne.Length);
-		foreach(GameObject chars in allChars)
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+		GameObject[] allChars = new GameObject[players.Length + enemies.Length];
+		players.CopyTo(allChars, 0);
+		enemies.CopyTo(allChars, players.Length);
+		foreach(GameObject character in allChars)
 		{
-			if(TeamsMatch(Tools.GetPlayer(), chars))
+			if(TeamsMatch(Tools.GetPlayer(), character))
 			{
-				m_MyTeamMaxHealth += chars.GetComponent<NetworkCharacterView>().m_MaxHealth;
+				m_MyTeamMaxHealth += character.GetComponent<NetworkCharacterView>().m_MaxHealth;
 			}
 			else
 			{
-				m_OtherTeamMaxHealth += chars.GetComponent<NetworkCharacterView>().m_MaxHealth;
+				m_OtherTeamMaxHealth += character.GetComponent<NetworkCharacterView>().m_MaxHealth;
 			}
 		}
 		m_MyTeamHealth = m_MyTeamMaxHealth;
