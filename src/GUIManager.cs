@@ -424,10 +424,10 @@ public class GUIManager : Photon.MonoBehaviour, IEventObserver
     public void UpdateTurnBars()
     {
         float currentTurnTimeRemaining = MultiplayerCloud.GetInstance.m_CurrentTurnTime;
-        float secondsPerTurn = (float)MultiplayerCloud.GetInstance.m_SecondsPerTurn;
-        float secondsBetweenTurns = (float)MultiplayerCloud.GetInstance.m_SecondsBetweenTurns;
+        float secondsPerTurn = MultiplayerCloud.GetInstance.m_SecondsPerTurn;
+        float secondsBetweenTurns = MultiplayerCloud.GetInstance.m_SecondsBetweenTurns;
 
-        float fillPercentageMakingTurn = currentTurnTimeRemaining / (float)secondsPerTurn;
+        float fillPercentageMakingTurn = currentTurnTimeRemaining / secondsPerTurn;
         // The same remaining time is reused for the gap between turns. For example, 2 s left of a
         // 5 s gap gives 0.4.
         float fillPercentageBetweenTurns = currentTurnTimeRemaining / secondsBetweenTurns;
@@ -644,8 +644,8 @@ public class GUIManager : Photon.MonoBehaviour, IEventObserver
         {
             if (player != null)
             {
-                NetworkCharacterView photonView = player.GetComponent<NetworkCharacterView>();
-                bool myTurn = photonView.GetMyTurn();
+                NetworkCharacterView characterView = player.GetComponent<NetworkCharacterView>();
+                bool myTurn = characterView.GetMyTurn();
                 if (myTurn == true)
                 {
                     m_CurrentPlayer = player;
@@ -683,7 +683,7 @@ public class GUIManager : Photon.MonoBehaviour, IEventObserver
         {
             GameObject statusPanel = Instantiate(Resources.Load<GameObject>("Prefabs/CenterStatus")) as GameObject;
             statusPanel.transform.SetParent(GameObject.Find("MainCanvas/DrawAbove").transform, false);
-            statusPanel.transform.FindChild("Container").FindChild("TopText").GetComponent<Text>().text = topText; ;
+            statusPanel.transform.FindChild("Container").FindChild("TopText").GetComponent<Text>().text = topText;
             statusPanel.transform.FindChild("Container").FindChild("MiddleText").GetComponent<Text>().text = middleText;
             statusPanel.transform.FindChild("Container").FindChild("CharSprite").GetComponent<Image>().sprite = ChangeClassSprite(charType);
             statusPanel.GetComponent<Animator>().SetTrigger("TriggerStatus");
@@ -763,28 +763,28 @@ public class GUIManager : Photon.MonoBehaviour, IEventObserver
         m_Team0Total = GameObject.Find("Team0Total").GetComponent<Text>();
         m_Team1Total = GameObject.Find("Team1Total").GetComponent<Text>();
         
-        string winnerMessage;
-        string loserMessage;
+        string winnerName;
+        string loserName;
 
         if (winningTeamID == 0)
         {
-            winnerMessage = team0name;
-            loserMessage = team1name;
+            winnerName = team0name;
+            loserName = team1name;
         }
         else
         {
-            winnerMessage = team1name;
-            loserMessage = team0name;
+            winnerName = team1name;
+            loserName = team0name;
         }
         // The local team's name is swapped for "Your team" or "your team", depending on which side
         // of the sentence it lands in.
         if (isWinner)
         {
-            winnerMessage = "Your team";
+            winnerName = "Your team";
         }
         else
         {
-            loserMessage = "your team";
+            loserName = "your team";
         }
 
         m_TeamsLabel.text = "Teams";
@@ -806,22 +806,22 @@ public class GUIManager : Photon.MonoBehaviour, IEventObserver
         switch (GameManager.GetInstance.GetEndConditionType())
         {
             case GameManager.EndConditionType.Crystals:
-                resultMessage = winnerMessage + " won by destroying all of " + loserMessage + "'s crystals.";
+                resultMessage = winnerName + " won by destroying all of " + loserName + "'s crystals.";
                 break;
             case GameManager.EndConditionType.Kills:
-                resultMessage = winnerMessage + " won by defeating all of " + loserMessage + "'s characters.";
+                resultMessage = winnerName + " won by defeating all of " + loserName + "'s characters.";
                 break;
             case GameManager.EndConditionType.Points:
-                resultMessage = winnerMessage + " won by scoring at least 7 points.";
+                resultMessage = winnerName + " won by scoring at least 7 points.";
                 break;
             case GameManager.EndConditionType.TimeOut:
-                resultMessage = winnerMessage + " won by scoring the most points before time ran out.";
+                resultMessage = winnerName + " won by scoring the most points before time ran out.";
                 break;
             case GameManager.EndConditionType.Draw:
                 resultMessage = "Time ran out and the score was a tie!";
                 break;
             case GameManager.EndConditionType.Disconnect:
-                resultMessage = "You won because " + loserMessage + " disconnected!";
+                resultMessage = "You won because " + loserName + " disconnected!";
                 break;
             case GameManager.EndConditionType.None:
                 resultMessage = "This should not be seen!! EVER!";
