@@ -323,15 +323,15 @@ public class PlayerUI : MonoBehaviour, IEventObserver
 		// or only greyed out while selection mode is on.
 		if (GameManager.GetInstance.GetGameState () != GameManager.GameState.Active)
 		{
-			((GameObject)GameObject.Find("MainCanvas")).GetComponent<PlayerUI>().HideButtons();
+			GameObject.Find("MainCanvas").GetComponent<PlayerUI>().HideButtons();
 		}
 		else if (Tools.GetPlayer() != null && Tools.GetPlayer().GetComponent<NetworkCharacterView>().GetMyTurn() == false && MultiplayerCloud.GetInstance.m_InSelectionMode == false)
 		{
-			((GameObject)GameObject.Find("MainCanvas")).GetComponent<PlayerUI>().HideButtons();
+			GameObject.Find("MainCanvas").GetComponent<PlayerUI>().HideButtons();
 		}
 		else if (Tools.GetPlayer() != null && Tools.GetPlayer().GetComponent<NetworkCharacterView>().GetMyTurn() == false && MultiplayerCloud.GetInstance.m_InSelectionMode == true)
 		{
-			((GameObject)GameObject.Find("MainCanvas")).GetComponent<PlayerUI>().DisableAbilityButtons();
+			GameObject.Find("MainCanvas").GetComponent<PlayerUI>().DisableAbilityButtons();
 		}
 	}
 
@@ -390,15 +390,15 @@ public class PlayerUI : MonoBehaviour, IEventObserver
 		
 		if (GameManager.GetInstance.GetGameState () != GameManager.GameState.Active)
 		{
-			((GameObject)GameObject.Find("MainCanvas")).GetComponent<PlayerUI>().HideButtons();
+			GameObject.Find("MainCanvas").GetComponent<PlayerUI>().HideButtons();
 		}
 		else if (Tools.GetPlayer() != null && Tools.GetPlayer().GetComponent<NetworkCharacterView>().GetMyTurn() == false && MultiplayerCloud.GetInstance.m_InSelectionMode == false)
 		{
-			((GameObject)GameObject.Find("MainCanvas")).GetComponent<PlayerUI>().HideButtons();
+			GameObject.Find("MainCanvas").GetComponent<PlayerUI>().HideButtons();
 		}
 		else if (Tools.GetPlayer() != null && Tools.GetPlayer().GetComponent<NetworkCharacterView>().GetMyTurn() == false && MultiplayerCloud.GetInstance.m_InSelectionMode == true)
 		{
-			((GameObject)GameObject.Find("MainCanvas")).GetComponent<PlayerUI>().DisableAbilityButtons();
+			GameObject.Find("MainCanvas").GetComponent<PlayerUI>().DisableAbilityButtons();
 		}
 	}
 
