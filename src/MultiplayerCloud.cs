@@ -481,14 +481,14 @@ public class MultiplayerCloud : Photon.MonoBehaviour
 
         string levelName = Tools.GetGameOptions().m_MultiplayerLevelPrefab + "_SP" + Random.Range(0, 999);
         {
-            ExitGames.Client.Photon.Hashtable m_RoomPropertiesTable = new ExitGames.Client.Photon.Hashtable {
+            ExitGames.Client.Photon.Hashtable roomPropertiesTable = new ExitGames.Client.Photon.Hashtable {
                 { "Map", levelName },
                 { "GameMode", Tools.GetGameOptions().m_TeamMode },
                 { "FriendlyFire", Tools.GetGameOptions().m_FriendlyFire },
                 { "TurnBased", Tools.GetGameOptions().m_EnableTurnBasedGameplay }
             };
             
-            PhotonNetwork.JoinRandomRoom(m_RoomPropertiesTable, 0);
+            PhotonNetwork.JoinRandomRoom(roomPropertiesTable, 0);
         }
 
         ForceMultiplayerStart();
@@ -792,7 +792,7 @@ public class MultiplayerCloud : Photon.MonoBehaviour
         if (Tools.GetGameOptions().m_SelectedSquadMembers.Count >= 3)
         {
             CharacterType enumType = Tools.GetGameOptions().m_SelectedSquadMembers[2];
-            string characterClassName = string.Empty; ;
+            string characterClassName = string.Empty;
 
             switch (enumType)
             {
@@ -991,13 +991,13 @@ public class MultiplayerCloud : Photon.MonoBehaviour
     /// </summary>
     public int GetNumConnectedPlayers()
     {
-        int num = 0;
+        int playerCount = 0;
         if (PhotonNetwork.room != null)
         {
-            num = PhotonNetwork.room.playerCount;
+            playerCount = PhotonNetwork.room.playerCount;
         }
 
-        return num;
+        return playerCount;
     }
 
     /// <summary>
@@ -1087,14 +1087,14 @@ public class MultiplayerCloud : Photon.MonoBehaviour
                 }
             }
         }
-        Transform gameObj = m_MultiplayerGameUI.transform.FindChild("ToggleOvermind");
+        Transform toggleOvermindButton = m_MultiplayerGameUI.transform.FindChild("ToggleOvermind");
         if (setAI)
         {
-            gameObj.FindChild("Text").GetComponent<Text>().text = "Disengage Autopilot";
+            toggleOvermindButton.FindChild("Text").GetComponent<Text>().text = "Disengage Autopilot";
         }
         else
         {
-            gameObj.FindChild("Text").GetComponent<Text>().text = "Engage Autopilot";
+            toggleOvermindButton.FindChild("Text").GetComponent<Text>().text = "Engage Autopilot";
         }
     }
 
@@ -1640,14 +1640,14 @@ public class MultiplayerCloud : Photon.MonoBehaviour
 
     public void ResetAllCooldowns()
     {
-        NetworkCharacter nc = Tools.GetPlayer().GetComponent<NetworkCharacter>();
+        NetworkCharacter character = Tools.GetPlayer().GetComponent<NetworkCharacter>();
         PlayerUI playerUI = Tools.GetPlayer().GetComponent<NetworkCharacterView>().m_PlayerUI;
 
-        for (int i = 0, count = nc.m_Abilities.Length; i < count; i++)
+        for (int i = 0, count = character.m_Abilities.Length; i < count; i++)
         {
             // Set abilities to zero
-            Debug.Log("Setting zero cooldown for " + nc.GetAbility(i).name);
-            nc.GetAbility(i).SetCooldown(0, true);
+            Debug.Log("Setting zero cooldown for " + character.GetAbility(i).name);
+            character.GetAbility(i).SetCooldown(0, true);
             playerUI.EnableAbilityButtons();
         }        
     }
@@ -1658,9 +1658,9 @@ public class MultiplayerCloud : Photon.MonoBehaviour
     }
 
     [RPC]
-    public void SetDamageMultiplier(float percent)
+    public void SetDamageMultiplier(float multiplier)
     {
-        Tools.GetGameOptions().m_DamageMultiplier = percent;
+        Tools.GetGameOptions().m_DamageMultiplier = multiplier;
     }
 
     public int GetCurrentTurnCount()
