@@ -68,9 +68,9 @@ public class NetworkMovement : Photon.MonoBehaviour
     {
         Rigidbody body = GetComponent<Rigidbody>();
         if( body ) {
-            float dist = body.velocity.magnitude;
+            float speed = body.velocity.magnitude;
             // Only slow bodies, at or below 0.15 speed, are damped, so normal flight is untouched.
-            if(dist > 0.0f && dist <= 0.15f)
+            if(speed > 0.0f && speed <= 0.15f)
             {
                 body.velocity = Vector3.Lerp( body.velocity, Vector3.zero, Time.deltaTime*0.8f);
             }
