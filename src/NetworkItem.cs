@@ -48,9 +48,9 @@ public class NetworkItem : NetworkObject {
 	void AcquireBar(int viewID){
 		if (IsClone) {
 			KiwiDebug.Trace (Verbosity.eAll, "calling code for clone");
-			PhotonView PV = PhotonView.Find (viewID);
-			if (PV) {
-				statusBarOwnerGO = PV.gameObject;
+			PhotonView invokerView = PhotonView.Find (viewID);
+			if (invokerView) {
+				statusBarOwnerGO = invokerView.gameObject;
 				// On clones the invoker's status bar is moved to follow this item until it is
 				// destroyed.
 				statusBarOwnerGO.GetComponent<NetworkCharacterView> ().SetStatusTarget (this.gameObject.transform);
@@ -70,11 +70,11 @@ public class NetworkItem : NetworkObject {
 
 	[RPC]
 	public void SetInvokerOnCloneRPC(int viewID){
-		PhotonView PV = PhotonView.Find(viewID);
-		if(PV){
+		PhotonView invokerView = PhotonView.Find(viewID);
+		if(invokerView){
 			// SetInvoker is reached by message so subclasses that define their own receive it;
 			// objects without one ignore the call.
-			gameObject.SendMessage("SetInvoker", PV.gameObject.transform,SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessage("SetInvoker", invokerView.gameObject.transform,SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
