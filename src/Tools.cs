@@ -215,11 +215,11 @@ public static class Tools
 	{
 	    // Expects at least eight hex digits with no leading '#', read as R, G, B, A in that order;
 	    // shorter input throws from Substring.
-	    byte a = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-	    byte b = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-	    byte c = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
-	    byte d = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
-	    return new Color32(a, b, c, d);
+	    byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+	    byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+	    byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+	    byte a = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
+	    return new Color32(r, g, b, a);
 	}
 	
 	#endregion
