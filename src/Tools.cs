@@ -59,14 +59,12 @@ public static class Tools
 	
 	public static GameObject[] GetPlayers()
 	{
-		GameObject[] friendlyChars = GameObject.FindGameObjectsWithTag("Player");
-		return friendlyChars;
+		return GameObject.FindGameObjectsWithTag("Player");
 	}
 	
 	public static GameObject[] GetEnemies()
 	{
-		GameObject[] enemyChars = GameObject.FindGameObjectsWithTag("Enemy");
-		return enemyChars;
+		return GameObject.FindGameObjectsWithTag("Enemy");
 	}
 	
 	public static bool IsMultiplayerEnabled()
@@ -255,9 +253,7 @@ public static class Tools
 	    float sign = Mathf.Sign(Vector3.Dot(plane,Vector3.Cross(from,to)));
 		
 		// angle in [-179,180]
-	    float signed_angle = angle * sign;
-	
-		return signed_angle;
+	    return angle * sign;
 	}
 	#endregion
 	
