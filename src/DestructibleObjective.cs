@@ -48,7 +48,7 @@ public class DestructibleObjective : Photon.MonoBehaviour {
 	public void TakeDamage( DamageData data )
     {
         // The multiplier is applied before truncation, so 15 damage at 1.5 gives 22, not 23.
-        int damageAmount = (int)(((float)data.m_DamageAmount) * Tools.GetGameOptions().m_DamageMultiplier); // multiply amount of damage done to an objective
+        int damageAmount = (int)(data.m_DamageAmount * Tools.GetGameOptions().m_DamageMultiplier); // multiply amount of damage done to an objective
 
         // Damage from the objective's own team is dropped.
         if ( m_TeamID != data.m_InvokerTeamID )
