@@ -43,10 +43,10 @@ public class EventManager : Singleton<EventManager>
         if(eventMap.ContainsKey(id))
         {
             //If so, send the event to those guys
-            HashSet<IEventObserver> recievers = eventMap[id];
+            HashSet<IEventObserver> receivers = eventMap[id];
             // If an observer registers or unregisters for this event inside OnEvent, the set
             // changes during enumeration and an InvalidOperationException is thrown.
-            foreach(IEventObserver o in recievers)
+            foreach(IEventObserver o in receivers)
             {
                 if(o != null)
                 {
