@@ -80,7 +80,7 @@ public class CameraControl : MonoBehaviour, IEventObserver {
         m_Overview = true;
         overviewTrigger = OverviewTrigger.Disabled;
         overviewTimer = 0.0f;
-        stoppedTimer = 0;
+        stoppedFrames = 0;
 
         // Fits the width when the map is wider than the screen's aspect, else the height. The Z
         // position is negative so the camera sits in front of the map looking along +Z: half-size
@@ -229,18 +229,18 @@ public class CameraControl : MonoBehaviour, IEventObserver {
                     {
                         if (targetBody.velocity.magnitude < 0.1f)
                         {
-                            // Counts frames, not seconds; the target must stay below 0.1 speed for
-                            // more than 5 frames in a row.
-                            stoppedTimer++;
+                            // The target must stay below 0.1 speed for more than 5 frames in a
+                            // row.
+                            stoppedFrames++;
                         }
                         else
                         {
-                            stoppedTimer = 0;
+                            stoppedFrames = 0;
                         }
 
-                        if (stoppedTimer > 5)
+                        if (stoppedFrames > 5)
                         {
-                            stoppedTimer = 0;
+                            stoppedFrames = 0;
                             EvaluateOverview();
                         }
                     }
@@ -457,7 +457,7 @@ public class CameraControl : MonoBehaviour, IEventObserver {
 
     OverviewTrigger overviewTrigger = OverviewTrigger.Disabled;
     float overviewTimer = 0.0f;
-    int stoppedTimer = 0;
+    int stoppedFrames = 0;
 
     // Overview
     bool m_Overview;
