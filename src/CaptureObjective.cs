@@ -97,7 +97,7 @@ public class CaptureObjective : MonoBehaviour, IEventObserver
             SetMeshRendererMaterial();
         }
 
-        bool dirty = false;
+        bool anyInside = false;
         // Capture only progresses when every character inside belongs to one team; contested or
         // empty points pause progress without resetting it.
         bool only_one_team = true;
@@ -105,9 +105,9 @@ public class CaptureObjective : MonoBehaviour, IEventObserver
 
         foreach (int key in m_Triggerset.Keys)
         {
-            if (!dirty)
+            if (!anyInside)
             {
-                dirty = true;
+                anyInside = true;
                 team_holding = (int)m_Triggerset[key];
             }
             else
@@ -120,7 +120,7 @@ public class CaptureObjective : MonoBehaviour, IEventObserver
             }
         }
 
-        if (dirty && only_one_team)
+        if (anyInside && only_one_team)
         {
             HandleTeamHoldingObjecting(team_holding, Time.deltaTime);
         }
