@@ -195,10 +195,10 @@ public class TouchControl : MonoBehaviour
 						m_TapOriginCaptured = true;
 						m_HasAlreadyAimed = false;
 					}
-					Vector3 plane = new Vector3(Input.mousePosition.x, Input.mousePosition.y);
+					Vector3 fingerPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y);
 					// Points from the finger back to where the press began, so the arrow faces
 					// opposite the drag before the angle adjustment.
-					Vector3 direction = m_AimCircleBase.transform.position - plane;
+					Vector3 direction = m_AimCircleBase.transform.position - fingerPosition;
 					float angle = Mathf.Atan2(direction.y, direction.x)*(180/Mathf.PI);
 					
 					m_AimCircleArrow.transform.rotation = Quaternion.AngleAxis(angle + m_AngleAdjustment, Vector3.forward);
