@@ -157,7 +157,7 @@ public class TouchControl : MonoBehaviour
 				}
 				else
 				{
-		            float offset = (Screen.height < Screen.width) ? Screen.height*0.2f : Screen.width*0.2f; // 20% of the width of the screen
+		            float tapRadius = (Screen.height < Screen.width) ? Screen.height*0.2f : Screen.width*0.2f; // 20% of the width of the screen
 		            
 		            Vector3 playerScreenPos = new Vector3();
 		            
@@ -165,7 +165,7 @@ public class TouchControl : MonoBehaviour
 		            {
 		            	playerScreenPos = Camera.main.WorldToScreenPoint(Tools.GetPlayer().collider.bounds.center);
 		            }
-		            if(Vector3.Distance(playerScreenPos, Input.mousePosition) < offset)
+		            if(Vector3.Distance(playerScreenPos, Input.mousePosition) < tapRadius)
 		            {
 		                // Aiming measures from the player's screen position, not the raw tap
 		                // point.
