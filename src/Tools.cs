@@ -59,14 +59,12 @@ public static class Tools
 	
 	public static GameObject[] GetPlayers()
 	{
-		GameObject[] friendlyChars = GameObject.FindGameObjectsWithTag("Player");
-		return friendlyChars;
+		return GameObject.FindGameObjectsWithTag("Player");
 	}
 	
 	public static GameObject[] GetEnemies()
 	{
-		GameObject[] enemyChars = GameObject.FindGameObjectsWithTag("Enemy");
-		return enemyChars;
+		return GameObject.FindGameObjectsWithTag("Enemy");
 	}
 	
 	public static bool IsMultiplayerEnabled()
@@ -215,11 +213,11 @@ public static class Tools
 	{
 	    // Expects at least eight hex digits with no leading '#', read as R, G, B, A in that order;
 	    // shorter input throws from Substring.
-	    byte a = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-	    byte b = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-	    byte c = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
-	    byte d = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
-	    return new Color32(a, b, c, d);
+	    byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+	    byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+	    byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+	    byte a = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
+	    return new Color32(r, g, b, a);
 	}
 	
 	#endregion
@@ -255,9 +253,7 @@ public static class Tools
 	    float sign = Mathf.Sign(Vector3.Dot(plane,Vector3.Cross(from,to)));
 		
 		// angle in [-179,180]
-	    float signed_angle = angle * sign;
-	
-		return signed_angle;
+	    return angle * sign;
 	}
 	#endregion
 	

@@ -157,7 +157,7 @@ public class TouchControl : MonoBehaviour
 				}
 				else
 				{
-		            float offset = (Screen.height < Screen.width) ? Screen.height*0.2f : Screen.width*0.2f; // 20% of the width of the screen
+		            float tapRadius = (Screen.height < Screen.width) ? Screen.height*0.2f : Screen.width*0.2f; // 20% of the width of the screen
 		            
 		            Vector3 playerScreenPos = new Vector3();
 		            
@@ -165,7 +165,7 @@ public class TouchControl : MonoBehaviour
 		            {
 		            	playerScreenPos = Camera.main.WorldToScreenPoint(Tools.GetPlayer().collider.bounds.center);
 		            }
-		            if(Vector3.Distance(playerScreenPos, Input.mousePosition) < offset)
+		            if(Vector3.Distance(playerScreenPos, Input.mousePosition) < tapRadius)
 		            {
 		                // Aiming measures from the player's screen position, not the raw tap
 		                // point.
@@ -195,10 +195,10 @@ public class TouchControl : MonoBehaviour
 						m_TapOriginCaptured = true;
 						m_HasAlreadyAimed = false;
 					}
-					Vector3 plane = new Vector3(Input.mousePosition.x, Input.mousePosition.y);
+					Vector3 fingerPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y);
 					// Points from the finger back to where the press began, so the arrow faces
 					// opposite the drag before the angle adjustment.
-					Vector3 direction = m_AimCircleBase.transform.position - plane;
+					Vector3 direction = m_AimCircleBase.transform.position - fingerPosition;
 					float angle = Mathf.Atan2(direction.y, direction.x)*(180/Mathf.PI);
 					
 					m_AimCircleArrow.transform.rotation = Quaternion.AngleAxis(angle + m_AngleAdjustment, Vector3.forward);
