@@ -123,17 +123,16 @@ public class Explosive : MonoBehaviour
 
     void ApplyPushDamage()
     {
-        // This holds the radius, half of m_BlastDiameter; a diameter of 5 gives 2.5.
-        float diameer = m_BlastDiameter * 0.5f;
+        float radius = m_BlastDiameter * 0.5f;
 
-        Collider[] cols = Physics.OverlapSphere(transform.position, diameer);
+        Collider[] cols = Physics.OverlapSphere(transform.position, radius);
         foreach (Collider col in cols)
         {
             Vector3 closestPoint = col.ClosestPointOnBounds(transform.position);
             float distance = Vector3.Distance(transform.position, closestPoint);
             // Falloff runs from 1 at the center to 0 at the edge, though it is used only to skip
             // colliders at the edge.
-            float modifier = (diameer - distance) / diameer;
+            float modifier = (radius - distance) / radius;
 
             // If the hit is zero, then this is a WTF.
             if (modifier <= 0)
@@ -193,11 +192,11 @@ public class Explosive : MonoBehaviour
 
 	// when hit something, modify terrain with given brush texture
 	[RPC]
-    void ApplyTerrainDamageRPC(Vector3 position, float diameter)
+    void ApplyTerrainDamageRPC(Vector3 position, float radius)
 	{
 		ImageTerrainController imgTerrainController = GameObject.Find("ImageTerrainQuad").GetComponent<ImageTerrainController>();
 		ImageTerrain terrain = imgTerrainController.GetTerrain();
-		terrain.ApplyCircularBrush(position, diameter, -1);
+		terrain.ApplyCircularBrush(position, radius, -1);
 	}
 
 }
