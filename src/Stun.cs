@@ -40,15 +40,14 @@ public class Stun : MonoBehaviour {
         if (teamID_RPC == -1)
             return;
 
-        // This is the radius: a diameter of 5 gives 2.5.
-        float diameter = m_BlastDiameter / 2.0f;
+        float radius = m_BlastDiameter / 2.0f;
 
-        Collider[] cols = Physics.OverlapSphere(position, diameter);
+        Collider[] cols = Physics.OverlapSphere(position, radius);
         foreach (Collider col in cols)
         {
             Vector3 closestPoint = col.ClosestPointOnBounds(position);
             float distance = Vector3.Distance(position, closestPoint);
-            float modifier = (diameter - distance) / diameter;
+            float modifier = (radius - distance) / radius;
             if (modifier <= 0)
                 continue;
 
