@@ -467,15 +467,13 @@ public class NetworkCharacterView : NetworkCharacter {
 			}
 		}
 
-		// Despite its name this holds the grounded state, so the airborne flag and trail use its
-		// negation.
-		var shouldFlyUpwards = IsGrounded();
+		var isGrounded = IsGrounded();
 
 		if(m_Animator != null) {
-			m_Animator.SetBool("isAirborne", !shouldFlyUpwards);
+			m_Animator.SetBool("isAirborne", !isGrounded);
 		}
 
-		if (shouldFlyUpwards) { 
+		if (isGrounded) { 
 			m_AirborneTrail.enableEmission = false;
 		} else {
 			// The trail is hidden while invisible so it does not reveal position.
