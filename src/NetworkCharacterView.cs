@@ -293,7 +293,7 @@ public class NetworkCharacterView : NetworkCharacter {
 	}
 
 	public void Aim(Vector2 aimVector2D, float power) {
-		AimRPC((Vector3)aimVector2D, power);
+		AimRPC(aimVector2D, power);
 
 		if (gameObject == Tools.GetPlayer()) {
 			if(Tools.GetGameOptions().m_StaticCamera && m_ActiveAbility != null)
