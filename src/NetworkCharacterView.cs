@@ -574,9 +574,9 @@ public class NetworkCharacterView : NetworkCharacter {
 			Destroy(m_ParticlesOnReappearInstance.gameObject, m_ParticlesOnReappearInstance.duration);
 	}
 
-	public void TakeStunDamage(int turnsStuned) {
+	public void TakeStunDamage(int turnsStunned) {
 		for (int i = 0; i < m_AbilityInstances.Length; ++i) {
-			m_AbilityInstances [i].SetCooldown (turnsStuned, false);
+			m_AbilityInstances [i].SetCooldown (turnsStunned, false);
 		}
 
 		if (m_StunParticleInstanceGO != null) {
@@ -585,7 +585,7 @@ public class NetworkCharacterView : NetworkCharacter {
 		m_StunParticleInstanceGO = Instantiate(m_StunParticleSystem) as GameObject;
 		m_StunParticleInstanceGO.transform.parent = transform;
 		m_StunParticleInstanceGO.transform.localPosition = Vector3.zero;
-		m_StunTurnsRemaining = turnsStuned;
+		m_StunTurnsRemaining = turnsStunned;
 	}
 
 	public override void SetNameFinalise() {
