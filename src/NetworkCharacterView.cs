@@ -510,11 +510,11 @@ public class NetworkCharacterView : NetworkCharacter {
 		
 			// A ledge is only sought when moving in the facing direction, with 0.2 passed to
 			// VectorToDirection.
-			var vect = Tools.VectorToDirection (rigidbody.velocity, 0.2f);
+			var moveDirection = Tools.VectorToDirection (rigidbody.velocity, 0.2f);
 			var lookingAt = (m_Mesh.transform.localEulerAngles.y < 90 ? Vector3.right : Vector3.left);
 			
-			if (vect == lookingAt) {
-				FindLedge(vect);
+			if (moveDirection == lookingAt) {
+				FindLedge(moveDirection);
 			}
 		}
 	}
