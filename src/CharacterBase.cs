@@ -15,7 +15,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	protected Ability m_ActiveAbility;
 	protected Vector3 m_CurrentAimVector;
 	protected float m_CurrentPowerFactor;
-	protected float ch = 0.2f;
+	protected float m_MinPowerFactor = 0.2f;
 	protected GameObject m_Mesh, m_Emitter, m_ActiveParticles;
 	protected Vector3 m_PerfectAimVector;
 	protected float m_PerfectPower;
@@ -188,7 +188,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 		
 		if(gameObject == Tools.GetPlayer()) 
 		{
-			if(m_CurrentPowerFactor < ch) 
+			if(m_CurrentPowerFactor < m_MinPowerFactor) 
 			{
 				m_PlayerUI.ShowIndicator();
 			} 
@@ -215,7 +215,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 		m_CurrentAimVector.Normalize();
 		
 		m_CurrentPowerFactor = power;
-		if(m_CurrentPowerFactor < ch) 
+		if(m_CurrentPowerFactor < m_MinPowerFactor) 
 		{
 			m_ActiveAbility.DisableTrajectory();
 			return;
@@ -587,7 +587,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	}
 	
 	public float GetMinPower(){
-		return ch;
+		return m_MinPowerFactor;
 	}
 	
 	public float GetNormalizedHealth() {
