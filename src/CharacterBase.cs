@@ -125,9 +125,9 @@ public class CharacterBase : Photon.MonoBehaviour {
 				abilityAssetStateList.Add(abilityAssetState);
 				abilityAssetList.Add(abilityAsset);
 				
-				GameObject gameObject = 
+				GameObject abilityPrefab = 
 				Resources.Load("Prefabs/"+ownerProperty.assetId, typeof(GameObject)) as GameObject;
-				m_Abilities[i] = gameObject;
+				m_Abilities[i] = abilityPrefab;
 				i++;
 			}
 			
