@@ -23,7 +23,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	public int m_CurrentHealth;
 	public GameObject m_StunParticleSystem;
 	public PhysicMaterial m_KnockbackPhysicMaterial;
-	protected PhysicMaterial m_InitialPhyisicMaterial;
+	protected PhysicMaterial m_InitialPhysicMaterial;
 	protected float m_KnockbackDuration;
 	protected float m_FallingVelocityThreshold = 23.0f;
 	protected int m_FallingDmg = 30;
@@ -92,7 +92,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 			enabled = false;
 		}
 		
-		m_InitialPhyisicMaterial = GetComponent<CapsuleCollider>().material;
+		m_InitialPhysicMaterial = GetComponent<CapsuleCollider>().material;
 		m_VaultMask = 1 << LayerMask.NameToLayer("World");
 	}
 	
@@ -444,7 +444,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	[RPC]
 	public void EndKnockbackRPC() {
 		m_KnockbackDuration = 0;
-		GetComponent<CapsuleCollider>().material = m_InitialPhyisicMaterial;
+		GetComponent<CapsuleCollider>().material = m_InitialPhysicMaterial;
 	}
 	
 	// MARK: User Interface elements
