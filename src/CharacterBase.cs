@@ -71,7 +71,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 			m_LastPosition = transform.position;
 		}
 		m_PlayerUI = GameObject.Find("MainCanvas").GetComponent("PlayerUI") as PlayerUI;
-		m_GameOptions = Tools.GetGameOptions() as GameOptions;
+		m_GameOptions = Tools.GetGameOptions();
 		m_Mesh = transform.FindChild("Mesh").gameObject;
 		m_Emitter = transform.FindChild("Emitter").gameObject;
 		m_PerfectAimVector = Vector3.zero;
