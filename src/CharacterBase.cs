@@ -49,14 +49,14 @@ public class CharacterBase : Photon.MonoBehaviour {
 		if (cCollider!= null){
 			Vector3 charPos = transform.position + new Vector3(0, cCollider.height/2, 0);
 			float distance = cCollider.height/2 + 0.5f;
-		    Ray r = new Ray( charPos + new Vector3(-cCollider.radius*1.1f,0,0), Vector3.down );
-			bool isHitLeft = Physics.Raycast(r, distance);
+		    Ray leftRay = new Ray( charPos + new Vector3(-cCollider.radius*1.1f,0,0), Vector3.down );
+			bool isHitLeft = Physics.Raycast(leftRay, distance);
 			
-			Ray r1 = new Ray( charPos, Vector3.down );
-		    bool isHitCenter = Physics.Raycast(r1, distance);
+			Ray centerRay = new Ray( charPos, Vector3.down );
+		    bool isHitCenter = Physics.Raycast(centerRay, distance);
 			
-			Ray r2 = new Ray( charPos + new Vector3(cCollider.radius*1.1f,0,0), Vector3.down );
-			bool isHitRight = Physics.Raycast(r2, distance);
+			Ray rightRay = new Ray( charPos + new Vector3(cCollider.radius*1.1f,0,0), Vector3.down );
+			bool isHitRight = Physics.Raycast(rightRay, distance);
 			
 			groundedCheck = isHitLeft || isHitCenter || isHitRight;
 		}
