@@ -131,9 +131,9 @@ public abstract class AIBase : MonoBehaviour
         bool isJump = false;
         // Targets are tried in list order; the first non-jump hit wins, so earlier targets are
         // preferred.
-        ArrayList m_TargetList = AcquireTargetList();
+        ArrayList targetList = AcquireTargetList();
 
-        foreach (GameObject target in m_TargetList)
+        foreach (GameObject target in targetList)
         {
             m_Target = target;
             DetermineBestActionForCurrentTarget(ref didHit, ref isJump);
@@ -328,11 +328,11 @@ public abstract class AIBase : MonoBehaviour
     #region Target Acquirment
     protected virtual GameObject AcquireTarget()
     {
-        ArrayList m_TargetList = AcquireTargetList();
+        ArrayList targetList = AcquireTargetList();
         // Range with int arguments excludes the upper bound; an empty list gives index 0 and the
         // modulo then divides by zero.
-        int indexToChoose = UnityEngine.Random.Range(0, m_TargetList.Count);
-        GameObject retTarget = m_TargetList[indexToChoose % m_TargetList.Count] as GameObject;
+        int indexToChoose = UnityEngine.Random.Range(0, targetList.Count);
+        GameObject retTarget = targetList[indexToChoose % targetList.Count] as GameObject;
 
         return retTarget;
 

@@ -76,7 +76,7 @@ public class AIMelee : AIBase
     #region Target Acquirment
     protected override GameObject AcquireTarget()
     {
-        ArrayList m_TargetList = AcquireTargetList();
+        ArrayList targetList = AcquireTargetList();
 
         // Force bot to match skill level
         GameObject retTarget = null;
@@ -86,7 +86,7 @@ public class AIMelee : AIBase
         {
             // Find the closest target, and attack them!
             float minDist = 999.0f;
-            foreach (GameObject target in m_TargetList)
+            foreach (GameObject target in targetList)
             {
                 if (target == null)
                     continue;
@@ -103,8 +103,8 @@ public class AIMelee : AIBase
         else
         {
             // Else bot is too dumb, and just picks a random target
-            int indexToChoose = UnityEngine.Random.Range(0, m_TargetList.Count);
-            retTarget = m_TargetList[indexToChoose] as GameObject;
+            int indexToChoose = UnityEngine.Random.Range(0, targetList.Count);
+            retTarget = targetList[indexToChoose] as GameObject;
         }
 
         return retTarget;
