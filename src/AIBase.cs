@@ -315,8 +315,8 @@ public abstract class AIBase : MonoBehaviour
         {
             // Chance is in 0..max-1 and the test uses <=, so a bot at max skill always passes this
             // roll.
-            int Chance = UnityEngine.Random.Range(0, Tools.GetGameOptions().m_MaxBotIntelligence);
-            if (Chance <= Tools.GetGameOptions().m_BotIntelligence)
+            int chance = UnityEngine.Random.Range(0, Tools.GetGameOptions().m_MaxBotIntelligence);
+            if (chance <= Tools.GetGameOptions().m_BotIntelligence)
             {
                 ultimateAvailable = SelectAbility(4);
             }

@@ -19,8 +19,8 @@ public class AIMelee : AIBase
         bool selected = SelectUltimate();
         if (!selected && Tools.GetGameOptions().m_BotIntelligence >= Tools.GetGameOptions().m_UltimateUsageBotIntelligence)
         {
-            int Chance = UnityEngine.Random.Range(0, Tools.GetGameOptions().m_MaxBotIntelligence);
-            if (Chance <= Tools.GetGameOptions().m_BotIntelligence)
+            int chance = UnityEngine.Random.Range(0, Tools.GetGameOptions().m_MaxBotIntelligence);
+            if (chance <= Tools.GetGameOptions().m_BotIntelligence)
             {
                 selected = SelectAbility(3);
             }
