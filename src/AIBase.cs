@@ -269,9 +269,9 @@ public abstract class AIBase : MonoBehaviour
         float arcPrediction = 2.0f; // Determines how long the AI will think into the future for this action, i.e. use to predict where and if its ability will work
         // Tries flight times 0.5, 1.0 ... 2.5 seconds and keeps the first that hits; if none hit,
         // aimVect and power hold the 2.5 second result.
-        for (float arcPredicion = 0.5f; arcPredicion < 3.0f; arcPredicion += 0.5f)
+        for (float predictionSecs = 0.5f; predictionSecs < 3.0f; predictionSecs += 0.5f)
         {
-            arcPrediction = arcPredicion;
+            arcPrediction = predictionSecs;
             currentAbility.CalculatePerfectAimAndPower(target.transform.position, arcPrediction, ref aimVect, ref power);
             // Determine if this ability will hit the target using this power and rotation
             canHit = currentAbility.TestFire(target, arcPrediction, aimVect, power);
