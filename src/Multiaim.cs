@@ -107,7 +107,6 @@ public class Multiaim : Ability
 	
 	public override bool TestFire( GameObject target, float arcPredictionSecs, Vector3 aimVector, float drawbackPower )
 	{
-		bool out_val = false;
-		return out_val;
+		return false;
 	}
 }

@@ -178,8 +178,7 @@ public class PlannedWalk : Ability
 	
 	public override bool TestFire( GameObject target, float arcPredictionSecs, Vector3 aimVector, float drawbackPower )
 	{
-		bool out_val = false;
-		return out_val;
+		return false;
 	}
 	
 	public override void DrawTrajectory()
