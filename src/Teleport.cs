@@ -35,7 +35,7 @@ public class Teleport : Ability {
 		m_MyGhost = Instantiate(m_Ghost) as GameObject;
 		m_MyGhostRenderers = m_MyGhost.GetComponentsInChildren<MeshRenderer>();
 		// Only the first renderer's material is recoloured, through this ghost's own copy of it.
-		m_MyGhostMaterial = (Material) m_MyGhostRenderers[0].material;
+		m_MyGhostMaterial = m_MyGhostRenderers[0].material;
 		m_StraightLine = CreateArcLine(2, 1.0f);
 		m_InvokerCollider = m_Invoker.GetComponent<CapsuleCollider>();
 		m_BoundaryMask = 1 << LayerMask.NameToLayer("Boundary");
