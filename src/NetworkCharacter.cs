@@ -134,7 +134,7 @@ public abstract class NetworkCharacter : NetworkObject
 	public void TakeDamage(DamageData data)
 	{
 		// Scale damage with Multiplier!
-		int dmg = (int)((float)data.m_DamageAmount * Tools.GetGameOptions().m_DamageMultiplier);
+		int dmg = (int)(data.m_DamageAmount * Tools.GetGameOptions().m_DamageMultiplier);
 
 		// Local
 		TakeDamageRPC(dmg, data.m_InvokerName, data.m_InvokerTeamID);
