@@ -103,7 +103,7 @@ public class TurnInvincible : Ability {
 		} else {
 			m_InvincibleEffectInstance.Stop();
 			// Ending invincibility always spawns the explosive package where the invoker stands.
-			GameObject explosive = netview.InstancePrefab(m_ExplosivePackage.name, m_Invoker.position, Quaternion.identity, m_Invoker, false);
+			netview.InstancePrefab(m_ExplosivePackage.name, m_Invoker.position, Quaternion.identity, m_Invoker, false);
 			
 			if (m_InvokerAnimator != null) {
 				m_InvokerAnimator.SetTrigger("endInvincible");
