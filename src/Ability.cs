@@ -639,8 +639,7 @@ public abstract class Ability : MonoBehaviour, IEventObserver
         //but we don't know time, so formula rearranged:
         //u = sqrt(s*-a / sin(2B)), where ½at2 = s
 
-        float arcVelocityChecked = Mathf.Sqrt(maxDistance * -Physics.gravity.y * (float)(percentage / Mathf.Sin(90 * Mathf.Deg2Rad)));
-        return arcVelocityChecked;
+        return Mathf.Sqrt(maxDistance * -Physics.gravity.y * (percentage / Mathf.Sin(90 * Mathf.Deg2Rad)));
     }
 
 
@@ -749,7 +748,7 @@ public abstract class Ability : MonoBehaviour, IEventObserver
 
 
         //Calculate arcVelocity and magnitude needed to be thrown and exactly reach the target position, based on half how far is drawn back
-        float arcVelocity = Mathf.Sqrt(GetMaxArcDistance() * -Physics.gravity.y * (float)(drawbackPower / Mathf.Sin(90f * Mathf.Deg2Rad)));
+        float arcVelocity = Mathf.Sqrt(GetMaxArcDistance() * -Physics.gravity.y * (drawbackPower / Mathf.Sin(90f * Mathf.Deg2Rad)));
 
         //2.Plot trajectory all arcPoints prediction times
         for (int i = 1; i <= arcPoints; i++)
