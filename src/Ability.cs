@@ -668,10 +668,10 @@ public abstract class Ability : MonoBehaviour, IEventObserver
         float projTime = arcPredictionSecs;
         // Hard-coded 9.8 rather than Physics.gravity.y, so it only agrees with the trajectory
         // under default gravity.
-        float neg_g_by_2_t = 9.8f * projTime * projTime * 0.5f;
+        float gravityDrop = 9.8f * projTime * projTime * 0.5f;
         // Vertical start speed needed to rise heightDiff in projTime against gravity. For example,
         // with t 1 and heightDiff 0, Vy is 4.9.
-        float Vy = (neg_g_by_2_t + heightDiff) / projTime;
+        float Vy = (gravityDrop + heightDiff) / projTime;
 
         float xDiff = (targetPos - sourcePos).x;
         float Vx = xDiff / projTime;
