@@ -709,17 +709,14 @@ public abstract class Ability : MonoBehaviour, IEventObserver
     /// <param name="maxAbilityDistance">Max ability distance.</param>
     private float CalculatePerfectArcPower(float aimMagnitude, float maxAbilityDistance)
     {
-        float maxArcY = maxAbilityDistance;
-        float aimMag = aimMagnitude;
-
-        if (maxArcY == 0)
+        if (maxAbilityDistance == 0)
         {
             KiwiDebug.WarningMsg("WARNING: CalculatePerfectArcPower cannot calculate power with a max ability distance of zero!");
             return 0;
         }
 
         //Physics.gravity.y might be a minus number, so convert to positive and do this as y = a + bx + cx2 solving for c, and given b=0, a=0
-        float reqDrawbackPower = (aimMag * aimMag * Mathf.Sin(90 * Mathf.Deg2Rad)) / -Physics.gravity.y / maxArcY;
+        float reqDrawbackPower = (aimMagnitude * aimMagnitude * Mathf.Sin(90 * Mathf.Deg2Rad)) / -Physics.gravity.y / maxAbilityDistance;
 
         return reqDrawbackPower;
     }
