@@ -179,12 +179,12 @@ public class EnemyScript : CharacterBase {
 
         //Let's factor in whether the camera is flipped, which would require
         //us to flip the x value of our vector.
-        CameraControl m_CamController = GameObject.Find("MainCamera").GetComponent<CameraControl>();
+        CameraControl camController = GameObject.Find("MainCamera").GetComponent<CameraControl>();
 
         // x is negated when the player is on the +x side with the camera unflipped, or on the -x
         // side with it flipped.
-        if ((!m_CamController.m_bFlipZAxis && (playerPos - transform.position).x > 0) ||
-            (m_CamController.m_bFlipZAxis && (playerPos - transform.position).x < 0)
+        if ((!camController.m_bFlipZAxis && (playerPos - transform.position).x > 0) ||
+            (camController.m_bFlipZAxis && (playerPos - transform.position).x < 0)
             )
         {
             m_PerfectAimVector.x *= -1;
