@@ -171,11 +171,11 @@ public class EnemyScript : CharacterBase {
         // Horizontal speed uses the full straight-line distance, height included.
         float xVel = distanceDiff/secs;
 
-        Vector3 theVec = new Vector3(xVel, yVel, 0);//this is where the attack will go
+        Vector3 launchVelocity = new Vector3(xVel, yVel, 0);//this is where the attack will go
 
         // The speed's magnitude sets the power and the normalized vector sets the direction.
-        CalculatePerfectPower(theVec.magnitude);
-        m_PerfectAimVector = theVec.normalized;
+        CalculatePerfectPower(launchVelocity.magnitude);
+        m_PerfectAimVector = launchVelocity.normalized;
 
         //Let's factor in whether the camera is flipped, which would require
         //us to flip the x value of our vector.
@@ -191,15 +191,15 @@ public class EnemyScript : CharacterBase {
         }
     }
 
-    void CalculatePerfectPower(float targetPower)
+    void CalculatePerfectPower(float launchSpeed)
     {
         float gravity = 20.0f;
 
         float angle = 90.0f;
 
         //DistanceToShoot * distanceToShoot * sin(90) / - gravity / gravity
-        float tempVel = targetPower * targetPower * Mathf.Sin(angle * Mathf.Deg2Rad) / -Physics.gravity.y / gravity;
+        float power = launchSpeed * launchSpeed * Mathf.Sin(angle * Mathf.Deg2Rad) / -Physics.gravity.y / gravity;
         // Power is clamped to 0..1, so every speed above the threshold fires at full power.
-        m_PerfectPower = Mathf.Clamp(tempVel, 0.0f, 1.0f);
+        m_PerfectPower = Mathf.Clamp(power, 0.0f, 1.0f);
     }
 }
