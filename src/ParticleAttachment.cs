@@ -60,12 +60,12 @@ public class ParticleAttachment : MonoBehaviour, IEventObserver {
 					// Angle in radians between the aim and up. Acos gives 0..π, so the sign comes
 					// from x to cover the left side: aim (1,1) gives π/4 and (-1,1) gives -π/4. A
 					// zero aim gives π/2.
-					float dot = Mathf.Acos(Vector3.Dot(m_AimVector.normalized, new Vector3(0,1,0)));
+					float angle = Mathf.Acos(Vector3.Dot(m_AimVector.normalized, new Vector3(0,1,0)));
 					if(m_AimVector.x < 0)
 					{
-						dot = dot * -1;
+						angle = angle * -1;
 					}
-					ps.startRotation = dot;
+					ps.startRotation = angle;
 				}
 			}
             if (m_IsTurnBased)
