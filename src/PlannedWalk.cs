@@ -70,14 +70,14 @@ public class PlannedWalk : Ability
 			
 			for(int i = 0; i < numKnots; i++)
 			{
-				float last = stepSize;
+				float stepLength = stepSize;
 				if( i == (numKnots - 1) )
 				{
-					last = maxDistance - (stepSize * (numKnots - 1));
+					stepLength = maxDistance - (stepSize * (numKnots - 1));
 					
 				}
 
-				Vector3 offset = clampAimVector * last;
+				Vector3 offset = clampAimVector * stepLength;
 				
 				// Check wall collision
 				RaycastHit hit;
