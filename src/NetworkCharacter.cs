@@ -112,10 +112,10 @@ public abstract class NetworkCharacter : NetworkObject
 			foreach(Ability ability in m_AbilityInstances)
 			{
 				// Populate data of abilities.
-				UserAsset newAssetState = new UserAsset();
-				newAssetState.assetState = abilityStates[stateIndex];
-				newAssetState.level = m_CurrentLevel;
-				ability.PopulateData(newAssetState);
+				UserAsset abilityUserAsset = new UserAsset();
+				abilityUserAsset.assetState = abilityStates[stateIndex];
+				abilityUserAsset.level = m_CurrentLevel;
+				ability.PopulateData(abilityUserAsset);
 				++stateIndex;
 			}
 		}
