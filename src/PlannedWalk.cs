@@ -91,18 +91,18 @@ public class PlannedWalk : Ability
 				
 				// Check ground collision
 				float maxDescent = 50.0f;
-				RaycastHit secondHit;
+				RaycastHit groundHit;
 				
-				if( Physics.Raycast( currLinePosition + heightVect + offset, Vector3.down, out secondHit, maxDescent, m_CollisionLayers ) )
+				if( Physics.Raycast( currLinePosition + heightVect + offset, Vector3.down, out groundHit, maxDescent, m_CollisionLayers ) )
 				{	
 					// If there is a character in the way, then break
-					NetworkCharacter netChar = secondHit.transform.gameObject.GetComponent<NetworkCharacter>();
+					NetworkCharacter netChar = groundHit.transform.gameObject.GetComponent<NetworkCharacter>();
 					if(netChar)
 					{
 						break;
 					}
 					
-					currLinePosition = secondHit.point;
+					currLinePosition = groundHit.point;
 					
 					vertices.Add(currLinePosition);
 					
