@@ -549,8 +549,8 @@ public class NetworkCharacterView : NetworkCharacter {
 		
 		if (m_DeathParticleSystem) {
 			
-			GameObject lDeathEffect = Instantiate(m_DeathParticleSystem) as GameObject;
-			lDeathEffect.transform.position = gameObject.transform.position;
+			GameObject deathEffect = Instantiate(m_DeathParticleSystem) as GameObject;
+			deathEffect.transform.position = gameObject.transform.position;
 		}
 
 		base.KillCharacter ();
