@@ -250,8 +250,8 @@ public class CharacterBase : Photon.MonoBehaviour {
 				// Not incrementing turn in this case, because walking and jumping is free
 				if (m_ActiveAbility != null && m_ActiveAbility.GetAbilityType() != AbilityType.eJump && m_ActiveAbility.GetAbilityType() != AbilityType.eWalk){	
 					
-					MultiplayerCloud MC = (GameObject.Find("MultiplayerManager").GetComponent("MultiplayerCloud")) as MultiplayerCloud;
-					MC.GetComponent<PhotonView>().RPC("SetTurnTimer",PhotonTargets.All, 0.0f, false);
+					MultiplayerCloud multiplayerCloud = (GameObject.Find("MultiplayerManager").GetComponent("MultiplayerCloud")) as MultiplayerCloud;
+					multiplayerCloud.GetComponent<PhotonView>().RPC("SetTurnTimer",PhotonTargets.All, 0.0f, false);
 				}
 			}
 		}
