@@ -131,9 +131,9 @@ public abstract class AIBase : MonoBehaviour
         bool isJump = false;
         // Targets are tried in list order; the first non-jump hit wins, so earlier targets are
         // preferred.
-        ArrayList m_TargetList = AcquireTargetList();
+        ArrayList targetList = AcquireTargetList();
 
-        foreach (GameObject target in m_TargetList)
+        foreach (GameObject target in targetList)
         {
             m_Target = target;
             DetermineBestActionForCurrentTarget(ref didHit, ref isJump);
@@ -269,9 +269,9 @@ public abstract class AIBase : MonoBehaviour
         float arcPrediction = 2.0f; // Determines how long the AI will think into the future for this action, i.e. use to predict where and if its ability will work
         // Tries flight times 0.5, 1.0 ... 2.5 seconds and keeps the first that hits; if none hit,
         // aimVect and power hold the 2.5 second result.
-        for (float arcPredicion = 0.5f; arcPredicion < 3.0f; arcPredicion += 0.5f)
+        for (float predictionSecs = 0.5f; predictionSecs < 3.0f; predictionSecs += 0.5f)
         {
-            arcPrediction = arcPredicion;
+            arcPrediction = predictionSecs;
             currentAbility.CalculatePerfectAimAndPower(target.transform.position, arcPrediction, ref aimVect, ref power);
             // Determine if this ability will hit the target using this power and rotation
             canHit = currentAbility.TestFire(target, arcPrediction, aimVect, power);
@@ -315,8 +315,8 @@ public abstract class AIBase : MonoBehaviour
         {
             // Chance is in 0..max-1 and the test uses <=, so a bot at max skill always passes this
             // roll.
-            int Chance = UnityEngine.Random.Range(0, Tools.GetGameOptions().m_MaxBotIntelligence);
-            if (Chance <= Tools.GetGameOptions().m_BotIntelligence)
+            int chance = UnityEngine.Random.Range(0, Tools.GetGameOptions().m_MaxBotIntelligence);
+            if (chance <= Tools.GetGameOptions().m_BotIntelligence)
             {
                 ultimateAvailable = SelectAbility(4);
             }
@@ -328,11 +328,11 @@ public abstract class AIBase : MonoBehaviour
     #region Target Acquirment
     protected virtual GameObject AcquireTarget()
     {
-        ArrayList m_TargetList = AcquireTargetList();
+        ArrayList targetList = AcquireTargetList();
         // Range with int arguments excludes the upper bound; an empty list gives index 0 and the
         // modulo then divides by zero.
-        int indexToChoose = UnityEngine.Random.Range(0, m_TargetList.Count);
-        GameObject retTarget = m_TargetList[indexToChoose % m_TargetList.Count] as GameObject;
+        int indexToChoose = UnityEngine.Random.Range(0, targetList.Count);
+        GameObject retTarget = targetList[indexToChoose % targetList.Count] as GameObject;
 
         return retTarget;
 

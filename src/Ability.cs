@@ -639,8 +639,7 @@ public abstract class Ability : MonoBehaviour, IEventObserver
         //but we don't know time, so formula rearranged:
         //u = sqrt(s*-a / sin(2B)), where ½at2 = s
 
-        float arcVelocityChecked = Mathf.Sqrt(maxDistance * -Physics.gravity.y * (float)(percentage / Mathf.Sin(90 * Mathf.Deg2Rad)));
-        return arcVelocityChecked;
+        return Mathf.Sqrt(maxDistance * -Physics.gravity.y * (percentage / Mathf.Sin(90 * Mathf.Deg2Rad)));
     }
 
 
@@ -669,10 +668,10 @@ public abstract class Ability : MonoBehaviour, IEventObserver
         float projTime = arcPredictionSecs;
         // Hard-coded 9.8 rather than Physics.gravity.y, so it only agrees with the trajectory
         // under default gravity.
-        float neg_g_by_2_t = 9.8f * projTime * projTime * 0.5f;
+        float gravityDrop = 9.8f * projTime * projTime * 0.5f;
         // Vertical start speed needed to rise heightDiff in projTime against gravity. For example,
         // with t 1 and heightDiff 0, Vy is 4.9.
-        float Vy = (neg_g_by_2_t + heightDiff) / projTime;
+        float Vy = (gravityDrop + heightDiff) / projTime;
 
         float xDiff = (targetPos - sourcePos).x;
         float Vx = xDiff / projTime;
@@ -710,17 +709,14 @@ public abstract class Ability : MonoBehaviour, IEventObserver
     /// <param name="maxAbilityDistance">Max ability distance.</param>
     private float CalculatePerfectArcPower(float aimMagnitude, float maxAbilityDistance)
     {
-        float maxArcY = maxAbilityDistance;
-        float aimMag = aimMagnitude;
-
-        if (maxArcY == 0)
+        if (maxAbilityDistance == 0)
         {
             KiwiDebug.WarningMsg("WARNING: CalculatePerfectArcPower cannot calculate power with a max ability distance of zero!");
             return 0;
         }
 
         //Physics.gravity.y might be a minus number, so convert to positive and do this as y = a + bx + cx2 solving for c, and given b=0, a=0
-        float reqDrawbackPower = (aimMag * aimMag * Mathf.Sin(90 * Mathf.Deg2Rad)) / -Physics.gravity.y / maxArcY;
+        float reqDrawbackPower = (aimMagnitude * aimMagnitude * Mathf.Sin(90 * Mathf.Deg2Rad)) / -Physics.gravity.y / maxAbilityDistance;
 
         return reqDrawbackPower;
     }
@@ -749,7 +745,7 @@ public abstract class Ability : MonoBehaviour, IEventObserver
 
 
         //Calculate arcVelocity and magnitude needed to be thrown and exactly reach the target position, based on half how far is drawn back
-        float arcVelocity = Mathf.Sqrt(GetMaxArcDistance() * -Physics.gravity.y * (float)(drawbackPower / Mathf.Sin(90f * Mathf.Deg2Rad)));
+        float arcVelocity = Mathf.Sqrt(GetMaxArcDistance() * -Physics.gravity.y * (drawbackPower / Mathf.Sin(90f * Mathf.Deg2Rad)));
 
         //2.Plot trajectory all arcPoints prediction times
         for (int i = 1; i <= arcPoints; i++)

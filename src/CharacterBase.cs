@@ -15,7 +15,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	protected Ability m_ActiveAbility;
 	protected Vector3 m_CurrentAimVector;
 	protected float m_CurrentPowerFactor;
-	protected float ch = 0.2f;
+	protected float m_MinPowerFactor = 0.2f;
 	protected GameObject m_Mesh, m_Emitter, m_ActiveParticles;
 	protected Vector3 m_PerfectAimVector;
 	protected float m_PerfectPower;
@@ -23,7 +23,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	public int m_CurrentHealth;
 	public GameObject m_StunParticleSystem;
 	public PhysicMaterial m_KnockbackPhysicMaterial;
-	protected PhysicMaterial m_InitialPhyisicMaterial;
+	protected PhysicMaterial m_InitialPhysicMaterial;
 	protected float m_KnockbackDuration;
 	protected float m_FallingVelocityThreshold = 23.0f;
 	protected int m_FallingDmg = 30;
@@ -49,14 +49,14 @@ public class CharacterBase : Photon.MonoBehaviour {
 		if (cCollider!= null){
 			Vector3 charPos = transform.position + new Vector3(0, cCollider.height/2, 0);
 			float distance = cCollider.height/2 + 0.5f;
-		    Ray r = new Ray( charPos + new Vector3(-cCollider.radius*1.1f,0,0), Vector3.down );
-			bool isHitLeft = Physics.Raycast(r, distance);
+		    Ray leftRay = new Ray( charPos + new Vector3(-cCollider.radius*1.1f,0,0), Vector3.down );
+			bool isHitLeft = Physics.Raycast(leftRay, distance);
 			
-			Ray r1 = new Ray( charPos, Vector3.down );
-		    bool isHitCenter = Physics.Raycast(r1, distance);
+			Ray centerRay = new Ray( charPos, Vector3.down );
+		    bool isHitCenter = Physics.Raycast(centerRay, distance);
 			
-			Ray r2 = new Ray( charPos + new Vector3(cCollider.radius*1.1f,0,0), Vector3.down );
-			bool isHitRight = Physics.Raycast(r2, distance);
+			Ray rightRay = new Ray( charPos + new Vector3(cCollider.radius*1.1f,0,0), Vector3.down );
+			bool isHitRight = Physics.Raycast(rightRay, distance);
 			
 			groundedCheck = isHitLeft || isHitCenter || isHitRight;
 		}
@@ -71,7 +71,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 			m_LastPosition = transform.position;
 		}
 		m_PlayerUI = GameObject.Find("MainCanvas").GetComponent("PlayerUI") as PlayerUI;
-		m_GameOptions = Tools.GetGameOptions() as GameOptions;
+		m_GameOptions = Tools.GetGameOptions();
 		m_Mesh = transform.FindChild("Mesh").gameObject;
 		m_Emitter = transform.FindChild("Emitter").gameObject;
 		m_PerfectAimVector = Vector3.zero;
@@ -92,7 +92,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 			enabled = false;
 		}
 		
-		m_InitialPhyisicMaterial = GetComponent<CapsuleCollider>().material;
+		m_InitialPhysicMaterial = GetComponent<CapsuleCollider>().material;
 		m_VaultMask = 1 << LayerMask.NameToLayer("World");
 	}
 	
@@ -125,9 +125,9 @@ public class CharacterBase : Photon.MonoBehaviour {
 				abilityAssetStateList.Add(abilityAssetState);
 				abilityAssetList.Add(abilityAsset);
 				
-				GameObject gameObject = 
+				GameObject abilityPrefab = 
 				Resources.Load("Prefabs/"+ownerProperty.assetId, typeof(GameObject)) as GameObject;
-				m_Abilities[i] = gameObject;
+				m_Abilities[i] = abilityPrefab;
 				i++;
 			}
 			
@@ -188,7 +188,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 		
 		if(gameObject == Tools.GetPlayer()) 
 		{
-			if(m_CurrentPowerFactor < ch) 
+			if(m_CurrentPowerFactor < m_MinPowerFactor) 
 			{
 				m_PlayerUI.ShowIndicator();
 			} 
@@ -215,7 +215,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 		m_CurrentAimVector.Normalize();
 		
 		m_CurrentPowerFactor = power;
-		if(m_CurrentPowerFactor < ch) 
+		if(m_CurrentPowerFactor < m_MinPowerFactor) 
 		{
 			m_ActiveAbility.DisableTrajectory();
 			return;
@@ -250,8 +250,8 @@ public class CharacterBase : Photon.MonoBehaviour {
 				// Not incrementing turn in this case, because walking and jumping is free
 				if (m_ActiveAbility != null && m_ActiveAbility.GetAbilityType() != AbilityType.eJump && m_ActiveAbility.GetAbilityType() != AbilityType.eWalk){	
 					
-					MultiplayerCloud MC = (GameObject.Find("MultiplayerManager").GetComponent("MultiplayerCloud")) as MultiplayerCloud;
-					MC.GetComponent<PhotonView>().RPC("SetTurnTimer",PhotonTargets.All, 0.0f, false);
+					MultiplayerCloud multiplayerCloud = (GameObject.Find("MultiplayerManager").GetComponent("MultiplayerCloud")) as MultiplayerCloud;
+					multiplayerCloud.GetComponent<PhotonView>().RPC("SetTurnTimer",PhotonTargets.All, 0.0f, false);
 				}
 			}
 		}
@@ -444,7 +444,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	[RPC]
 	public void EndKnockbackRPC() {
 		m_KnockbackDuration = 0;
-		GetComponent<CapsuleCollider>().material = m_InitialPhyisicMaterial;
+		GetComponent<CapsuleCollider>().material = m_InitialPhysicMaterial;
 	}
 	
 	// MARK: User Interface elements
@@ -587,7 +587,7 @@ public class CharacterBase : Photon.MonoBehaviour {
 	}
 	
 	public float GetMinPower(){
-		return ch;
+		return m_MinPowerFactor;
 	}
 	
 	public float GetNormalizedHealth() {

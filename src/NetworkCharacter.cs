@@ -112,10 +112,10 @@ public abstract class NetworkCharacter : NetworkObject
 			foreach(Ability ability in m_AbilityInstances)
 			{
 				// Populate data of abilities.
-				UserAsset newAssetState = new UserAsset();
-				newAssetState.assetState = abilityStates[stateIndex];
-				newAssetState.level = m_CurrentLevel;
-				ability.PopulateData(newAssetState);
+				UserAsset abilityUserAsset = new UserAsset();
+				abilityUserAsset.assetState = abilityStates[stateIndex];
+				abilityUserAsset.level = m_CurrentLevel;
+				ability.PopulateData(abilityUserAsset);
 				++stateIndex;
 			}
 		}
@@ -134,7 +134,7 @@ public abstract class NetworkCharacter : NetworkObject
 	public void TakeDamage(DamageData data)
 	{
 		// Scale damage with Multiplier!
-		int dmg = (int)((float)data.m_DamageAmount * Tools.GetGameOptions().m_DamageMultiplier);
+		int dmg = (int)(data.m_DamageAmount * Tools.GetGameOptions().m_DamageMultiplier);
 
 		// Local
 		TakeDamageRPC(dmg, data.m_InvokerName, data.m_InvokerTeamID);

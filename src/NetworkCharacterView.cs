@@ -293,7 +293,7 @@ public class NetworkCharacterView : NetworkCharacter {
 	}
 
 	public void Aim(Vector2 aimVector2D, float power) {
-		AimRPC((Vector3)aimVector2D, power);
+		AimRPC(aimVector2D, power);
 
 		if (gameObject == Tools.GetPlayer()) {
 			if(Tools.GetGameOptions().m_StaticCamera && m_ActiveAbility != null)
@@ -362,7 +362,7 @@ public class NetworkCharacterView : NetworkCharacter {
 	}
 
 	public void InitializeStatus(Color myColor){
-		GameObject statusObj = (GameObject) Instantiate(Resources.Load<GameObject>("Prefabs/PlayerStatusUI"));
+		GameObject statusObj = Instantiate(Resources.Load<GameObject>("Prefabs/PlayerStatusUI"));
 		
 		statusObj.transform.SetParent (GameObject.Find ("MainCanvas/DrawBelow").transform, false);
 		
@@ -467,15 +467,13 @@ public class NetworkCharacterView : NetworkCharacter {
 			}
 		}
 
-		// Despite its name this holds the grounded state, so the airborne flag and trail use its
-		// negation.
-		var shouldFlyUpwards = IsGrounded();
+		var isGrounded = IsGrounded();
 
 		if(m_Animator != null) {
-			m_Animator.SetBool("isAirborne", !shouldFlyUpwards);
+			m_Animator.SetBool("isAirborne", !isGrounded);
 		}
 
-		if (shouldFlyUpwards) { 
+		if (isGrounded) { 
 			m_AirborneTrail.enableEmission = false;
 		} else {
 			// The trail is hidden while invisible so it does not reveal position.
@@ -512,11 +510,11 @@ public class NetworkCharacterView : NetworkCharacter {
 		
 			// A ledge is only sought when moving in the facing direction, with 0.2 passed to
 			// VectorToDirection.
-			var vect = Tools.VectorToDirection (rigidbody.velocity, 0.2f);
+			var moveDirection = Tools.VectorToDirection (rigidbody.velocity, 0.2f);
 			var lookingAt = (m_Mesh.transform.localEulerAngles.y < 90 ? Vector3.right : Vector3.left);
 			
-			if (vect == lookingAt) {
-				FindLedge(vect);
+			if (moveDirection == lookingAt) {
+				FindLedge(moveDirection);
 			}
 		}
 	}
@@ -551,8 +549,8 @@ public class NetworkCharacterView : NetworkCharacter {
 		
 		if (m_DeathParticleSystem) {
 			
-			GameObject lDeathEffect = Instantiate(m_DeathParticleSystem) as GameObject;
-			lDeathEffect.transform.position = gameObject.transform.position;
+			GameObject deathEffect = Instantiate(m_DeathParticleSystem) as GameObject;
+			deathEffect.transform.position = gameObject.transform.position;
 		}
 
 		base.KillCharacter ();
@@ -576,9 +574,9 @@ public class NetworkCharacterView : NetworkCharacter {
 			Destroy(m_ParticlesOnReappearInstance.gameObject, m_ParticlesOnReappearInstance.duration);
 	}
 
-	public void TakeStunDamage(int turnsStuned) {
+	public void TakeStunDamage(int turnsStunned) {
 		for (int i = 0; i < m_AbilityInstances.Length; ++i) {
-			m_AbilityInstances [i].SetCooldown (turnsStuned, false);
+			m_AbilityInstances [i].SetCooldown (turnsStunned, false);
 		}
 
 		if (m_StunParticleInstanceGO != null) {
@@ -587,7 +585,7 @@ public class NetworkCharacterView : NetworkCharacter {
 		m_StunParticleInstanceGO = Instantiate(m_StunParticleSystem) as GameObject;
 		m_StunParticleInstanceGO.transform.parent = transform;
 		m_StunParticleInstanceGO.transform.localPosition = Vector3.zero;
-		m_StunTurnsRemaining = turnsStuned;
+		m_StunTurnsRemaining = turnsStunned;
 	}
 
 	public override void SetNameFinalise() {

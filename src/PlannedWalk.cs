@@ -70,14 +70,14 @@ public class PlannedWalk : Ability
 			
 			for(int i = 0; i < numKnots; i++)
 			{
-				float last = stepSize;
+				float stepLength = stepSize;
 				if( i == (numKnots - 1) )
 				{
-					last = maxDistance - (stepSize * (numKnots - 1));
+					stepLength = maxDistance - (stepSize * (numKnots - 1));
 					
 				}
 
-				Vector3 offset = clampAimVector * last;
+				Vector3 offset = clampAimVector * stepLength;
 				
 				// Check wall collision
 				RaycastHit hit;
@@ -91,18 +91,18 @@ public class PlannedWalk : Ability
 				
 				// Check ground collision
 				float maxDescent = 50.0f;
-				RaycastHit secondHit;
+				RaycastHit groundHit;
 				
-				if( Physics.Raycast( currLinePosition + heightVect + offset, Vector3.down, out secondHit, maxDescent, m_CollisionLayers ) )
+				if( Physics.Raycast( currLinePosition + heightVect + offset, Vector3.down, out groundHit, maxDescent, m_CollisionLayers ) )
 				{	
 					// If there is a character in the way, then break
-					NetworkCharacter netChar = secondHit.transform.gameObject.GetComponent<NetworkCharacter>();
+					NetworkCharacter netChar = groundHit.transform.gameObject.GetComponent<NetworkCharacter>();
 					if(netChar)
 					{
 						break;
 					}
 					
-					currLinePosition = secondHit.point;
+					currLinePosition = groundHit.point;
 					
 					vertices.Add(currLinePosition);
 					
@@ -178,8 +178,7 @@ public class PlannedWalk : Ability
 	
 	public override bool TestFire( GameObject target, float arcPredictionSecs, Vector3 aimVector, float drawbackPower )
 	{
-		bool out_val = false;
-		return out_val;
+		return false;
 	}
 	
 	public override void DrawTrajectory()
