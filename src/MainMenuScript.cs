@@ -596,7 +596,7 @@ public class MainMenuScript : MonoBehaviour
         AnimateCharacterSelect("Wizard", false);
         AnimateCharacterSelect("Angel", false);
 
-        string abilityButton = string.Empty;
+        string characterName = string.Empty;
 
         Popup t_Popup = m_PopupManager.GetPopup("CharacterSelectPopup");
         Transform t_Container = t_Popup.gameObject.transform.FindChild("Panel");
@@ -655,7 +655,7 @@ public class MainMenuScript : MonoBehaviour
         switch (character)
         {
             case 0: //Blank
-                abilityButton = string.Empty;
+                characterName = string.Empty;
                 t_Container.FindChild("SingleButton").GetComponent<Button>().interactable = false;
                 t_Container.FindChild("MultiButton").GetComponent<Button>().interactable = false;
                 t_Container.FindChild("MultiTeam").GetComponent<Button>().interactable = false;
@@ -666,7 +666,7 @@ public class MainMenuScript : MonoBehaviour
                 t_Container.FindChild("CharacterInfoPanel").gameObject.SetActive(false);
                 break;
             case 1: //Archer
-                abilityButton = "Archer";
+                characterName = "Archer";
 
                 // While the list is still filling, the slot index has moved 0, 1, 2 in step with
                 // Count, so Insert appends. Once the list is full it puts the new choice back at
@@ -675,25 +675,25 @@ public class MainMenuScript : MonoBehaviour
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenArcher, GetInstanceID());
                 break;
             case 2: //Jester
-                abilityButton = "Jester";
+                characterName = "Jester";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Jester);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenJester, GetInstanceID());
                 break;
             case 3: //Shadow
-                abilityButton = "Shadow";
+                characterName = "Shadow";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Shadow);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenShadow, GetInstanceID());
                 break;
             case 4: //Wizard
-                abilityButton = "Wizard";
+                characterName = "Wizard";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Wizard);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenWizard, GetInstanceID());
                 break;
             case 5: //Angel
-                abilityButton = "Angel";
+                characterName = "Angel";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Angel);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenAngel, GetInstanceID());
@@ -714,23 +714,23 @@ public class MainMenuScript : MonoBehaviour
             }
             else
             {
-                // abilityButton is one of the five names set in the switch, which match the
+                // characterName is one of the five names set in the switch, which match the
                 // "<Name>Button" children of CharacterGrid.
-                t_Container.FindChild("CharacterGrid").FindChild(abilityButton + "Button").GetComponent<Button>().interactable = false;
+                t_Container.FindChild("CharacterGrid").FindChild(characterName + "Button").GetComponent<Button>().interactable = false;
             }
 
             // The selection is kept as a resource path, for example "Prefabs/NC_Archer". The name
             // text must match the prefab name.
-            Tools.GetGameOptions().m_SelectedCharacter = "Prefabs/NC_" + abilityButton;
-            AnimateCharacterSelect(abilityButton, true);
+            Tools.GetGameOptions().m_SelectedCharacter = "Prefabs/NC_" + characterName;
+            AnimateCharacterSelect(characterName, true);
 
-            t_Container.FindChild("CharacterInfoPanel").FindChild(abilityButton + "Info").gameObject.SetActive(true);
-            t_Container.FindChild("CharacterInfoPanel").FindChild(abilityButton + "Info").FindChild("Name").GetComponent<Text>().text = abilityButton + "'s Abilities";
+            t_Container.FindChild("CharacterInfoPanel").FindChild(characterName + "Info").gameObject.SetActive(true);
+            t_Container.FindChild("CharacterInfoPanel").FindChild(characterName + "Info").FindChild("Name").GetComponent<Text>().text = characterName + "'s Abilities";
 
-            t_Container.FindChild("CharacterType").GetComponent<Text>().text = abilityButton;
+            t_Container.FindChild("CharacterType").GetComponent<Text>().text = characterName;
 
-            t_Container.FindChild("CharacterAbilityBar").FindChild(abilityButton + "Abilities").gameObject.SetActive(true);
-            t_Container.FindChild("CharacterAbilityBar").FindChild("Abilities").GetComponent<Text>().text = abilityButton + "'s Abilities";
+            t_Container.FindChild("CharacterAbilityBar").FindChild(characterName + "Abilities").gameObject.SetActive(true);
+            t_Container.FindChild("CharacterAbilityBar").FindChild("Abilities").GetComponent<Text>().text = characterName + "'s Abilities";
 
             t_Container.FindChild("SingleButton").GetComponent<Button>().interactable = true;
             t_Container.FindChild("MultiButton").GetComponent<Button>().interactable = true;
