@@ -497,15 +497,15 @@ public class MainMenuScript : MonoBehaviour
         }
     }
 
-    public void OnHowToPlayNav(int page)
+    public void OnHowToPlayNav(int step)
     {
         Popup t_Popup = m_PopupManager.GetPopup("HowToPlayPopup");
         Transform t_Container = t_Popup.gameObject.transform.FindChild("Panel");
 
-        // page is a step, for example -1 or +1, not an absolute page. From page 5, +1 gives 6. No
+        // step is relative, for example -1 or +1. From page 5, +1 gives 6. No
         // tab is shown for that, the value is clamped back to 5 and the right button is disabled.
         // The same holds for stepping below 1.
-        currentPage = currentPage + page;
+        currentPage = currentPage + step;
         
         // Pages 1 to 5 match the five sections handled in OnHowToPlayTab.
         if (currentPage > 0 && currentPage < 6 )
@@ -535,14 +535,14 @@ public class MainMenuScript : MonoBehaviour
         }
     }
 
-    public void OnHowToPlayMovie(GameObject movieName)
+    public void OnHowToPlayMovie(GameObject moviePage)
     {
-        Animator _anim = movieName.GetComponent<Animator>();
+        Animator _anim = moviePage.GetComponent<Animator>();
         // Only layer 0 is checked. Any state other than "MoviePlay", including a transition still
         // under way, counts as not playing, so the click starts the movie.
         bool isPlaying = _anim.GetCurrentAnimatorStateInfo(0).IsName("MoviePlay");
 
-        Transform _btn = movieName.transform;
+        Transform _btn = moviePage.transform;
         if (isPlaying == false)
         {
             _btn.FindChild("Play").gameObject.SetActive(false);
