@@ -834,13 +834,13 @@ public class MainMenuScript : MonoBehaviour
         roomListString += "\nPlayers\tMap\t\t\tRoom Name\n";
 
         // Loop through each room and build a string for the room list
-        foreach (RoomInfo i in roomList)
+        foreach (RoomInfo room in roomList)
         {
             // Basic room stats / details
-            roomListString += i.playerCount + "/" + i.maxPlayers;
+            roomListString += room.playerCount + "/" + room.maxPlayers;
 
             // Is the room closed?
-            if (!i.open)
+            if (!room.open)
             {
                 roomListString += " *";
             }
@@ -848,8 +848,8 @@ public class MainMenuScript : MonoBehaviour
             // Map Information
             string mapString = string.Empty;
             // Rooms without custom properties, or without a "Map" entry, show a blank map column.
-            if (i.customProperties != null && i.customProperties.ContainsKey("Map")) {
-                mapString = (string)i.customProperties["Map"];
+            if (room.customProperties != null && room.customProperties.ContainsKey("Map")) {
+                mapString = (string)room.customProperties["Map"];
             }
             roomListString += "\t\t\t" + mapString;
 
@@ -857,15 +857,15 @@ public class MainMenuScript : MonoBehaviour
             bool squadMode = false;
             // "GameMode" is read as a bool. True marks a squad-mode room with "T"; a missing key
             // counts as false.
-            if (i.customProperties != null && i.customProperties.ContainsKey("GameMode")) {
-                squadMode = (bool)i.customProperties["GameMode"];
+            if (room.customProperties != null && room.customProperties.ContainsKey("GameMode")) {
+                squadMode = (bool)room.customProperties["GameMode"];
             }
             if (squadMode) {
                 roomListString += "T";
             }
 
             // Room name
-            roomListString += "\t\t" + i.name;
+            roomListString += "\t\t" + room.name;
 
             // Add a new line to space them out
             roomListString += "\n";
