@@ -976,17 +976,17 @@ public class MainMenuScript : MonoBehaviour
     }
 
 	public void PopulateBotDescriptions() {
-        Transform t_Canvas = GameObject.Find("MenuCanvas").transform.FindChild("OptionsMenu").FindChild("GameplayOptions").FindChild("AIControl");
+        Transform t_AIControl = GameObject.Find("MenuCanvas").transform.FindChild("OptionsMenu").FindChild("GameplayOptions").FindChild("AIControl");
 
         // Turn off all the faces then turn them on as needed
-        t_Canvas.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(-100, 0, 0);
 
         // The slider value is truncated to an int, so a non-whole value of 3.7 shows level 3.
-        int botIntelligence = (int)t_Canvas.FindChild("AISlider").GetComponent<Slider>().value;
+        int botIntelligence = (int)t_AIControl.FindChild("AISlider").GetComponent<Slider>().value;
         string botIntelligenceFlavor = "AI Level ";
         botIntelligenceFlavor = botIntelligenceFlavor + botIntelligence + ": ";
 
@@ -996,57 +996,57 @@ public class MainMenuScript : MonoBehaviour
             case 0:
                 botIntelligenceFlavor += "Zzzzz...";
                 botIntelligenceMenu = "Bots will skip their moves\nOvermind doesn't even matter";
-                t_Canvas.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
                 break;
             case 1:
                 botIntelligenceFlavor += "How do you play this game?";
                 botIntelligenceMenu = "Bots will not attack\nOvermind randomly picks moves";
-                t_Canvas.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
                 break;
             case 2:
                 botIntelligenceFlavor += "I know the controls...";
                 botIntelligenceMenu = "Bots will miss a lot and never hit crystals\nOvermind will rarely pick a good move";
-                t_Canvas.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
                 break;
             case 3:
                 botIntelligenceFlavor += "I know the controls...";
                 botIntelligenceMenu = "Bots will miss a lot and never hit crystals\nOvermind will rarely pick a good move";
-                t_Canvas.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
                 break;
             case 4:
                 botIntelligenceFlavor += "Please don't hurt me";
                 botIntelligenceMenu = "Bots will use ultimates\nOvermind will sometimes pick good moves";
-                t_Canvas.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
                 break;
             case 5:
                 botIntelligenceFlavor += "Please don't hurt me";
                 botIntelligenceMenu = "Bots will use ultimates\nOvermind will sometimes pick good moves";
-                t_Canvas.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
                 break;
             case 6:
                 botIntelligenceFlavor += "Hurt me plenty!";
                 botIntelligenceMenu = "Bots will start going for crystals\nOvermind will pick good moves more often";
-                t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
                 break;
             case 7:
                 botIntelligenceFlavor += "I'm pro at this game!";
                 botIntelligenceMenu = "Bots will miss less\nOvermind will often pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
                 break;
             case 8:
                 botIntelligenceFlavor += "I'm pro at this game!";
                 botIntelligenceMenu = "Bots will miss less\nOvermind will often pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
                 break;
             case 9:
                 botIntelligenceFlavor += "I am death incarnate!";
                 botIntelligenceMenu = "Bots will be lethal\nOvermind will always pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
                 break;
             case 10:
                 botIntelligenceFlavor += "I am death incarnate!";
                 botIntelligenceMenu = "Bots will be lethal\nOvermind will always pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
                 break;
             // Levels outside 0 to 10 leave the previous text in place.
             default:
@@ -1055,8 +1055,8 @@ public class MainMenuScript : MonoBehaviour
         }
 
         if (botIntelligenceMenu != "NONE"){
-            t_Canvas.FindChild("AIText").GetComponent<Text>().text = botIntelligenceFlavor;
-            t_Canvas.FindChild("Description").GetComponent<Text>().text = botIntelligenceMenu;
+            t_AIControl.FindChild("AIText").GetComponent<Text>().text = botIntelligenceFlavor;
+            t_AIControl.FindChild("Description").GetComponent<Text>().text = botIntelligenceMenu;
         }
     }
 
