@@ -959,11 +959,11 @@ public class MainMenuScript : MonoBehaviour
             "Kitten", "Fool", "Error", "Elf", "Alien", "Cat", "Dude", "Chick", "Pro", "Friend", "Enemy", "Vindaloo" };
 
         // determine which index to pull from each array
-        int _num1 = Mathf.RoundToInt((_adj.Length - 1) * _randVal1);
-        int _num2 = Mathf.RoundToInt((_noun.Length - 1) * _randVal2);
+        int _adjIndex = Mathf.RoundToInt((_adj.Length - 1) * _randVal1);
+        int _nounIndex = Mathf.RoundToInt((_noun.Length - 1) * _randVal2);
 
         // combine anad return both words at the index
-        return _adj[_num1] + " " + _noun[_num2];
+        return _adj[_adjIndex] + " " + _noun[_nounIndex];
     }
 
     void PlayHowToPlayMovie(string movieName, bool isPlaying)
