@@ -1363,12 +1363,12 @@ public class MainMenuScript : MonoBehaviour
         {
             GameObject t_Container = t_Popup.transform.FindChild("Panel").gameObject;
             GameObject t_Message = t_Container.transform.FindChild("Description").gameObject;
-            GameObject t_Cancel = t_Container.transform.FindChild("Okay").gameObject;
+            GameObject t_Okay = t_Container.transform.FindChild("Okay").gameObject;
 
             // Hook up the okay button
-            if (t_Cancel)
+            if (t_Okay)
             {
-                Button t_Button = t_Cancel.GetComponent<Button>();
+                Button t_Button = t_Okay.GetComponent<Button>();
                 // Removed before it is added, so one press runs OnErrorClickOkay once however often
                 // the dialog shows.
                 t_Button.onClick.RemoveListener(OnErrorClickOkay);
