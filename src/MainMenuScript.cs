@@ -879,7 +879,7 @@ public class MainMenuScript : MonoBehaviour
         Popup t_Popup = m_PopupManager.GetPopup("CharacterSelectPopup");
         Transform t_Container = t_Popup.gameObject.transform.FindChild("Panel");
         Animator _animPanel = t_Container.FindChild("CharacterInfoPanel").GetComponent<Animator>();
-        Animator _animButton = t_Container.FindChild("CharacterAbilityBar").GetComponent<Animator>();
+        Animator _animAbilityBar = t_Container.FindChild("CharacterAbilityBar").GetComponent<Animator>();
 
         // The panel counts as shown only while its animator is in "CharacterInfoShow". During the
         // opening transition a second press opens it again rather than closing it.
@@ -890,12 +890,12 @@ public class MainMenuScript : MonoBehaviour
             // The panel is activated before its animator is driven, since the animator does not
             // run while the object is inactive.
             _animPanel.SetBool("IsOpen", true);
-            _animButton.SetBool("IsOpen", false);
+            _animAbilityBar.SetBool("IsOpen", false);
         }
         else // Hide it so the animations could be reset
         {
             _animPanel.SetBool("IsOpen", false);
-            _animButton.SetBool("IsOpen", true);
+            _animAbilityBar.SetBool("IsOpen", true);
         }  
     }
 
