@@ -453,9 +453,9 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         }
         else //otherwise, create a new leaderboard user and reload the leaderboard
         {
-            Dictionary<string,string> payzaload = UserConfigData.GetInstance().GetPayload(AnalyticsID.CreateUser);
+            Dictionary<string,string> payload = UserConfigData.GetInstance().GetPayload(AnalyticsID.CreateUser);
 
-            string url = string.Format("{0}users/new?device_id={1}&email={2}", baseURL, WWW.EscapeURL(payzaload["device_id"] + "deadbeef"), WWW.EscapeURL(payzaload["email_id"]));
+            string url = string.Format("{0}users/new?device_id={1}&email={2}", baseURL, WWW.EscapeURL(payload["device_id"] + "deadbeef"), WWW.EscapeURL(payload["email_id"]));
 
             WWW www = new WWW(url);
 
