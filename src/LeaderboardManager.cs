@@ -169,7 +169,7 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         // Wait for download to complete
         yield return www;
 
-        QueryType qt = (QueryType)id;
+        QueryType queryType = (QueryType)id;
 
         bool showErrorDialog = false;
 
@@ -177,7 +177,7 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         {
             string data = www.text;
 
-            switch (qt)
+            switch (queryType)
             {
                 case QueryType.CreateUser:
                     {
@@ -246,11 +246,11 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         }
         else
         {
-            string errorMsg = string.Format( "Error handling leaderboard data:{0} - {1}", qt.ToString(), www.error );
+            string errorMsg = string.Format( "Error handling leaderboard data:{0} - {1}", queryType.ToString(), www.error );
             KiwiDebug.ErrorMsg( errorMsg );
 
             // A failed fetch is reported, or the open popup would wait on its loading circle.
-            if( www.error.Contains( "503" ) || www.error.Contains( "404" ) || qt == QueryType.GetLeaderboard )
+            if( www.error.Contains( "503" ) || www.error.Contains( "404" ) || queryType == QueryType.GetLeaderboard )
             {
                 showErrorDialog = true;
             }
