@@ -14,8 +14,8 @@ public class LocalLeaderBoardList
     {
         get
         {
-            string[] deliminators = new string[] { "_____" };
-            string[] processed = name.Split(deliminators, StringSplitOptions.None);
+            string[] delimiters = new string[] { "_____" };
+            string[] processed = name.Split(delimiters, StringSplitOptions.None);
             return processed[0];
         }
     }
