@@ -23,15 +23,15 @@ public class MiniGameResult
         if(gameRewards.ContainsKey(resType))
         {
             rewards = gameRewards[resType];
-            foreach(object obj in rewardsDict.Keys)
+            foreach(object rewardKey in rewardsDict.Keys)
             {
-                int val = 0;
-                if(rewards.ContainsKey(obj))
-                    val = rewards[obj];
+                int existingAmount = 0;
+                if(rewards.ContainsKey(rewardKey))
+                    existingAmount = rewards[rewardKey];
 
                 // Existing {gold:5} plus incoming {gold:3, gem:1} gives {gold:8, gem:1}. Keys
                 // match by the objects' own equality.
-                rewards[obj] = (rewardsDict[obj] + val);
+                rewards[rewardKey] = (rewardsDict[rewardKey] + existingAmount);
             }
         } else
         {
