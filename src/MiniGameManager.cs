@@ -19,23 +19,23 @@ public class MiniGameManager
 		return instance;
 	}
 		
-	public BaseMiniGame GetMiniGame(EMiniGame _eMGame){
+	public BaseMiniGame GetMiniGame(EMiniGame miniGameType){
 		if (miniGamesDict == null) {
 			miniGamesDict = new Dictionary<EMiniGame, BaseMiniGame> ();
 		}
 		// Each kind is built once and the same instance is returned afterwards.
-		if (miniGamesDict.ContainsKey (_eMGame)) {
-			return miniGamesDict [_eMGame];
+		if (miniGamesDict.ContainsKey (miniGameType)) {
+			return miniGamesDict [miniGameType];
 		}
 
 		BaseMiniGame miniGame = null;
-		switch (_eMGame) {
+		switch (miniGameType) {
 		case EMiniGame.BALLISTICS_MINIGAME:
 			miniGame = new BallisticsMiniGame (new MiniGameHandler ());			
 			break;
 		}
 		// A kind with no case caches and returns null.
-		miniGamesDict.Add (_eMGame, miniGame);
+		miniGamesDict.Add (miniGameType, miniGame);
 		return miniGame;
 	}
 }
