@@ -90,10 +90,10 @@ namespace UnityEngine.UI
 		/// </summary>
 		protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 		{
-			int num = verts.Count * 2;
-			if (verts.Capacity < num)
+			int neededCapacity = verts.Count * 2;
+			if (verts.Capacity < neededCapacity)
 			{
-				verts.Capacity = num;
+				verts.Capacity = neededCapacity;
 			}
 			for (int i = start; i < end; i++)
 			{
@@ -103,14 +103,14 @@ namespace UnityEngine.UI
 				position.x += x;
 				position.y += y;
 				item.position = position;
-				Color32 color2 = color;
+				Color32 shadowColor = color;
 				if (m_UseGraphicAlpha)
 				{
 					// Scales the shadow alpha by the vertex's own alpha, e.g. 128 * 128 / 255 =
 					// 64.
-					color2.a = (byte)((int)color2.a * (int)verts[i].color.a / 255);
+					shadowColor.a = (byte)(shadowColor.a * verts[i].color.a / 255);
 				}
-				item.color = color2;
+				item.color = shadowColor;
 				verts[i] = item;
 			}
 		}
@@ -121,16 +121,16 @@ namespace UnityEngine.UI
 			{
 				return;
 			}
-			Text component = base.GetComponent<Text>();
-			float num = 1f;
-			if (component && component.resizeTextForBestFit)
+			Text text = base.GetComponent<Text>();
+			float scale = 1f;
+			if (text && text.resizeTextForBestFit)
 			{
 				// Shrinks the offset with best-fit text, e.g. size 20 used with a max of 41 gives
 				// 20 / 40 = 0.5.
-				num = (float)component.cachedTextGenerator.fontSizeUsedForBestFit / (float)(component.resizeTextMaxSize - 1);
+				scale = (float)text.cachedTextGenerator.fontSizeUsedForBestFit / (float)(text.resizeTextMaxSize - 1);
 			}
-			float effectDistanceX = effectDistance.x * num;
-			float effectDistanceY = effectDistance.y * num;
+			float effectDistanceX = effectDistance.x * scale;
+			float effectDistanceY = effectDistance.y * scale;
 			// Each pass works on the copies appended by the pass before, so eight shadows end up
 			// beneath and the last N vertices stay the unshifted glyph, 9N in total.
 			int start = 0;
