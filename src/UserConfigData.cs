@@ -55,7 +55,7 @@ public class UserConfigData : IAnalyticsData
 
     public Dictionary<string, string> GetPayload(AnalyticsID eventID)
     {
-        Dictionary<string, string> retVal = new Dictionary<string, string>();
+        Dictionary<string, string> payload = new Dictionary<string, string>();
 
         // CreateUser sends device identity only; every other event sends user id and
         // player name.
@@ -63,19 +63,19 @@ public class UserConfigData : IAnalyticsData
         {
             case AnalyticsID.CreateUser:
             {
-                retVal.Add("email_id", this.emailId);
-                retVal.Add("device_id", this.deviceId);
+                payload.Add("email_id", this.emailId);
+                payload.Add("device_id", this.deviceId);
                 break;
             }
             default:
             {
-                retVal.Add("user_id", this.UserID);
-                retVal.Add("player_name", this.playerName);
+                payload.Add("user_id", this.UserID);
+                payload.Add("player_name", this.playerName);
                 break;
             }
         }
 
-        return retVal;
+        return payload;
     }
     
     /// <summary>
