@@ -100,8 +100,7 @@ public class AssetProperty : KiwiCommonDatabase.BaseDbModel
 
         // Only the first match is returned; if several rows share the same asset and name, the
         // others are ignored.
-        AssetProperty property = Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForFirst<AssetProperty>(query);
-        return property;
+        return Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForFirst<AssetProperty>(query);
 
     }
 
@@ -117,8 +116,6 @@ public class AssetProperty : KiwiCommonDatabase.BaseDbModel
             new DbOpEq("assetId",assetId),
         });
 
-        List<AssetProperty> properties = Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForAll<AssetProperty>(query);
-
-        return properties;
+        return Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForAll<AssetProperty>(query);
     }
 }

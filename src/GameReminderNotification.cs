@@ -25,8 +25,7 @@ public class GameReminderNotification : BaseDbModel
         {
             // A query with no conditions fetches every row.
             KDbQuery<GameReminderNotification> q = new KDbQuery<GameReminderNotification>();
-            List<GameReminderNotification > notifications = Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForAll<GameReminderNotification>(q);
-            return notifications;
+            return Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForAll<GameReminderNotification>(q);
         }
         catch (System.Exception ex)
         {
