@@ -24,8 +24,8 @@ public class GameReminderNotification : BaseDbModel
         try
         {
             // A query with no conditions fetches every row.
-            KDbQuery<GameReminderNotification> q = new KDbQuery<GameReminderNotification>();
-            return Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForAll<GameReminderNotification>(q);
+            KDbQuery<GameReminderNotification> query = new KDbQuery<GameReminderNotification>();
+            return Manager<DatabaseManager>.GetInstance().GetDbHelper().QueryForAll<GameReminderNotification>(query);
         }
         catch (System.Exception ex)
         {
