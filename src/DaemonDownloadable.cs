@@ -15,8 +15,8 @@ public class DaemonDownloadable : DownloadableAsset
     {
         // Sets status 2 on every PendingDownload row with this bundle name. The name is a bound
         // parameter, not concatenated.
-        string s = "update PendingDownload set status = " + 2 + " where bundleName = ?";
-        Manager<DatabaseManager>.GetInstance().GetDbHelper().ExecuteSql(s, bundleName);
+        string sql = "update PendingDownload set status = " + 2 + " where bundleName = ?";
+        Manager<DatabaseManager>.GetInstance().GetDbHelper().ExecuteSql(sql, bundleName);
     }
 
     public override bool IsLoadOnComplete()
