@@ -37,10 +37,10 @@ public class GameParam : BaseDbModel
     {
         int bonusCount = 0;
 
-        GameParam gp = GetGameParam(Config.DAILY_BONUS_COUNT);
+        GameParam param = GetGameParam(Config.DAILY_BONUS_COUNT);
         // A missing row gives 0, and a non-numeric value throws.
-        if(gp != null)
-            bonusCount = System.Convert.ToInt32(gp.value);
+        if(param != null)
+            bonusCount = System.Convert.ToInt32(param.value);
 
         return bonusCount;
 
