@@ -37,20 +37,20 @@ public class SessionConfigData : IAnalyticsData
 
     public Dictionary<string, string> GetPayload(AnalyticsID eventID)
     {
-        Dictionary<string, string> sessionIdPayload = new Dictionary<string,string>();
-        sessionIdPayload["session_id"] = sessionId;
+        Dictionary<string, string> payload = new Dictionary<string,string>();
+        payload["session_id"] = sessionId;
         // Fixed values; the fps fields above are never read.
-        sessionIdPayload["fps_mean"] = "30";
-        sessionIdPayload["fps_peak"] = "40";
-        sessionIdPayload["character_id"] = characterId;
+        payload["fps_mean"] = "30";
+        payload["fps_peak"] = "40";
+        payload["character_id"] = characterId;
 
         // Session length is only attached to SessionLength events, as seconds since this singleton
         // was first created.
         if (eventID == AnalyticsID.SessionLength)
         {
-            sessionIdPayload["session_length"] = GetSessionLength();
+            payload["session_length"] = GetSessionLength();
         }
-        return sessionIdPayload;
+        return payload;
     }
 
     private string GetSessionLength()
