@@ -13,13 +13,13 @@ public class KiwiDebug
 	/// Arguments are joined with no separator, and ToString is called on each, so every argument
 	/// must be non-null.
 	/// </summary>
-	public static void Trace(Verbosity verbosity, params System.Object[] v)
+	public static void Trace(Verbosity verbosity, params System.Object[] values)
 	{
 		string message = string.Empty;
 		
-		for (int i = 0; i < v.Length; ++i)
+		for (int i = 0; i < values.Length; ++i)
 		{
-			message += v[i].ToString();
+			message += values[i].ToString();
 		}
 
 		if(verbosity <= m_Verbosity)
@@ -28,13 +28,13 @@ public class KiwiDebug
 		}
 	}
 
-	public static void ColorTrace(Verbosity verbosity, string colorHex, params System.Object[] v)
+	public static void ColorTrace(Verbosity verbosity, string colorHex, params System.Object[] values)
 	{
 		string message = "<color=#"+colorHex+">";
 
-		for(int i = 0; i < v.Length; ++i)
+		for(int i = 0; i < values.Length; ++i)
 		{
-			message += v[i].ToString();
+			message += values[i].ToString();
 		}
 		message += "</color>";
 
@@ -44,34 +44,34 @@ public class KiwiDebug
 		}
 	}
 
-	public static void ColorLog(params System.Object[] v)
+	public static void ColorLog(params System.Object[] values)
 	{
 		//High priority data, all debug.Log's become yellow 
-		ColorTrace(Verbosity.eQuiet, "ffff00ff", v);
+		ColorTrace(Verbosity.eQuiet, "ffff00ff", values);
 	}
 
 	/// <summary>
 	/// Errors and warnings ignore m_Verbosity and are always logged.
 	/// </summary>
-	public static void ErrorMsg(params System.Object[] v)
+	public static void ErrorMsg(params System.Object[] values)
 	{
 		string message = string.Empty;
 		
-		for (int i = 0; i < v.Length; ++i)
+		for (int i = 0; i < values.Length; ++i)
 		{
-			message += v[i].ToString();
+			message += values[i].ToString();
 		}
 		
 		Debug.LogError(message);
 	}
 
-	public static void WarningMsg(params System.Object[] v)
+	public static void WarningMsg(params System.Object[] values)
 	{
 		string message = string.Empty;
 		
-		for (int i = 0; i < v.Length; ++i)
+		for (int i = 0; i < values.Length; ++i)
 		{
-			message += v[i].ToString();
+			message += values[i].ToString();
 		}
 		
 		Debug.LogWarning(message);
