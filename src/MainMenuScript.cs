@@ -906,10 +906,10 @@ public class MainMenuScript : MonoBehaviour
 
         t_Container.FindChild("Message").GetComponent<Text>().text = msg;
 
-        Animator _animPanel = t_Container.GetComponent<Animator>();
+        Animator _animToast = t_Container.GetComponent<Animator>();
         // Play restarts the notice animation from the beginning, so a new message replaces one
         // still on screen.
-        _animPanel.Play("ToastNotificationAnimation");
+        _animToast.Play("ToastNotificationAnimation");
     }
 
     //bSelected : true = animate to pressed state. false = animate to default state
