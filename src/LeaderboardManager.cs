@@ -145,9 +145,9 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
     {
         //concat my leaderboard ID with the username - we'll recover this when we get the leaderboard back
         //sneaky, but we need to distinguish people with the same names
-        string newNameSuffix = newName + "_____" + leaderboardID;
+        string suffixedName = newName + "_____" + leaderboardID;
 
-        string url = baseURL + "users/update_basename?user_id=" + leaderboardID + "&base_name=" + WWW.EscapeURL(newNameSuffix);
+        string url = baseURL + "users/update_basename?user_id=" + leaderboardID + "&base_name=" + WWW.EscapeURL(suffixedName);
 
         WWW www = new WWW(url);
 
