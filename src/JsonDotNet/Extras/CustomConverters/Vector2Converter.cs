@@ -20,13 +20,13 @@ namespace JsonDotNet.Extras.CustomConverters
                 token.WriteTo( writer );
             else
             {
-                var o = (JObject)token;
+                var jsonObject = (JObject)token;
 
                 // Keys follow the order in which x and y appear in the serialized object.
-                var propNames = o.Properties().Where( p => p.Name == "x" || p.Name == "y" ).Select( p => p.Name ).ToList();
-                o.AddFirst( new JProperty( "Keys", new JArray( propNames ) ) );
+                var propNames = jsonObject.Properties().Where( p => p.Name == "x" || p.Name == "y" ).Select( p => p.Name ).ToList();
+                jsonObject.AddFirst( new JProperty( "Keys", new JArray( propNames ) ) );
 
-                o.WriteTo( writer );
+                jsonObject.WriteTo( writer );
             }
         }
 

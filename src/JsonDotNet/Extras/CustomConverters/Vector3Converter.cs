@@ -20,13 +20,13 @@ namespace JsonDotNet.Extras.CustomConverters
                 token.WriteTo( writer );
             else
             {
-                var o = (JObject)token;
+                var jsonObject = (JObject)token;
 
                 // Keys follow the order of the properties in the serialized object.
-                var propNames = o.Properties().Where( p => p.Name == "x" || p.Name == "y" || p.Name == "z" ).Select( p => p.Name ).ToList();
-                o.AddFirst( new JProperty( "Keys", new JArray( propNames ) ) );
+                var propNames = jsonObject.Properties().Where( p => p.Name == "x" || p.Name == "y" || p.Name == "z" ).Select( p => p.Name ).ToList();
+                jsonObject.AddFirst( new JProperty( "Keys", new JArray( propNames ) ) );
 
-                o.WriteTo( writer );
+                jsonObject.WriteTo( writer );
             }
         }
 

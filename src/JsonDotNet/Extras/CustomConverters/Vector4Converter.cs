@@ -20,14 +20,14 @@ namespace JsonDotNet.Extras.CustomConverters
                 token.WriteTo( writer );
             else
             {
-                var o = (JObject)token;
+                var jsonObject = (JObject)token;
 
                 // The Keys order follows the serialized object, not the w-first order of this
                 // filter.
-                var propNames = o.Properties().Where( p => p.Name == "w" || p.Name == "x" || p.Name == "y" || p.Name == "z" ).Select( p => p.Name ).ToList();
-                o.AddFirst( new JProperty( "Keys", new JArray( propNames ) ) );
+                var propNames = jsonObject.Properties().Where( p => p.Name == "w" || p.Name == "x" || p.Name == "y" || p.Name == "z" ).Select( p => p.Name ).ToList();
+                jsonObject.AddFirst( new JProperty( "Keys", new JArray( propNames ) ) );
 
-                o.WriteTo( writer );
+                jsonObject.WriteTo( writer );
             }
         }
 
