@@ -72,7 +72,7 @@ public class Analytics : MonoBehaviour
             return;
         }
 
-        // Later nodes merge over earlier keys, depending on Merge, which is not shown.
+        // Later nodes merge over earlier keys.
         foreach (IAnalyticsData node in dataNodes)
         {
             data.payload.Merge(node.GetPayload(eventId));
