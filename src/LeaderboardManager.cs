@@ -145,9 +145,9 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
     {
         //concat my leaderboard ID with the username - we'll recover this when we get the leaderboard back
         //sneaky, but we need to distinguish people with the same names
-        string newNameSuffix = newName + "_____" + leaderboardID;
+        string suffixedName = newName + "_____" + leaderboardID;
 
-        string url = baseURL + "users/update_basename?user_id=" + leaderboardID + "&base_name=" + WWW.EscapeURL(newNameSuffix);
+        string url = baseURL + "users/update_basename?user_id=" + leaderboardID + "&base_name=" + WWW.EscapeURL(suffixedName);
 
         WWW www = new WWW(url);
 
@@ -169,7 +169,7 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         // Wait for download to complete
         yield return www;
 
-        QueryType qt = (QueryType)id;
+        QueryType queryType = (QueryType)id;
 
         bool showErrorDialog = false;
 
@@ -177,7 +177,7 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         {
             string data = www.text;
 
-            switch (qt)
+            switch (queryType)
             {
                 case QueryType.CreateUser:
                     {
@@ -246,11 +246,11 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         }
         else
         {
-            string errorMsg = string.Format( "Error handling leaderboard data:{0} - {1}", qt.ToString(), www.error );
+            string errorMsg = string.Format( "Error handling leaderboard data:{0} - {1}", queryType.ToString(), www.error );
             KiwiDebug.ErrorMsg( errorMsg );
 
             // A failed fetch is reported, or the open popup would wait on its loading circle.
-            if( www.error.Contains( "503" ) || www.error.Contains( "404" ) || qt == QueryType.GetLeaderboard )
+            if( www.error.Contains( "503" ) || www.error.Contains( "404" ) || queryType == QueryType.GetLeaderboard )
             {
                 showErrorDialog = true;
             }
@@ -453,9 +453,9 @@ public class LeaderboardManager : MonoBehaviour, IEventObserver
         }
         else //otherwise, create a new leaderboard user and reload the leaderboard
         {
-            Dictionary<string,string> payzaload = UserConfigData.GetInstance().GetPayload(AnalyticsID.CreateUser);
+            Dictionary<string,string> payload = UserConfigData.GetInstance().GetPayload(AnalyticsID.CreateUser);
 
-            string url = string.Format("{0}users/new?device_id={1}&email={2}", baseURL, WWW.EscapeURL(payzaload["device_id"] + "deadbeef"), WWW.EscapeURL(payzaload["email_id"]));
+            string url = string.Format("{0}users/new?device_id={1}&email={2}", baseURL, WWW.EscapeURL(payload["device_id"] + "deadbeef"), WWW.EscapeURL(payload["email_id"]));
 
             WWW www = new WWW(url);
 

@@ -497,15 +497,15 @@ public class MainMenuScript : MonoBehaviour
         }
     }
 
-    public void OnHowToPlayNav(int page)
+    public void OnHowToPlayNav(int step)
     {
         Popup t_Popup = m_PopupManager.GetPopup("HowToPlayPopup");
         Transform t_Container = t_Popup.gameObject.transform.FindChild("Panel");
 
-        // page is a step, for example -1 or +1, not an absolute page. From page 5, +1 gives 6. No
+        // step is relative, for example -1 or +1. From page 5, +1 gives 6. No
         // tab is shown for that, the value is clamped back to 5 and the right button is disabled.
         // The same holds for stepping below 1.
-        currentPage = currentPage + page;
+        currentPage = currentPage + step;
         
         // Pages 1 to 5 match the five sections handled in OnHowToPlayTab.
         if (currentPage > 0 && currentPage < 6 )
@@ -535,14 +535,14 @@ public class MainMenuScript : MonoBehaviour
         }
     }
 
-    public void OnHowToPlayMovie(GameObject movieName)
+    public void OnHowToPlayMovie(GameObject moviePage)
     {
-        Animator _anim = movieName.GetComponent<Animator>();
+        Animator _anim = moviePage.GetComponent<Animator>();
         // Only layer 0 is checked. Any state other than "MoviePlay", including a transition still
         // under way, counts as not playing, so the click starts the movie.
         bool isPlaying = _anim.GetCurrentAnimatorStateInfo(0).IsName("MoviePlay");
 
-        Transform _btn = movieName.transform;
+        Transform _btn = moviePage.transform;
         if (isPlaying == false)
         {
             _btn.FindChild("Play").gameObject.SetActive(false);
@@ -596,7 +596,7 @@ public class MainMenuScript : MonoBehaviour
         AnimateCharacterSelect("Wizard", false);
         AnimateCharacterSelect("Angel", false);
 
-        string abilityButton = string.Empty;
+        string characterName = string.Empty;
 
         Popup t_Popup = m_PopupManager.GetPopup("CharacterSelectPopup");
         Transform t_Container = t_Popup.gameObject.transform.FindChild("Panel");
@@ -655,7 +655,7 @@ public class MainMenuScript : MonoBehaviour
         switch (character)
         {
             case 0: //Blank
-                abilityButton = string.Empty;
+                characterName = string.Empty;
                 t_Container.FindChild("SingleButton").GetComponent<Button>().interactable = false;
                 t_Container.FindChild("MultiButton").GetComponent<Button>().interactable = false;
                 t_Container.FindChild("MultiTeam").GetComponent<Button>().interactable = false;
@@ -666,7 +666,7 @@ public class MainMenuScript : MonoBehaviour
                 t_Container.FindChild("CharacterInfoPanel").gameObject.SetActive(false);
                 break;
             case 1: //Archer
-                abilityButton = "Archer";
+                characterName = "Archer";
 
                 // While the list is still filling, the slot index has moved 0, 1, 2 in step with
                 // Count, so Insert appends. Once the list is full it puts the new choice back at
@@ -675,25 +675,25 @@ public class MainMenuScript : MonoBehaviour
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenArcher, GetInstanceID());
                 break;
             case 2: //Jester
-                abilityButton = "Jester";
+                characterName = "Jester";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Jester);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenJester, GetInstanceID());
                 break;
             case 3: //Shadow
-                abilityButton = "Shadow";
+                characterName = "Shadow";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Shadow);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenShadow, GetInstanceID());
                 break;
             case 4: //Wizard
-                abilityButton = "Wizard";
+                characterName = "Wizard";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Wizard);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenWizard, GetInstanceID());
                 break;
             case 5: //Angel
-                abilityButton = "Angel";
+                characterName = "Angel";
 
                 Tools.GetGameOptions().m_SelectedSquadMembers.Insert(this.m_CurrentSelectedSquadMemberSlot, CharacterType.Angel);
                 Singleton<EventManager>.GetInstance().SendEvent(EventID.OnCharacterSelectScreenAngel, GetInstanceID());
@@ -714,23 +714,23 @@ public class MainMenuScript : MonoBehaviour
             }
             else
             {
-                // abilityButton is one of the five names set in the switch, which match the
+                // characterName is one of the five names set in the switch, which match the
                 // "<Name>Button" children of CharacterGrid.
-                t_Container.FindChild("CharacterGrid").FindChild(abilityButton + "Button").GetComponent<Button>().interactable = false;
+                t_Container.FindChild("CharacterGrid").FindChild(characterName + "Button").GetComponent<Button>().interactable = false;
             }
 
             // The selection is kept as a resource path, for example "Prefabs/NC_Archer". The name
             // text must match the prefab name.
-            Tools.GetGameOptions().m_SelectedCharacter = "Prefabs/NC_" + abilityButton;
-            AnimateCharacterSelect(abilityButton, true);
+            Tools.GetGameOptions().m_SelectedCharacter = "Prefabs/NC_" + characterName;
+            AnimateCharacterSelect(characterName, true);
 
-            t_Container.FindChild("CharacterInfoPanel").FindChild(abilityButton + "Info").gameObject.SetActive(true);
-            t_Container.FindChild("CharacterInfoPanel").FindChild(abilityButton + "Info").FindChild("Name").GetComponent<Text>().text = abilityButton + "'s Abilities";
+            t_Container.FindChild("CharacterInfoPanel").FindChild(characterName + "Info").gameObject.SetActive(true);
+            t_Container.FindChild("CharacterInfoPanel").FindChild(characterName + "Info").FindChild("Name").GetComponent<Text>().text = characterName + "'s Abilities";
 
-            t_Container.FindChild("CharacterType").GetComponent<Text>().text = abilityButton;
+            t_Container.FindChild("CharacterType").GetComponent<Text>().text = characterName;
 
-            t_Container.FindChild("CharacterAbilityBar").FindChild(abilityButton + "Abilities").gameObject.SetActive(true);
-            t_Container.FindChild("CharacterAbilityBar").FindChild("Abilities").GetComponent<Text>().text = abilityButton + "'s Abilities";
+            t_Container.FindChild("CharacterAbilityBar").FindChild(characterName + "Abilities").gameObject.SetActive(true);
+            t_Container.FindChild("CharacterAbilityBar").FindChild("Abilities").GetComponent<Text>().text = characterName + "'s Abilities";
 
             t_Container.FindChild("SingleButton").GetComponent<Button>().interactable = true;
             t_Container.FindChild("MultiButton").GetComponent<Button>().interactable = true;
@@ -834,13 +834,13 @@ public class MainMenuScript : MonoBehaviour
         roomListString += "\nPlayers\tMap\t\t\tRoom Name\n";
 
         // Loop through each room and build a string for the room list
-        foreach (RoomInfo i in roomList)
+        foreach (RoomInfo room in roomList)
         {
             // Basic room stats / details
-            roomListString += i.playerCount + "/" + i.maxPlayers;
+            roomListString += room.playerCount + "/" + room.maxPlayers;
 
             // Is the room closed?
-            if (!i.open)
+            if (!room.open)
             {
                 roomListString += " *";
             }
@@ -848,8 +848,8 @@ public class MainMenuScript : MonoBehaviour
             // Map Information
             string mapString = string.Empty;
             // Rooms without custom properties, or without a "Map" entry, show a blank map column.
-            if (i.customProperties != null && i.customProperties.ContainsKey("Map")) {
-                mapString = (string)i.customProperties["Map"];
+            if (room.customProperties != null && room.customProperties.ContainsKey("Map")) {
+                mapString = (string)room.customProperties["Map"];
             }
             roomListString += "\t\t\t" + mapString;
 
@@ -857,15 +857,15 @@ public class MainMenuScript : MonoBehaviour
             bool squadMode = false;
             // "GameMode" is read as a bool. True marks a squad-mode room with "T"; a missing key
             // counts as false.
-            if (i.customProperties != null && i.customProperties.ContainsKey("GameMode")) {
-                squadMode = (bool)i.customProperties["GameMode"];
+            if (room.customProperties != null && room.customProperties.ContainsKey("GameMode")) {
+                squadMode = (bool)room.customProperties["GameMode"];
             }
             if (squadMode) {
                 roomListString += "T";
             }
 
             // Room name
-            roomListString += "\t\t" + i.name;
+            roomListString += "\t\t" + room.name;
 
             // Add a new line to space them out
             roomListString += "\n";
@@ -879,7 +879,7 @@ public class MainMenuScript : MonoBehaviour
         Popup t_Popup = m_PopupManager.GetPopup("CharacterSelectPopup");
         Transform t_Container = t_Popup.gameObject.transform.FindChild("Panel");
         Animator _animPanel = t_Container.FindChild("CharacterInfoPanel").GetComponent<Animator>();
-        Animator _animButton = t_Container.FindChild("CharacterAbilityBar").GetComponent<Animator>();
+        Animator _animAbilityBar = t_Container.FindChild("CharacterAbilityBar").GetComponent<Animator>();
 
         // The panel counts as shown only while its animator is in "CharacterInfoShow". During the
         // opening transition a second press opens it again rather than closing it.
@@ -890,12 +890,12 @@ public class MainMenuScript : MonoBehaviour
             // The panel is activated before its animator is driven, since the animator does not
             // run while the object is inactive.
             _animPanel.SetBool("IsOpen", true);
-            _animButton.SetBool("IsOpen", false);
+            _animAbilityBar.SetBool("IsOpen", false);
         }
         else // Hide it so the animations could be reset
         {
             _animPanel.SetBool("IsOpen", false);
-            _animButton.SetBool("IsOpen", true);
+            _animAbilityBar.SetBool("IsOpen", true);
         }  
     }
 
@@ -906,10 +906,10 @@ public class MainMenuScript : MonoBehaviour
 
         t_Container.FindChild("Message").GetComponent<Text>().text = msg;
 
-        Animator _animPanel = t_Container.GetComponent<Animator>();
+        Animator _animToast = t_Container.GetComponent<Animator>();
         // Play restarts the notice animation from the beginning, so a new message replaces one
         // still on screen.
-        _animPanel.Play("ToastNotificationAnimation");
+        _animToast.Play("ToastNotificationAnimation");
     }
 
     //bSelected : true = animate to pressed state. false = animate to default state
@@ -959,11 +959,11 @@ public class MainMenuScript : MonoBehaviour
             "Kitten", "Fool", "Error", "Elf", "Alien", "Cat", "Dude", "Chick", "Pro", "Friend", "Enemy", "Vindaloo" };
 
         // determine which index to pull from each array
-        int _num1 = Mathf.RoundToInt((_adj.Length - 1) * _randVal1);
-        int _num2 = Mathf.RoundToInt((_noun.Length - 1) * _randVal2);
+        int _adjIndex = Mathf.RoundToInt((_adj.Length - 1) * _randVal1);
+        int _nounIndex = Mathf.RoundToInt((_noun.Length - 1) * _randVal2);
 
         // combine anad return both words at the index
-        return _adj[_num1] + " " + _noun[_num2];
+        return _adj[_adjIndex] + " " + _noun[_nounIndex];
     }
 
     void PlayHowToPlayMovie(string movieName, bool isPlaying)
@@ -976,17 +976,17 @@ public class MainMenuScript : MonoBehaviour
     }
 
 	public void PopulateBotDescriptions() {
-        Transform t_Canvas = GameObject.Find("MenuCanvas").transform.FindChild("OptionsMenu").FindChild("GameplayOptions").FindChild("AIControl");
+        Transform t_AIControl = GameObject.Find("MenuCanvas").transform.FindChild("OptionsMenu").FindChild("GameplayOptions").FindChild("AIControl");
 
         // Turn off all the faces then turn them on as needed
-        t_Canvas.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(-100, 0, 0);
-        t_Canvas.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(-100, 0, 0);
+        t_AIControl.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(-100, 0, 0);
 
         // The slider value is truncated to an int, so a non-whole value of 3.7 shows level 3.
-        int botIntelligence = (int)t_Canvas.FindChild("AISlider").GetComponent<Slider>().value;
+        int botIntelligence = (int)t_AIControl.FindChild("AISlider").GetComponent<Slider>().value;
         string botIntelligenceFlavor = "AI Level ";
         botIntelligenceFlavor = botIntelligenceFlavor + botIntelligence + ": ";
 
@@ -996,57 +996,57 @@ public class MainMenuScript : MonoBehaviour
             case 0:
                 botIntelligenceFlavor += "Zzzzz...";
                 botIntelligenceMenu = "Bots will skip their moves\nOvermind doesn't even matter";
-                t_Canvas.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
                 break;
             case 1:
                 botIntelligenceFlavor += "How do you play this game?";
                 botIntelligenceMenu = "Bots will not attack\nOvermind randomly picks moves";
-                t_Canvas.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face1").localPosition = new Vector3(0, 0, 0);
                 break;
             case 2:
                 botIntelligenceFlavor += "I know the controls...";
                 botIntelligenceMenu = "Bots will miss a lot and never hit crystals\nOvermind will rarely pick a good move";
-                t_Canvas.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
                 break;
             case 3:
                 botIntelligenceFlavor += "I know the controls...";
                 botIntelligenceMenu = "Bots will miss a lot and never hit crystals\nOvermind will rarely pick a good move";
-                t_Canvas.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face2").localPosition = new Vector3(0, 0, 0);
                 break;
             case 4:
                 botIntelligenceFlavor += "Please don't hurt me";
                 botIntelligenceMenu = "Bots will use ultimates\nOvermind will sometimes pick good moves";
-                t_Canvas.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
                 break;
             case 5:
                 botIntelligenceFlavor += "Please don't hurt me";
                 botIntelligenceMenu = "Bots will use ultimates\nOvermind will sometimes pick good moves";
-                t_Canvas.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face3").localPosition = new Vector3(0, 0, 0);
                 break;
             case 6:
                 botIntelligenceFlavor += "Hurt me plenty!";
                 botIntelligenceMenu = "Bots will start going for crystals\nOvermind will pick good moves more often";
-                t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
                 break;
             case 7:
                 botIntelligenceFlavor += "I'm pro at this game!";
                 botIntelligenceMenu = "Bots will miss less\nOvermind will often pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
                 break;
             case 8:
                 botIntelligenceFlavor += "I'm pro at this game!";
                 botIntelligenceMenu = "Bots will miss less\nOvermind will often pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face4").localPosition = new Vector3(0, 0, 0);
                 break;
             case 9:
                 botIntelligenceFlavor += "I am death incarnate!";
                 botIntelligenceMenu = "Bots will be lethal\nOvermind will always pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
                 break;
             case 10:
                 botIntelligenceFlavor += "I am death incarnate!";
                 botIntelligenceMenu = "Bots will be lethal\nOvermind will always pick the best move";
-                t_Canvas.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
+                t_AIControl.FindChild("Faces").FindChild("Face5").localPosition = new Vector3(0, 0, 0);
                 break;
             // Levels outside 0 to 10 leave the previous text in place.
             default:
@@ -1055,8 +1055,8 @@ public class MainMenuScript : MonoBehaviour
         }
 
         if (botIntelligenceMenu != "NONE"){
-            t_Canvas.FindChild("AIText").GetComponent<Text>().text = botIntelligenceFlavor;
-            t_Canvas.FindChild("Description").GetComponent<Text>().text = botIntelligenceMenu;
+            t_AIControl.FindChild("AIText").GetComponent<Text>().text = botIntelligenceFlavor;
+            t_AIControl.FindChild("Description").GetComponent<Text>().text = botIntelligenceMenu;
         }
     }
 
@@ -1363,12 +1363,12 @@ public class MainMenuScript : MonoBehaviour
         {
             GameObject t_Container = t_Popup.transform.FindChild("Panel").gameObject;
             GameObject t_Message = t_Container.transform.FindChild("Description").gameObject;
-            GameObject t_Cancel = t_Container.transform.FindChild("Okay").gameObject;
+            GameObject t_Okay = t_Container.transform.FindChild("Okay").gameObject;
 
             // Hook up the okay button
-            if (t_Cancel)
+            if (t_Okay)
             {
-                Button t_Button = t_Cancel.GetComponent<Button>();
+                Button t_Button = t_Okay.GetComponent<Button>();
                 // Removed before it is added, so one press runs OnErrorClickOkay once however often
                 // the dialog shows.
                 t_Button.onClick.RemoveListener(OnErrorClickOkay);
