@@ -362,7 +362,7 @@ public class NetworkCharacterView : NetworkCharacter {
 	}
 
 	public void InitializeStatus(Color myColor){
-		GameObject statusObj = Instantiate(Resources.Load<GameObject>("Prefabs/PlayerStatusUI"));
+		GameObject statusObj = (GameObject) Instantiate(Resources.Load<GameObject>("Prefabs/PlayerStatusUI"));
 		
 		statusObj.transform.SetParent (GameObject.Find ("MainCanvas/DrawBelow").transform, false);
 		
